@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows, for each stage tier, its first creature and whether the player's PvE progress has
+/// unlocked it.
+/// </summary>
+public class CreatureUnlockPopup : BasePopup<CreatureUnlockPopup>
+{
+    [Header("[ Unlock Creatures each tier ]")]
+    public UICreatureSlot[] default_creatures;
+    public UICreatureSlot[] stage1_creatures;
+    public UICreatureSlot[] stage2_creatures;
+    public UICreatureSlot[] stage3_creatures;
+    public UICreatureSlot[] stage4_creatures;
+    public UICreatureSlot[] stage5_creatures;
+    public UICreatureSlot[] stage6_creatures;
+    public UICreatureSlot[] stage7_creatures;
+    public UICreatureSlot[] stage8_creatures;
+    public UICreatureSlot[] stage9_creatures;
+    public UICreatureSlot[] stage10_creatures;
+    public UICreatureSlot[] stage11_creatures;
+    public Image[] tierBackgrounds;
+    public TextMeshProUGUI[] tier_unlocks;
+    public GameObject[] goTierUnlock;
+    public GameObject[] goTierUnlocked;
+
+    private bool _initialized;
+
+    private List<List<UICreatureSlot>> _tierCreatures = new List<List<UICreatureSlot>>();
+
+    protected override void OnOpen()
+	{
+        base.OnOpen();
+
+        // Built only once per instance. Later opens keep the first lock state, even if the player
+        // has progressed since.
+        if (_initialized == false)
+		{
+            Reload();
+		}
+    }
+
+    /// <summary>
+    /// The win count is read but not used here.
+    /// </summary>
+    private void Reload()
+	{
+        var pvpWinCnt = AccountManager.CurrentUser.PvpWinCnt;
+
+        _initialized = true;
+
+        var list1 = new List<UICreatureSlot>(stage1_creatures);
+        _tierCreatures.Add(list1);
+        var list2 = new List<UICreatureSlot>(stage2_creatures);
+        _tierCreatures.Add(list2);
+        var list3 = new List<UICreatureSlot>(stage3_creatures);
+        _tierCreatures.Add(list3);
+        var list4 = new List<UICreatureSlot>(stage4_creatures);
+        _tierCreatures.Add(list4);
+        var list5 = new List<UICreatureSlot>(stage5_creatures);
+        _tierCreatures.Add(list5);
+        var list6 = new List<UICreatureSlot>(stage6_creatures);
+        _tierCreatures.Add(list6);
+        var list7 = new List<UICreatureSlot>(stage7_creatures);
+        _tierCreatures.Add(list7);
+        var list8 = new List<UICreatureSlot>(stage8_creatures);
+        _tierCreatures.Add(list8);
+        var list9 = new List<UICreatureSlot>(stage9_creatures);
+        _tierCreatures.Add(list9);
+        var list10 = new List<UICreatureSlot>(stage10_creatures);
+        _tierCreatures.Add(list10);
+        var list11 = new List<UICreatureSlot>(stage11_creatures);
+        _tierCreatures.Add(list11);
+
+        // Tier i maps to CreatureUnlockData row i and to index i of every tier array. All of these
+        // must hold at least 11 entries.
+        for (int i = 0; i < _tierCreatures.Count; i++)
+        {
+            var cData = CreatureUnlockData.Get(i);
+            var bLocked = false;
+            if (cData.IsUnLocked(AccountManager.CurrentUser.PvEStageNo))
+            {
+                tierBackgrounds[i].color = Color.white;
+                goTierUnlocked[i].SetActive(true);
+                goTierUnlock[i].SetActive(false);
+            }
+            else
+            {
+                tierBackgrounds[i].color = new Color32(152, 152, 152, 255);
+                goTierUnlocked[i].SetActive(false);
+                goTierUnlock[i].SetActive(true);
+                tier_unlocks[i].text = "Stage " + cData.stage_no;
+                bLocked = true;
+            }
+            
+            var creature = CreatureData.Get(cData.creature, 1);
+            if (creature != null)
+            {
+                var avatarItem = Resources.Load<SpriteRenderer>(creature.icon);
+                // Only slot 0 of each tier is filled, so every stage array needs at least one
+                // slot.
+                _tierCreatures[i][0].icon.sprite = avatarItem.sprite;
+
+                // Resets the material so the unlocked look is the default; locked tiers are then
+                // greyed.
+                _tierCreatures[i][0].icon.material = null;
+
+                if (bLocked == true)
+				{
+                    _tierCreatures[i][0].icon.material = Configure.Instance.grayMaterial;
+                }
+            }
+        }
+    }
+}

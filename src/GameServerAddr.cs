@@ -1,0 +1,5 @@
+public class GameServerAddr
+{
+    public string url;
+    public int port;
+}

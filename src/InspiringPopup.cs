@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class InspiringPopup : BasePopup<InspiringPopup>
+{
+	public GameObject[]		ratings;
+
+	public static void Open(int encouraging)
+	{
+		// 이미 팝업이 열려있다면?
+		if (IsOpen == true)
+		{
+			return;
+		}
+
+		if (_popup != null)
+		{
+			// encouraging indexes ratings directly and must be within its bounds.
+			_popup.ratings[encouraging].SetActive(true);
+			Open();
+		}
+	}
+
+	protected override void OnOpen()
+	{
+		// Resets the ratings one second after opening; this calls OnClose by name, not ClosePopup.
+		Invoke("OnClose", 1f);
+	}
+
+	protected override void OnClose()
+	{
+		for (int cnt=0; cnt<ratings.Length; ++cnt)
+			ratings[cnt].SetActive(false);
+	}
+}
