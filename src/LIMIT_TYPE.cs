@@ -1,0 +1,6 @@
+public enum LIMIT_TYPE
+{
+    NONE,
+    TURN,
+    TIME,
+}

@@ -1,0 +1,12 @@
+public enum OBJECTIVE_TYPE
+{
+    SEESAW,
+    GEM,
+    BLOCK,
+    OBSTACLE,
+    SCORE,
+    DAMAGE,
+    POWERGEM_SWEEP,
+    POWERGEM_BOMB,
+    BATTLE,
+}
