@@ -271,7 +271,7 @@ public class AccountManager : Singleton<AccountManager>
         }
         else if (actual.kReturnCode == 10003)
         {
-            SceneLoading.MoveLobby(Scene.LOGIN);
+            SceneLoading.MoveLogin();
         }
         else
         {

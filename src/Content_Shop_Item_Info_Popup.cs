@@ -10,6 +10,7 @@ public enum ShopItemType
 {
     CHEST = 0,
     GOLD,
+    INAPP,
 }
 
 /// <summary>

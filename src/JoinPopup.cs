@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using UnityRandom = UnityEngine.Random;
 
 public class JoinPopup : BasePopup<JoinPopup>
 {

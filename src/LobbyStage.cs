@@ -437,7 +437,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
         // The tier popup opens one and a half seconds after the tutorial closes.
         yield return new WaitForSeconds(1.5f);
 
-        NewArenaPopup.OpenNew(callback);
+        PvPPopup.OpenNew(callback);
         // The tier is marked as seen per PvP id after the popup opens, so each tier's popup is
         // recorded only once.
         PlayerPrefs.SetInt(string.Format("SPROUTS_NEW_PVP_ID_{0}", PvPData.Current.id), 1);
@@ -543,7 +543,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
 
     public void AddFTUETeam(string creatureName, int nPos)
     {
-        var cData = CreatureData.Get(creatureName);
+        var cData = CreatureData.Get(creatureName, 1);
         GameObject goTemp = Util.AddChild(goCreaturePoses[nPos], Resources.Load<GameObject>(cData.model));
         // The tutorial creature is always stored in slot 0, whatever nPos is. ReloadTeam later
         // compares that slot with the real team.
@@ -686,7 +686,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
 
             if (goStarterPack.activeInHierarchy)
             {
-                var cData = CreatureData.Get(PackageData.Current.creature);
+                var cData = CreatureData.Get(PackageData.Current.creature, 1);
                 GameObject goCreature = Resources.Load<GameObject>(cData.model2d);
                 packageIcon.overrideSprite = goCreature.GetComponent<Image>().sprite;
 
@@ -723,7 +723,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
 
     public void OnPvPPressed()
     {
-        NewArenaPopup.Open();
+        PvPPopup.Open();
     }
 
     public void OnBattlePressed()
@@ -786,7 +786,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
         var pveData = PvEData.GetStage(AccountManager.CurrentUser.PvEStageNo + 1);
         if (null != pveData)
         {
-            SelectPvEPopup.Open(pveData);
+            SelectPvEPopup.Open(pveData, false);
         }
     }
 

@@ -78,6 +78,6 @@ public class PausePopup : BasePopup<PausePopup>
         }
 
         PlayStage.Instance.ForceClearBoard();
-        SceneLoading.MoveLobby(ELobbyType.Pve);
+        SceneLoading.MoveLobby(2);
 	}
 }

@@ -435,7 +435,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
         if( NetworkManager.IsConnected == true )
             Singleton<NetworkManager>.Instance.OnLocalDisconnected();
 
-        SceneLoading.MoveLobby(SceneLoading.TRANSITION_SCENES.EFFECT_02);
+        SceneLoading.MoveLobby();
     }
 
     public void OnTutorialPressed()

@@ -1,6 +1,7 @@
 using System.Collections;
 using DG.Tweening;
 using UnityEngine;
+using UnityRandom = UnityEngine.Random;
 
 /// <summary>
 /// Splits a gold or gem reward into flying icons that travel from the current shop item to the top

@@ -1,0 +1,7 @@
+public class AccountPopup : BasePopup<AccountPopup>
+{
+    protected override void OnOpen()
+    {
+        throw new System.NotImplementedException();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Animate3D : MonoBehaviour
+{
+    public bool interactable;
+}

@@ -1,0 +1,9 @@
+public enum BREAKER_EFFECT
+{
+    NONE,
+    NORMAL,
+    CROSS_SWEEP,
+    BIG_BOMB,
+    EXPLOSIVE_SWEEP_ROW,
+    EXPLOSIVE_SWEEP_COL
+}

@@ -1,0 +1,4 @@
+public enum CAGE_TYPE
+{
+    NONE
+}

@@ -1,0 +1,7 @@
+public class ChangePopup : BasePopup<ChangePopup>
+{
+    protected override void OnOpen()
+    {
+        throw new System.NotImplementedException();
+    }
+}

@@ -1,0 +1,7 @@
+public enum ContextMenuResult
+{
+    NONE,
+    INFO,
+    SWAP,
+    CLOSE
+}

@@ -1,0 +1,6 @@
+public enum EffectType
+{
+    NONE,
+    BLINK,
+    TELETYPE
+}

@@ -1,0 +1,6 @@
+public enum FIND_DIRECTION
+{
+    NONE,
+    ROW,
+    COLUMN
+}

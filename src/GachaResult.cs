@@ -1,0 +1,7 @@
+public enum GachaResult
+{
+    None,
+    Gold,
+    Gem,
+    Creature
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Holds the loaded level's attack layer layout.
+/// </summary>
+public class LevelLoader : Singleton<LevelLoader>
+{
+    public List<int> objLayerData;
+}

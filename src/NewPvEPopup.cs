@@ -1,0 +1,7 @@
+public class NewPvEPopup : BasePopup<NewPvEPopup>
+{
+    protected override void OnOpen()
+    {
+        throw new System.NotImplementedException();
+    }
+}

@@ -1,0 +1,1 @@
+public delegate void OnAPIreceiver(JSONObject recv, OnApiCallBack callback);

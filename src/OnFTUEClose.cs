@@ -1,0 +1,1 @@
+public delegate void OnFTUEClose(bool success);

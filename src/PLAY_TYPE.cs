@@ -1,0 +1,7 @@
+public enum PLAY_TYPE
+{
+    NONE,
+    PVE,
+    PVP,
+    PVP_QUALIFY
+}

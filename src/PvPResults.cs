@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class PvPResults
+{
+    public List<PvPResult> List = new List<PvPResult>();
+}

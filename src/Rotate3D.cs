@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Rotate3D : MonoBehaviour
+{
+    public bool interactable;
+}

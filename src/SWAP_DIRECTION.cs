@@ -1,0 +1,8 @@
+public enum SWAP_DIRECTION
+{
+    NONE,
+    LEFT,
+    RIGHT,
+    TOP,
+    BOTTOM
+}

@@ -1,0 +1,6 @@
+public enum TILE_TYPE
+{
+    NONE,
+    DARK_TILE,
+    LIGHT_TILE
+}

@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+public class UnAnimatedButton : Button
+{
+    public void Cancel()
+    {
+        throw new System.NotImplementedException();
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A creature the player (or a stage) holds: its name, level and card count.
+/// </summary>
+public class UserCreature
+{
+    public string name;
+    public int level;
+    public int count;
+    public int currentHP;
+    public bool killed;
+
+    public UserCreature(string name, int count, int level)
+    {
+        this.name = name;
+        this.count = count;
+        this.level = level;
+    }
+
+    /// <summary>
+    /// The creature table row for this name and level.
+    /// </summary>
+    public CreatureData cData {
+        get { return CreatureData.Get(name, level); }
+    }
+
+    public string Title {
+        get { return cData.Title; }
+    }
+
+    public void SetNew(bool isNew)
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public void LevelUp()
+    {
+        level++;
+    }
+
+    public UserCreature Copy()
+    {
+        return (UserCreature)MemberwiseClone();
+    }
+}
