@@ -174,13 +174,13 @@ public class AccountManager : Singleton<AccountManager>
                     if (Params.ContainsKey("developer_player_id"))
                         Params["developer_player_id"] = _currentUser.UserId.ToString();
                     else
-                        Params.Add("developer_player_id", _currentUser.UserId.ToString());
+                        Params["developer_player_id"] = _currentUser.UserId.ToString();
 
                     NPA.NPAccount.Instance.SetMapFieldDefaultValues(Params);
                 }
                 ApiSender.Instance.P_USER_CHARGE_HEART(heart, _currentUser.HeartSeqStr, (JSONObject recv2) =>
                 {
-                    if ((int)recv["errno"].n == 0)
+                    if ((int)recv2["errno"].n == 0)
                     {
                         NPA.NPAccount.Instance.ReportMapCustomEvent("funnel", new Dictionary<string, object>() { { "funnel_step", "login" } });
                         Fabric.Answers.Answers.LogLogin("TOY", true, null);
@@ -189,7 +189,7 @@ public class AccountManager : Singleton<AccountManager>
 
                         callback(true);
                     }
-                    else if ((int)recv["errno"].n == -1)
+                    else if ((int)recv2["errno"].n == -1)
                     {
                         Fabric.Answers.Answers.LogLogin("TOY", false, new Dictionary<string, object>() { { "error", "err_network" } });
                         Debug.Log("Login ERR_NETWORK : " + recv);
@@ -297,14 +297,14 @@ public class AccountManager : Singleton<AccountManager>
 
         if (Params != null)
         {
-            Params.Add("developer_player_id", _currentUser.UserId.ToString());
-            Params.Add("app_version", Application.version);
+            Params["developer_player_id"] = _currentUser.UserId.ToString();
+            Params["app_version"] = Application.version;
             // Both experiment fields use the same label: Balance_A for testers and Balance_B for
             // everyone else.
-            Params.Add("experiment_id", (CurrentUser.IsBTester ? "Balance_A" : "Balance_B"));
-            Params.Add("experiment_name", (CurrentUser.IsBTester ? "Balance_A" : "Balance_B"));
-            Params.Add("player_level", _currentUser.CurrentLv);
-            Params.Add("player_rank", _currentUser.PvpTier);
+            Params["experiment_id"] = (CurrentUser.IsBTester ? "Balance_A" : "Balance_B");
+            Params["experiment_name"] = (CurrentUser.IsBTester ? "Balance_A" : "Balance_B");
+            Params["player_level"] = _currentUser.CurrentLv;
+            Params["player_rank"] = _currentUser.PvpTier;
             NPA.NPAccount.Instance.SetMapFieldDefaultValues(Params);
 
             Debug.Log("developer_player_id: " + Params["developer_player_id"]);
@@ -790,7 +790,7 @@ public class AccountManager : Singleton<AccountManager>
                         if (Params.ContainsKey("player_level"))
                             Params["player_level"] = player_level;
                         else
-                            Params.Add("player_level", player_level);
+                            Params["player_level"] = player_level;
 
                         NPA.NPAccount.Instance.SetMapFieldDefaultValues(Params);
                     }

@@ -403,7 +403,7 @@ public class ApiSender : Singleton<ApiSender>
                                         OnApiCallBack callback = null)
     {
         info.Remove(0, info.Length);
-        info.AppendFormat("{0},{1},{2},{3},{4},{5},{6},{7}", AccountManager.CurrentUser.UserId,
+        info.AppendFormat("{0},{1},{2},{3},{4},{5},{6},{7},{8}", AccountManager.CurrentUser.UserId,
                           stageNumber, is_cleared ? 1 : 0, xp_delta, player_level_delta, gold_cnt_delta, 
                           diamond_cnt_delta, star_cnt_delta, chest_slot_cnt_delta);
         SendData((int)ApiProtocol.P_USER_FINISH_PVE_STAGE, info.ToString(), callback);

@@ -1,7 +1,16 @@
+/// <summary>
+/// Asks the player to rate the game in the store.
+/// </summary>
 public class AppReviewPopup : BasePopup<AppReviewPopup>
 {
-    protected override void OnOpen()
+    public void OnReviewPressed()
     {
-        throw new System.NotImplementedException();
+        UnityEngine.Application.OpenURL(StoreManager.STORE_URL);
+        ClosePopup();
+    }
+
+    public void OnLaterPressed()
+    {
+        ClosePopup();
     }
 }

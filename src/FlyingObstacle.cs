@@ -5,7 +5,9 @@ using UnityEngine;
 /// </summary>
 public class FlyingObstacle : MonoBehaviour {
 
+	public SpriteRenderer icon;
+
 	public void SetType(ITEM_TYPE type) {
-		throw new System.NotImplementedException();
+		icon.sprite = Configure.ObstacleSprite (type);
 	}
 }

@@ -7,6 +7,6 @@ public class FpsCounter : MonoBehaviour
 {
     public static float CurrentFPS
     {
-        get { throw new System.NotImplementedException(); }
+        get { return Time.unscaledDeltaTime > 0f ? 1f / Time.unscaledDeltaTime : 0f; }
     }
 }

@@ -373,7 +373,7 @@ public class GachaStage : SceneSingleton<GachaStage>
 		mshRewardCoins[0].transform.localScale = mshRewardCoins[3].transform.localScale;
 
 		int costCard = UpgradeData.GetNextCostCard(gCreature.level);
-		int costGold = UpgradeData.GetNextCostCard(gCreature.level);
+		int costGold = UpgradeData.GetNextCostGold(gCreature.level);
 		// For example, 4 cards owned with a cost of 10 starts the bar at 0.4.
 		float fillStart = (float)gCreature.totalCount / costCard;
 

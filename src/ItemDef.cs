@@ -253,7 +253,7 @@ public class ItemDef
     static public bool IsClickable(ITEM_TYPE t)
     {
         if (t == ITEM_TYPE.GEM_SINGLE_COL || t == ITEM_TYPE.GEM_SINGLE_ROW ||
-            t == ITEM_TYPE.GEM_SINGLE_BOMB || IsAbility(t))
+            t == ITEM_TYPE.GEM_SINGLE_BOMB || t == ITEM_TYPE.GEM_SINGLE_CROSS || IsAbility(t))
             return true;
        
         return false;

@@ -545,9 +545,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
     {
         var cData = CreatureData.Get(creatureName, 1);
         GameObject goTemp = Util.AddChild(goCreaturePoses[nPos], Resources.Load<GameObject>(cData.model));
-        // The tutorial creature is always stored in slot 0, whatever nPos is. ReloadTeam later
-        // compares that slot with the real team.
-        _goTeamCreatures[0] = new LobbyCreature(cData.model, goTemp);
+        _goTeamCreatures[nPos] = new LobbyCreature(cData.model, goTemp);
     }
 
     /// <summary>

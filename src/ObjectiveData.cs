@@ -115,7 +115,7 @@ public class ObjectiveData
                     variable = ITEM_TYPE.OBSTACLE_STORM;
                     break;
                 case "zap":
-                    variable = ITEM_TYPE.OBSTACLE_ZAP;
+                    variable = ITEM_TYPE.OBSTACLE_STORM;
                     break;
                 case "poison":
                     variable = ITEM_TYPE.OBSTACLE_POISON;

@@ -115,8 +115,8 @@ public class ObstacleData {
     }
 
     /// <summary>
-    /// Only six elements are mapped here; storm, poison, void and cage obstacles are not reachable
-    /// from a type string.
+    /// Only six elements are mapped here; poison, void and cage obstacles are not reachable from a
+    /// type string.
     /// </summary>
     ITEM_TYPE GetItemType(string str)
     {
@@ -132,7 +132,7 @@ public class ObstacleData {
             case "water":
                 return ITEM_TYPE.OBSTACLE_FREEZE;
             case "wind":
-                return ITEM_TYPE.OBSTACLE_ZAP;
+                return ITEM_TYPE.OBSTACLE_STORM;
             default:
                 return ITEM_TYPE.NONE;
         }

@@ -5,9 +5,12 @@ using UnityEngine;
 /// </summary>
 public class PhysicalDragThreshold : MonoBehaviour {
 
+	/// <summary>
+	/// A tenth of an inch, in pixels.
+	/// </summary>
 	public static float CalculatedDragThresHold {
 		get {
-			throw new System.NotImplementedException();
+			return Screen.dpi * 0.1f;
 		}
 	}
 }

@@ -12,9 +12,26 @@ public class PowerUpItem : MonoBehaviour
     public Item useItem;
     public PowerUpData activeData;
     public int itemColor;
+    /// <summary>
+    /// Gems of itemColor collected since the last use (PlayStage.CollectChargePowerup).
+    /// </summary>
+    public int charge;
 
+    public bool IsCharged
+    {
+        get { return charge >= Singleton<Configure>.Instance.skillGemCount; }
+    }
+
+    /// <summary>
+    /// Fires the ability gem: it blasts as the single power gem its tap turned it into.
+    /// </summary>
     public void OnUsePressed()
     {
-        throw new System.NotImplementedException();
+        if (useItem == null)
+            return;
+        Item item = useItem;
+        useItem = null;
+        charge = 0;
+        item.DestroyAbility();
     }
 }

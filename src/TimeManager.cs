@@ -5,13 +5,26 @@ using System;
 /// </summary>
 public class TimeManager : Singleton<TimeManager>
 {
-    public static void Init(DateTime serverUtc)
+    static TimeSpan _offset = TimeSpan.Zero;
+
+    protected override void OnInit()
     {
-        throw new NotImplementedException();
+        _initialized = true;
     }
 
+    /// <summary>
+    /// The server's UTC now, as sent at login.
+    /// </summary>
+    public static void Init(DateTime serverUtc)
+    {
+        _offset = serverUtc - DateTime.UtcNow;
+    }
+
+    /// <summary>
+    /// A time on the server's clock, moved to this device's UTC clock so it compares with DateTime.UtcNow.
+    /// </summary>
     public static DateTime ToServerDate(DateTime date)
     {
-        throw new NotImplementedException();
+        return date - _offset;
     }
 }

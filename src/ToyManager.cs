@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// Platform account and in-app store: the account serial number and the store's products.
@@ -9,13 +10,39 @@ public class ToyManager : Singleton<ToyManager>
 
     public Dictionary<string, InappProduct> inappProducts = new Dictionary<string, InappProduct>();
 
+    protected override void OnInit()
+    {
+        AccountSN = NPA.NPAccount.Instance.GuestId;
+
+        foreach (Store.StoreProduct p in Store.Billing.Products)
+        {
+            InappProduct product = new InappProduct();
+            product.productId = p.productId;
+            product.priceAmount = p.priceMicros;
+            product.localizedDescription = p.description;
+            product.localizedPrice = p.price;
+            product.localizedTitle = p.title;
+            product.priceCurrencyCode = p.currencyCode;
+            product.valid = 1;
+            inappProducts[p.productId] = product;
+        }
+        _initialized = true;
+    }
+
+    /// <summary>
+    /// Buys through the store; only a paid purchase's receipt goes to the server, which grants it.
+    /// </summary>
     public void Purchase(string productId)
     {
-        throw new System.NotImplementedException();
+        Store.Billing.Purchase(productId, (result) =>
+        {
+            if (result.paid)
+                ApiSender.Instance.P_SHOP_BUY_ITEM("GOOGLE", result.receipt, productId);
+        });
     }
 
     public void ShowHelpCenter()
     {
-        throw new System.NotImplementedException();
+        Application.OpenURL(string.Format("{0}/help?npsn={1}", AuthConfig.API_SRV_URL, AccountSN));
     }
 }

@@ -1,3 +1,7 @@
+/// <summary>
+/// Brings a duel's rewards to the lobby's top counters: the gold and medals roll from the old balance
+/// to the new one, and a won chest redraws the chest slots.
+/// </summary>
 public class UICollectPvP : SceneSingleton<UICollectPvP>
 {
     public static int AddGolds;
@@ -6,6 +10,23 @@ public class UICollectPvP : SceneSingleton<UICollectPvP>
 
     public static void Collect()
     {
-        throw new System.NotImplementedException();
+        if (AddGolds > 0 && SceneSingleton<UITopGold>.Instance != null)
+        {
+            SceneSingleton<UITopGold>.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold - AddGolds);
+            SceneSingleton<UITopGold>.Instance.AddGold(AddGolds);
+        }
+
+        if (AddMedals != 0 && SceneSingleton<UITopMedal>.Instance != null)
+        {
+            SceneSingleton<UITopMedal>.Instance.ReloadMedal(AccountManager.CurrentUser.CurrentMedal - AddMedals);
+            SceneSingleton<UITopMedal>.Instance.AddMedal(AddMedals);
+        }
+
+        if (AddChests > 0)
+            UnityEventManager.TriggerEvent("ReloadGacha");
+
+        AddGolds = 0;
+        AddMedals = 0;
+        AddChests = 0;
     }
 }

@@ -190,12 +190,6 @@ public class UIPowerupDesc : MonoBehaviour
                                     cItem.newValue = string.Format("<color=yellow>{0}</color>", pNextData.charge);
 
                                     upgradeChanges.Add(cItem);
-
-                                    // The variable text and background are changed here, not the
-                                    // charge ones. So a charge-only change also marks the variable
-                                    // panel as upgrading.
-                                    variableDesc.text = pNextData.StatDesc;
-                                    variableBg.color = colorUpgradeReady;
                                 }
                                 else
                                 {

@@ -2,12 +2,21 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 
+/// <summary>
+/// A side of the result: the player's name over its creatures.
+/// </summary>
 public class UIResultTeamSlot : MonoBehaviour
 {
     public TextMeshProUGUI userName;
+    public UINewTeamSlot[] slots;
 
     public void SetCreatures(List<UserCreature> creatures)
     {
-        throw new System.NotImplementedException();
+        for (int i = 0; i < slots.Length; i++)
+        {
+            slots[i].gameObject.SetActive(i < creatures.Count);
+            if (i < creatures.Count)
+                slots[i].SetCreature(creatures[i].cData, true);
+        }
     }
 }

@@ -249,9 +249,9 @@ public class UITeamSlot : MonoBehaviour
 				{
 					ContextMenuPopup.OpenTeam(goButtons.transform.position, (result) =>
 					{
-						// CLOSE and INFO clear Selected, but SWAP keeps it because OnSwapPressed
-						// reads Selected.creatureName.
-						if (result == ContextMenuResult.CLOSE)
+						// Cancel (NONE) and INFO clear Selected, but SWAP keeps it because
+						// OnSwapPressed reads Selected.creatureName.
+						if (result == ContextMenuResult.NONE)
 						{
 							Selected = null;
 						}

@@ -5,6 +5,10 @@ public static class UITopCurrency
 {
     public static void Reload()
     {
-        throw new System.NotImplementedException();
+        if (SceneSingleton<UITopGold>.Instance != null)
+            SceneSingleton<UITopGold>.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold);
+
+        if (SceneSingleton<UITopGem>.Instance != null)
+            SceneSingleton<UITopGem>.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem);
     }
 }

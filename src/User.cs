@@ -70,96 +70,170 @@ public class User
 
     public bool IsBTester
     {
-        get { throw new NotImplementedException(); }
+        get { return Configure.Instance.isBTest; }
     }
 
     public bool IsUnlockedDuel
     {
-        get { throw new NotImplementedException(); }
+        get { return PvEStageNo >= 20; }
     }
 
     public bool HasFTUEUnlockDuel
     {
-        get { throw new NotImplementedException(); }
+        // The duel tutorial is lobby part 20.
+        get { return SecurityPlayerPrefs.GetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, 20), 0) != 0; }
     }
 
     public bool HasFTUEGacha
     {
-        get { throw new NotImplementedException(); }
+        get { return SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_FTUE_LOBBY_GACHA, 0) != 0; }
     }
 
     public bool HasFTUEUpgade
     {
-        get { throw new NotImplementedException(); }
+        get { return SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_FTUE_LOBBY_UPGRADE, 0) != 0; }
     }
 
     public bool HasFTUEArena
     {
-        get { throw new NotImplementedException(); }
+        get { return SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_FTUE_LOBBY_ARENA, 0) != 0; }
     }
 
     public bool QualifyRoundStarted
     {
-        get { throw new NotImplementedException(); }
-        set { throw new NotImplementedException(); }
+        get { return SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_QUALIFY_START, 0) != 0; }
+        set { SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_QUALIFY_START, value ? 1 : 0); }
     }
 
     public bool QualifyRoundCompleted
     {
-        get { throw new NotImplementedException(); }
-        set { throw new NotImplementedException(); }
+        get { return SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_QUALIFY_COMPLETE_POPUP, 0) != 0; }
+        set { SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_QUALIFY_COMPLETE_POPUP, value ? 1 : 0); }
     }
 
     public string HeartSeqStr
     {
-        get { throw new NotImplementedException(); }
+        get { return string.Join(",", HeartUseSeq); }
     }
 
+    /// <summary>
+    /// A chest is counting down: its unlock was started and has not ended.
+    /// </summary>
     public bool HasCurrentUnlocking
     {
-        get { throw new NotImplementedException(); }
+        get
+        {
+            foreach (var chest in HasChestList.Values)
+                if (chest.unlocking && !chest.available) return true;
+            return false;
+        }
     }
 
     #region Persistence
 
     public void LoadFromFile()
     {
-        throw new NotImplementedException();
+        long.TryParse(SecurityPlayerPrefs.GetString(UserPrefs.PREFS_USER_ID, "0"), out UserId);
+        UserName = SecurityPlayerPrefs.GetString(UserPrefs.PREFS_USER_NAME, string.Empty);
+        CurrentLv = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_USER_LV, 1);
+        CurrentExp = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_USER_EXP, 0);
+        CurrentGold = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_USER_GOLD, 0);
+        CurrentGem = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_USER_GEM, 0);
+        CurrentMedal = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_USER_MEDAL, 0);
+        AccumulatedMedal = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_USER_MEDAL_ACCUM, 0);
+        BuyPackageNo = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_USER_BUY_PACKAGE_NO, 0);
+        PvEStageNo = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_PVE_CURRENT_STAGE, 0);
+        PvERewardCnt = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_PVE_REWARD_COUNT, 0);
+        PvEStageRewardNo = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_PVE_REWARD_STAGE, 0);
+        PvpTier = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_PVP_TIER, 0);
+        PvpTierName = SecurityPlayerPrefs.GetString(UserPrefs.PREFS_PVP_TIER_NAME, string.Empty);
+        PvpWinCnt = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_PVP_WIN, 0);
+        PvpLossCnt = SecurityPlayerPrefs.GetInt("SPROUTS_PVP_LOSS", 0);
+        FtueCompleted = SecurityPlayerPrefs.GetInt("SPROUTS_FTUE_COMPLETE", 0);
+        FtueChestCnt = SecurityPlayerPrefs.GetInt("SPROUTS_FTUE_CHEST_CNT", 0);
+
+        TrophyCnt1 = SecurityPlayerPrefs.GetInt("SPROUTS_TROPHY_CNT1", 0);
+        TrophyCnt2 = SecurityPlayerPrefs.GetInt("SPROUTS_TROPHY_CNT2", 0);
+        long.TryParse(SecurityPlayerPrefs.GetString("SPROUTS_TROPHY_START1", "0"), out TrophyQuestStarttime1);
+        long.TryParse(SecurityPlayerPrefs.GetString("SPROUTS_TROPHY_START2", "0"), out TrophyQuestStarttime2);
+        hasTrophyQuests[0].From(TrophyCnt1, TrophyQuestStarttime1);
+        hasTrophyQuests[1].From(TrophyCnt2, TrophyQuestStarttime2);
+
+        Heart = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_HEART, 0);
+        long ticks;
+        long.TryParse(SecurityPlayerPrefs.GetString(UserPrefs.PREFS_HEART_UPDATE, "0"), out ticks);
+        LastHeartChargeTime = new DateTime(ticks, DateTimeKind.Utc);
+        HeartUseSeq.Clear();
+        foreach (string seq in SecurityPlayerPrefs.GetString(UserPrefs.PREFS_HEART_SEQ, string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            HeartUseSeq.Add(int.Parse(seq));
+
+        RemoveCreatures();
+        JSONObject creatures = new JSONObject(SecurityPlayerPrefs.GetString("SPROUTS_CREATURES", string.Empty));
+        if (creatures.IsArray)
+        {
+            foreach (JSONObject c in creatures.list)
+                AddCreature(c["name"].str, (int)c["count"].n, (int)c["level"].n);
+        }
+        foreach (string name in SecurityPlayerPrefs.GetString(UserPrefs.PREFS_TEAM_CREATURES, string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            UserCreature uc = hasCreatures.Find(x => x.name == name);
+            if (uc != null) teamCreatures.Add(uc);
+        }
+
+        ClearChests();
+        JSONObject chests = new JSONObject(SecurityPlayerPrefs.GetString("SPROUTS_CHESTS", string.Empty));
+        if (chests.IsArray)
+        {
+            foreach (JSONObject c in chests.list)
+            {
+                UserChest chest = new UserChest();
+                chest.From(c["name"].str, (int)c["tier"].n, new DateTime(long.Parse(c["time"].str), DateTimeKind.Utc));
+                chest.unlocking = c["unlocking"].n != 0;
+                HasChestList[(int)c["slot"].n] = chest;
+            }
+        }
     }
 
     public void SaveExp()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_USER_LV, CurrentLv);
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_USER_EXP, CurrentExp);
     }
 
     public void SaveCurrency()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_USER_GOLD, CurrentGold);
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_USER_GEM, CurrentGem);
     }
 
     public void SaveMedal()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_USER_MEDAL, CurrentMedal);
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_USER_MEDAL_ACCUM, AccumulatedMedal);
     }
 
     public void SavePackagNo()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_USER_BUY_PACKAGE_NO, BuyPackageNo);
     }
 
     public void SavePvE()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_PVE_CURRENT_STAGE, PvEStageNo);
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_PVE_REWARD_COUNT, PvERewardCnt);
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_PVE_REWARD_STAGE, PvEStageRewardNo);
     }
 
     public void SavePvPTier()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_PVP_TIER, PvpTier);
+        SecurityPlayerPrefs.SetString(UserPrefs.PREFS_PVP_TIER_NAME, PvpTierName);
     }
 
     public void SavePvPWinCount()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_PVP_WIN, PvpWinCnt);
+        SecurityPlayerPrefs.SetInt("SPROUTS_PVP_LOSS", PvpLossCnt);
     }
 
     public void SavePvPResults()
@@ -169,37 +243,63 @@ public class User
 
     public void SaveTrophyQuests()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt("SPROUTS_TROPHY_CNT1", TrophyCnt1);
+        SecurityPlayerPrefs.SetInt("SPROUTS_TROPHY_CNT2", TrophyCnt2);
+        SecurityPlayerPrefs.SetString("SPROUTS_TROPHY_START1", TrophyQuestStarttime1.ToString());
+        SecurityPlayerPrefs.SetString("SPROUTS_TROPHY_START2", TrophyQuestStarttime2.ToString());
     }
 
     public void SaveFtueComplete()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt("SPROUTS_FTUE_COMPLETE", FtueCompleted);
+        SecurityPlayerPrefs.SetInt("SPROUTS_FTUE_CHEST_CNT", FtueChestCnt);
     }
 
     public void SaveHeart()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_HEART, Heart);
+        SecurityPlayerPrefs.SetString(UserPrefs.PREFS_HEART_UPDATE, LastHeartChargeTime.ToUniversalTime().Ticks.ToString());
+        SecurityPlayerPrefs.SetString(UserPrefs.PREFS_HEART_SEQ, HeartSeqStr);
     }
 
     public void SaveTeam()
     {
-        throw new NotImplementedException();
+        SecurityPlayerPrefs.SetString(UserPrefs.PREFS_TEAM_CREATURES, string.Join(",", teamCreatures.ConvertAll(x => x.name)));
     }
 
     public void SaveCreature(UserCreature creature)
     {
-        throw new NotImplementedException();
+        SaveCreatures();
     }
 
     public void SaveCreatures()
     {
-        throw new NotImplementedException();
+        JSONObject creatures = new JSONObject();
+        foreach (UserCreature uc in hasCreatures)
+        {
+            JSONObject c = new JSONObject();
+            c.AddField("name", uc.name);
+            c.AddField("level", uc.level);
+            c.AddField("count", uc.count);
+            creatures.Add(c);
+        }
+        SecurityPlayerPrefs.SetString("SPROUTS_CREATURES", creatures.ToString());
     }
 
     public void SaveChests()
     {
-        throw new NotImplementedException();
+        JSONObject chests = new JSONObject();
+        foreach (KeyValuePair<int, UserChest> slot in HasChestList)
+        {
+            JSONObject c = new JSONObject();
+            c.AddField("slot", slot.Key);
+            c.AddField("name", slot.Value.cData.name);
+            c.AddField("tier", slot.Value.tierBonus);
+            c.AddField("unlocking", slot.Value.unlocking ? 1 : 0);
+            c.AddField("time", slot.Value.unlockedTime.Ticks.ToString());
+            chests.Add(c);
+        }
+        SecurityPlayerPrefs.SetString("SPROUTS_CHESTS", chests.ToString());
     }
 
     #endregion
@@ -208,31 +308,39 @@ public class User
 
     public void AddGold(int gold)
     {
-        throw new NotImplementedException();
+        CurrentGold += gold;
+        SaveCurrency();
     }
 
     public void AddGem(int gem)
     {
-        throw new NotImplementedException();
+        CurrentGem += gem;
+        SaveCurrency();
     }
 
     public void UseGold(int gold)
     {
-        throw new NotImplementedException();
+        CurrentGold -= gold;
+        SaveCurrency();
     }
 
     public void UseGem(int gem)
     {
-        throw new NotImplementedException();
+        CurrentGem -= gem;
+        SaveCurrency();
     }
 
     #endregion
 
     #region PvE / PvP
 
+    /// <summary>
+    /// The next stage is open: called on a PvE win, before the server hears of it.
+    /// </summary>
     public void AddPvEStage()
     {
-        throw new NotImplementedException();
+        PvEStageNo++;
+        SavePvE();
     }
 
     public void AddUnCommitedPvP(bool win, int getDiamond, int getStar, int getMedal, int getGold)
@@ -242,7 +350,9 @@ public class User
 
     public void ReloadPvP()
     {
-        throw new NotImplementedException();
+        // The tier's popup is still due while its id is not marked seen (LobbyStage marks it).
+        PvPData.Current = PvPData.Get(100 + PvpTier);
+        hasChangedPvP = UnityEngine.PlayerPrefs.GetInt(string.Format("SPROUTS_NEW_PVP_ID_{0}", PvPData.Current.id), 0) == 0;
     }
 
     #endregion
@@ -251,17 +361,50 @@ public class User
 
     public void UpdateHeart()
     {
-        throw new NotImplementedException();
+        // One heart per full 1500 s since the last charge, up to 5; a full count stops the clock.
+        if (Heart >= UserDef.MAX_HEART)
+            return;
+
+        int charged = (int)(DateTime.UtcNow.Subtract(LastHeartChargeTime).TotalSeconds / UserDef.HEART_RECOVERY_TIME);
+        if (charged <= 0)
+            return;
+
+        Heart = Math.Min(Heart + charged, UserDef.MAX_HEART);
+        LastHeartChargeTime = Heart >= UserDef.MAX_HEART ? DateTime.UtcNow : LastHeartChargeTime.AddSeconds(charged * UserDef.HEART_RECOVERY_TIME);
+        SaveHeart();
     }
 
+    /// <summary>
+    /// Offline: a stage's heart taken here (-1 in the use sequence, which the next login's charge
+    /// reports); false with none left. A full count starts the recovery clock.
+    /// </summary>
     public bool ConsumeHeart()
     {
-        throw new NotImplementedException();
+        UpdateHeart();
+        if (Heart <= 0)
+            return false;
+
+        if (Heart >= UserDef.MAX_HEART)
+            LastHeartChargeTime = DateTime.UtcNow;
+        Heart--;
+        HeartUseSeq.Add(-1);
+        SaveHeart();
+        return true;
     }
 
+    /// <summary>
+    /// Offline: a heart given back (+1 in the use sequence), up to the full count.
+    /// </summary>
     public void RestoreHeart()
     {
-        throw new NotImplementedException();
+        if (Heart >= UserDef.MAX_HEART)
+            return;
+
+        Heart++;
+        if (Heart >= UserDef.MAX_HEART)
+            LastHeartChargeTime = DateTime.UtcNow;
+        HeartUseSeq.Add(1);
+        SaveHeart();
     }
 
     #endregion
@@ -270,67 +413,100 @@ public class User
 
     public void AddCreature(string name, int count, int level = 1)
     {
-        throw new NotImplementedException();
+        UserCreature uc = hasCreatures.Find(x => x.name == name);
+        if (uc != null)
+            uc.count += count;
+        else
+            hasCreatures.Add(new UserCreature(name, count, level));
     }
 
     public void RemoveCreatures()
     {
-        throw new NotImplementedException();
+        hasCreatures.Clear();
+        teamCreatures.Clear();
     }
 
     public void AddTeam(int creatureLevelId)
     {
-        throw new NotImplementedException();
+        teamCreatures.Add(GetCreature(creatureLevelId));
     }
 
     public void RemoveTeam(int creatureLevelId)
     {
-        throw new NotImplementedException();
+        teamCreatures.Remove(GetCreature(creatureLevelId));
     }
 
     public List<UserCreature> GetTeams()
     {
-        throw new NotImplementedException();
+        return teamCreatures;
     }
 
     public UserCreature GetTeam(string name)
     {
-        throw new NotImplementedException();
+        return teamCreatures.Find(x => x.name == name);
     }
 
     public UserCreature GetCreature(string name)
     {
-        throw new NotImplementedException();
+        return hasCreatures.Find(x => x.name == name);
     }
 
     public UserCreature GetCreature(int creatureLevelId)
     {
-        throw new NotImplementedException();
+        // The id names a (creature, level) row; the creature is matched by name.
+        string name = CreatureData.Get(creatureLevelId).name;
+        return hasCreatures.Find(x => x.name == name);
     }
 
     public List<UserCreature> GetUnlockedCreatures()
     {
-        throw new NotImplementedException();
+        // The creatures the player owns, out of all those in the creature table.
+        return new List<UserCreature>(hasCreatures);
     }
 
     public int GetUnlockedCreatureCnt()
     {
-        throw new NotImplementedException();
+        return GetUnlockedCreatures().Count;
     }
 
     public void EquipCreature(string name)
     {
-        throw new NotImplementedException();
+        UserCreature creature = GetCreature(name);
+        if (creature == null || teamCreatures.Contains(creature) || teamCreatures.Count >= 3)
+            return;
+
+        teamCreatures.Add(creature);
+        SaveTeam();
+        Singleton<ApiSender>.Instance.P_USER_EQUIP_CREATURE(creature.cData.id);
     }
 
     public bool SwapCreature(string fromName, string toName)
     {
-        throw new NotImplementedException();
+        // fromName leaves the team and toName takes its place; a creature already in the team
+        // cannot come in twice.
+        UserCreature from = GetTeam(fromName);
+        UserCreature to = GetCreature(toName);
+        if (from == null || to == null || teamCreatures.Contains(to))
+            return false;
+
+        teamCreatures[teamCreatures.IndexOf(from)] = to;
+        SaveTeam();
+        Singleton<ApiSender>.Instance.P_USER_SWAP_CREATURE(from.cData.id, to.cData.id);
+        return true;
     }
 
     public void SwapCreatureInTeams(string fromName, string toName)
     {
-        throw new NotImplementedException();
+        int from = teamCreatures.FindIndex(x => x.name == fromName);
+        int to = teamCreatures.FindIndex(x => x.name == toName);
+        if (from < 0 || to < 0 || from == to)
+            return;
+
+        UserCreature creature = teamCreatures[from];
+        teamCreatures[from] = teamCreatures[to];
+        teamCreatures[to] = creature;
+        SaveTeam();
+        Singleton<ApiSender>.Instance.P_USER_SWAP_CREATURE(creature.cData.id, teamCreatures[from].cData.id);
     }
 
     #endregion
@@ -339,47 +515,137 @@ public class User
 
     public void ClearChests()
     {
-        throw new NotImplementedException();
+        HasChestList.Clear();
     }
 
     public UserChest GetChest(int slot)
     {
-        throw new NotImplementedException();
+        UserChest chest;
+        return HasChestList.TryGetValue(slot, out chest) ? chest : null;
     }
 
     public bool IsChestSlotAvailable()
     {
-        throw new NotImplementedException();
+        for (int i = 0; i < ChestSlotCnt; i++)
+            if (GetChest(i) == null) return true;
+        return false;
     }
 
+    /// <summary>
+    /// Chests whose unlock time has passed become available; the slots are then redrawn.
+    /// </summary>
     public void ReloadChestSlots()
     {
-        throw new NotImplementedException();
+        foreach (var chest in HasChestList.Values)
+        {
+            if (chest.unlocking && DateTime.UtcNow >= chest.unlockedTime.AddSeconds(chest.cData.cooltime))
+                chest.available = true;
+        }
+        UnityEventManager.TriggerEvent("ReloadGacha");
     }
 
+    /// <summary>
+    /// Starts the slot's timed unlock; the server's request time starts the countdown.
+    /// </summary>
     public void UnlockChest(int slot)
     {
-        throw new NotImplementedException();
+        Singleton<ApiSender>.Instance.P_USER_UNLOCK_CHEST(slot, recv =>
+        {
+            int errno = (int)recv["errno"].n;
+            UserChest chest = GetChest(slot);
+            if (errno == 0 && chest != null)
+            {
+                DateTime requested = DateTime.Parse(recv["info"]["open_request_datetime2"].str).ToUniversalTime();
+                chest.From(chest.cData.name, chest.tierBonus, TimeManager.ToServerDate(requested));
+                SaveChests();
+            }
+            else if (errno == -1)
+                WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_CHEST");
+            else if (errno != 0)
+                WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_INVALID_CHEST");
+            UnityEventManager.TriggerEvent("ReloadGacha");
+        });
     }
 
     public void UnlockEndChest(int slot)
     {
-        throw new NotImplementedException();
+        UserChest chest = GetChest(slot);
+        if (chest == null) return;
+        chest.available = true;
+        SaveChests();
     }
 
+    /// <summary>
+    /// Opens the slot's chest for gemCost gems (0 once unlocked): the slot empties and the chest
+    /// opening plays the reply's rewards.
+    /// </summary>
     public void OpenSlotChest(string chestName, int slot, int gemCost, Action<bool> callback)
     {
-        throw new NotImplementedException();
+        Singleton<ApiSender>.Instance.P_USER_GACHA_OPEN_IN_SLOT(slot, gemCost, recv =>
+        {
+            int errno = (int)recv["errno"].n;
+            if (errno == 0)
+            {
+                HasChestList.Remove(slot);
+                SaveChests();
+                GachaStage.Show(chestName);
+                Singleton<QuestManager>.Instance.Complete(102);
+            }
+            else if (errno == -2005)
+                WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_NOT_ENOUGH_GEM");
+            else if (errno == -1)
+                WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_CHEST");
+            else
+                WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_INVALID_CHEST");
+
+            UnityEventManager.TriggerEvent("ReloadGacha");
+            if (callback != null) callback(errno == 0);
+        });
     }
 
+    /// <summary>
+    /// Ten cleared stages pay for the star chest: the server puts it in a free slot and it opens at
+    /// once, for free.
+    /// </summary>
     public void OpenPvEStarChest(string chestName, Action<bool> callback)
     {
-        throw new NotImplementedException();
+        Singleton<ApiSender>.Instance.P_USER_ADD_CHEST_WITH_STAR(recv =>
+        {
+            int errno = (int)recv["errno"].n;
+            if (errno != 0)
+            {
+                if (errno == -1)
+                    WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_CHEST");
+                else
+                    WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_INVALID_CHEST");
+                if (callback != null) callback(false);
+                return;
+            }
+
+            PvERewardCnt++;
+            PvEStageRewardNo = PvERewardCnt * 10;
+            SavePvE();
+            UserChest chest = new UserChest();
+            chest.From(AccountManager.NewChestName, AccountManager.NewTierBonus, 0L);
+            HasChestList[AccountManager.NewChestSlotNumber] = chest;
+            OpenSlotChest(AccountManager.NewChestName, AccountManager.NewChestSlotNumber, 0, success =>
+            {
+                if (SceneSingleton<UICollectStar>.Instance != null)
+                    SceneSingleton<UICollectStar>.Instance.Reload();
+                if (callback != null) callback(success);
+            });
+        });
     }
 
+    /// <summary>
+    /// The next creature of the last opening not yet shown: one per creature step of the opening.
+    /// </summary>
     public GachaCreature GetOpenGachaCreature()
     {
-        throw new NotImplementedException();
+        if (openGachaCreatures.Count == 0) return null;
+        GachaCreature creature = openGachaCreatures[0];
+        openGachaCreatures.RemoveAt(0);
+        return creature;
     }
 
     #endregion

@@ -30,9 +30,14 @@ public class UserCreature
         get { return cData.Title; }
     }
 
+    /// <summary>
+    /// Found since the player last looked at it: the creature list badges it.
+    /// </summary>
+    public bool IsNew { get; private set; }
+
     public void SetNew(bool isNew)
     {
-        throw new System.NotImplementedException();
+        IsNew = isNew;
     }
 
     public void LevelUp()

@@ -9,6 +9,8 @@ public class PopupTests
     public void MsgPopupOpensThroughItsStaticOpenAndCallsBackAfterClosing()
     {
         EngineLoop.Reset();
+        BasePopup.HASPOPUP = 0; // a new scene's popup tracking, as SceneLoading resets it
+        BasePopup.OPENPOPUP.Clear();
         var popup = new GameObject("MsgPopup").AddComponent<MsgPopup>();
         EngineLoop.RunFrame();
         bool closed = false;

@@ -153,6 +153,7 @@ namespace UnityEngine
                     if (File.Exists(f)) return new TextAsset(File.ReadAllBytes(f)) { name = name };
                 }
                 if (type == typeof(TextAsset)) return null;
+                return Load(path, typeof(GameObject)); // an untyped load of a prefab gives the same asset as Load<GameObject>
             }
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
