@@ -71,7 +71,8 @@ namespace Player
             string cls = target.Substring(0, dot), name = target.Substring(dot + 1);
             int index = 0, br = cls.IndexOf('[');
             if (br >= 0) { index = int.Parse(cls.Substring(br + 1, cls.Length - br - 2)); cls = cls.Substring(0, br); }
-            var type = typeof(LoginStage).Assembly.GetType(cls) ?? throw new ArgumentException("no class " + cls);
+            var type = typeof(LoginStage).Assembly.GetType(cls) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == cls) // e.g. InputField.set_text: typing
+                ?? throw new ArgumentException("no class " + cls);
             var method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance | BindingFlags.FlattenHierarchy)
                 .FirstOrDefault(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
                 ?? throw new ArgumentException("no method " + name + " with " + args.Length + " argument(s) on " + cls);

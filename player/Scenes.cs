@@ -227,7 +227,7 @@ namespace Player
                 }
                 p.startButton = Add<AnimatedButton>(null, p.transform);
             });
-            Add<FTUEPopup>(p => p.lobbyFTUE = true);
+            Tutorial(true, LobbyTutorial);
             Popup<GreetingPopup>();
             Popup<LobbyNewCreaturePopup>();
             Popup<JoinPopup>();
@@ -334,7 +334,67 @@ namespace Player
                 p.goLobby.AddComponent<AnimatedButton>();
             });
             Add<PlayStage>(c => { c.goFTUEMask.SetActive(false); c.fxOppCreatureApear.SetActive(false); });
+            Add<AIPowerUpController>();
+            // The duel (issue 10): the opponent's board beside the player's, seen by its minimap camera, and its prefabs.
+            Add<OpponentStage>(o => o.transform.position = new Vector3(100f, 0f, 0f));
+            foreach (string item in new[] { "ai_item", "ai_item_bomb", "ai_item_col", "ai_item_row", "ai_item_ability", "ai_breaker_rainbow" })
+            {
+                Prefab<SpriteRenderer>("Prefabs/Items/AI/" + item);
+                Prefab<AItem>("Prefabs/Items/AI/" + item);
+            }
+            Prefab<SpriteRenderer>(HPData.GetAIPrefab());
+            Prefab<HPBlock>(HPData.GetAIPrefab());
+            Tutorial(false, GameTutorial);
         }
+
+        /// <summary>
+        /// The tutorial's parts, as FTUEPart's constants and FTUEStep's branches name them: stage number (0 for
+        /// the gacha, upgrade and arena parts), its steps' group and their count (stepNo is the child's place).
+        /// </summary>
+        static readonly (int stage, FTUEStepGroup group, int steps)[] LobbyTutorial =
+        {
+            (1, FTUEStepGroup.Lobby, 3), (2, FTUEStepGroup.Lobby, 1), (3, FTUEStepGroup.Lobby, 1), (4, FTUEStepGroup.Lobby, 1),
+            (5, FTUEStepGroup.Lobby, 6), (8, FTUEStepGroup.Lobby, 6), (10, FTUEStepGroup.Lobby, 1), (15, FTUEStepGroup.Lobby, 6),
+            (16, FTUEStepGroup.Lobby, 1), (20, FTUEStepGroup.Lobby, 6),
+            (0, FTUEStepGroup.Gacha, 4), (0, FTUEStepGroup.Upgrade, 7), (0, FTUEStepGroup.Arena, 1),
+        };
+        static readonly (int stage, FTUEStepGroup group, int steps)[] GameTutorial =
+        {
+            (1, FTUEStepGroup.Game, 5), (2, FTUEStepGroup.Game, 3), (3, FTUEStepGroup.Game, 3), (4, FTUEStepGroup.Game, 3),
+            (5, FTUEStepGroup.Game, 2), (6, FTUEStepGroup.Game, 4), (8, FTUEStepGroup.Game, 3), (10, FTUEStepGroup.Game, 3),
+            (14, FTUEStepGroup.Game, 3), (24, FTUEStepGroup.Game, 1), (44, FTUEStepGroup.Game, 1), (54, FTUEStepGroup.Game, 1),
+            (57, FTUEStepGroup.Game, 1), (73, FTUEStepGroup.Game, 1), (83, FTUEStepGroup.Game, 1), (94, FTUEStepGroup.Game, 1),
+            (104, FTUEStepGroup.Game, 1),
+        };
+
+        /// <summary>FTUEPopup with its parts as children, each with its (inactive) steps: a bubble text, and the name field on lobby 1.1.</summary>
+        static FTUEPopup Tutorial(bool lobby, (int stage, FTUEStepGroup group, int steps)[] parts) => Add<FTUEPopup>(p =>
+        {
+            p.lobbyFTUE = lobby;
+            foreach (var (stage, group, steps) in parts)
+            {
+                var go = new GameObject("Part" + stage + group);
+                go.SetActive(false);
+                go.transform.SetParent(p.transform, false);
+                var part = go.AddComponent<FTUEPart>();
+                part.stage = stage;
+                for (int k = 1; k <= steps; k++)
+                {
+                    var s = Child("Step" + k, go.transform);
+                    s.SetActive(false);
+                    var step = s.AddComponent<FTUEStep>();
+                    step.group = group;
+                    step.funnelString = string.Format("ftue_{0}_{1}_{2}", group, stage, k).ToLower();
+                    step.delayedObjects = new GameObject[0];
+                    step.goChat.AddComponent<TMPro.TextMeshProUGUI>().text = string.Format("Tutorial: {0} part {1}, step {2}", group, stage, k);
+                    if (lobby && stage == 1 && k == 1) s.AddComponent<FTUEChangeName>();
+                }
+                go.SetActive(true);
+                if (group == FTUEStepGroup.Gacha) p.gachaFTUE = part;
+                if (group == FTUEStepGroup.Upgrade) p.upgradeFTUE = part;
+                if (group == FTUEStepGroup.Arena) p.arenaFTUE = part;
+            }
+        });
 
         /// <summary>Three creature slots of a team.</summary>
         static UINewTeamSlot[] Slots(Transform parent) => new[] { Add<UINewTeamSlot>(null, parent), Add<UINewTeamSlot>(null, parent), Add<UINewTeamSlot>(null, parent) };

@@ -781,7 +781,7 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 1)
 				{
-					NewGoalPopup.Open("BOMB", "Create Bomb Power gems by matching five gems in a \"L\" or \"T\" shape. Then detonate the Bombs.", OBJECTIVE_TYPE.POWERGEM_SWEEP, new OnPopupClose(delegate ()
+					NewGoalPopup.Open("BOMB", "Create Bomb Power gems by matching five gems in a \"L\" or \"T\" shape. Then detonate the Bombs.", OBJECTIVE_TYPE.POWERGEM_BOMB, new OnPopupClose(delegate ()
 					{
 						Close();
 					}));

@@ -113,6 +113,53 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		_idleSince = Time.time;
 		if (ZenbeVik.IsPvE)
 			StartMatch ();
+		else
+			StartDuel ();
+	}
+
+	/// <summary>
+	/// The duel (PVP, or a qualifying round against its stage's AI): the player's team against the AI's
+	/// (the qualifier stage's creatures, or random ones at the team's levels), the see-saw bar, the
+	/// minimap and the clock; the AI's board starts playing when the versus screen closes.
+	/// </summary>
+	void StartDuel() {
+		User user = AccountManager.CurrentUser;
+		bool qualify = ZenbeVik.CurrentMode == PLAY_TYPE.PVP_QUALIFY && PvEData.Current != null;
+		if (qualify)
+			AiData.Current = PvEData.Current.aiData;
+		else
+			AiData.Current = AiData.GetRandomPvPAI ();
+		localChar = new SproutCharacter { userId = user.UserId.ToString (), userName = user.UserName, medal = user.CurrentMedal };
+		localChar.userCreatures.AddRange (user.GetTeams ());
+		string name = string.IsNullOrEmpty (AccountManager.LastEnemyName) ? AiData.GetRandomName () : AccountManager.LastEnemyName;
+		oppChar = new SproutCharacter { userId = "PVP", userName = name, charId = SproutCharacter.AI_CHAR_ID, medal = user.CurrentMedal };
+		if (qualify)
+			oppChar.userCreatures.AddRange (PvEData.Current.oppCreatures);
+		else
+			foreach (UserCreature creature in localChar.userCreatures)
+				oppChar.userCreatures.Add (new UserCreature (CreatureData.GetRandom (), 0, creature.level));
+		localChar.Reload ();
+		oppChar.Reload ();
+		localChar.MaxHp = oppChar.MaxHp = localChar.TotalHp + oppChar.TotalHp;
+		ZenbeVik.WithAI = true;
+
+		SceneSingleton<CreatureController>.Instance.Load (localChar, oppChar);
+		UIController ui = SceneSingleton<UIController>.Instance;
+		ui.SetToStartPosition ();
+		ui.Init (localChar, oppChar);
+		ui.Show ();
+		ui.InitTimer ();
+		lockSwap = true;
+		IntroPlayPopup.Open (localChar, oppChar, () => {
+			SceneSingleton<PowerUpController>.Instance.Show ();
+			SceneSingleton<AIPowerUpController>.Instance.Show ();
+			UIController.ActivateMinimap ();
+			ui.StartTimerUpdate ();
+			ZenbeVik.MatchStartSec = Time.realtimeSinceStartup;
+			_started = true;
+			lockSwap = false;
+			SceneSingleton<OpponentStage>.Instance.StartAI ();
+		});
 	}
 
 	/// <summary>
@@ -157,7 +204,9 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		ZenbeVik.MatchStartSec = Time.realtimeSinceStartup;
 		_started = true;
 		lockSwap = false;
-		// The battle tutorial (FTUEPopup.ReloadOnGame) starts here.
+		// The battle tutorial: the part of this stage, if any, runs its steps.
+		FTUEPopup.ReloadOnGame ();
+		FTUEPopup.Open (FTUEStepGroup.Game, success => { });
 	}
 
 	/// <summary>

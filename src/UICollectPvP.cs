@@ -22,8 +22,12 @@ public class UICollectPvP : SceneSingleton<UICollectPvP>
             SceneSingleton<UITopMedal>.Instance.AddMedal(AddMedals);
         }
 
+        // A won chest lands in the slots; the first one leads into the gacha tutorial.
         if (AddChests > 0)
+        {
             UnityEventManager.TriggerEvent("ReloadGacha");
+            FTUEPopup.ReloadOnGacha();
+        }
 
         AddGolds = 0;
         AddMedals = 0;

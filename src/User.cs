@@ -149,6 +149,7 @@ public class User
         PvpTierName = SecurityPlayerPrefs.GetString(UserPrefs.PREFS_PVP_TIER_NAME, string.Empty);
         PvpWinCnt = SecurityPlayerPrefs.GetInt(UserPrefs.PREFS_PVP_WIN, 0);
         PvpLossCnt = SecurityPlayerPrefs.GetInt("SPROUTS_PVP_LOSS", 0);
+        LoadPvPResults();
         FtueCompleted = SecurityPlayerPrefs.GetInt("SPROUTS_FTUE_COMPLETE", 0);
         FtueChestCnt = SecurityPlayerPrefs.GetInt("SPROUTS_FTUE_CHEST_CNT", 0);
 
@@ -236,9 +237,23 @@ public class User
         SecurityPlayerPrefs.SetInt("SPROUTS_PVP_LOSS", PvpLossCnt);
     }
 
+    /// <summary>
+    /// The results not yet on the server, one "win,diamond,star,medal" per entry.
+    /// </summary>
     public void SavePvPResults()
     {
-        throw new NotImplementedException();
+        var entries = UnCommitedPvPResults.List.ConvertAll(r => string.Format("{0},{1},{2},{3}", r.win ? 1 : 0, r.getDiamond, r.getStar, r.getMedal));
+        SecurityPlayerPrefs.SetString(UserPrefs.PREFS_PVP_RESULTS, string.Join(";", entries));
+    }
+
+    void LoadPvPResults()
+    {
+        UnCommitedPvPResults.List.Clear();
+        foreach (string entry in SecurityPlayerPrefs.GetString(UserPrefs.PREFS_PVP_RESULTS, string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] v = entry.Split(',');
+            UnCommitedPvPResults.List.Add(new PvPResult { win = v[0] == "1", getDiamond = int.Parse(v[1]), getStar = int.Parse(v[2]), getMedal = int.Parse(v[3]) });
+        }
     }
 
     public void SaveTrophyQuests()
@@ -345,7 +360,8 @@ public class User
 
     public void AddUnCommitedPvP(bool win, int getDiamond, int getStar, int getMedal, int getGold)
     {
-        throw new NotImplementedException();
+        UnCommitedPvPResults.List.Add(new PvPResult { win = win, getDiamond = getDiamond, getStar = getStar, getMedal = getMedal });
+        SavePvPResults();
     }
 
     public void ReloadPvP()

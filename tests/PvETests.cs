@@ -50,48 +50,61 @@ public class PvETests
 
     static T Popup<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
+    // Stages 7, 15 and 20 have no battle tutorial part, so the swaps are the player's.
     [Fact]
-    public void ANewPlayerWinsStage1WithSwapsAndTheLobbyMovesOn()
+    public void AStageIsWonWithSwapsAndTheLobbyMovesOn()
     {
-        using var boot = new GameBoot();
-        var stage = Started(boot);
+        using var boot = Lobby(6);
+        var stage = Battle(boot);
         Assert.Equal("Llama", stage.localChar.CurrentCreatureName);
         Assert.Equal(1000, stage.localChar.MaxHp);
-        Assert.Equal(20, ZenbeVik.MovesLeft);
-        for (int n = 0; n < 5 && !ResultPvEPopup.IsOpen; n++) SwapRow(boot, stage, 'G');
+        Assert.Equal(21, ZenbeVik.MovesLeft);
+        for (int n = 0; n < 10 && !ResultPvEPopup.IsOpen; n++) SwapRow(boot, stage, "GB"[n % 2]);
         Assert.True(ResultPvEPopup.IsOpen);
-        Assert.Equal(1, Me.PvEStageNo);
-        Assert.True(boot.RunUntil(() => boot.Account.PveStage == 1));
+        Assert.Equal(7, Me.PvEStageNo);
+        Assert.True(boot.RunUntil(() => boot.Account.PveStage == 7));
         Popup<ResultPvEPopup>().OnNextPressed();
         Assert.True(boot.RunUntilScene("2.Lobby"));
-        Assert.True(boot.RunUntil(() => LobbyStage.Instance.nextPvEStage.text == "Stage 2"));
+        Assert.True(boot.RunUntil(() => LobbyStage.Instance.nextPvEStage.text == "Stage 8"));
     }
 
     [Fact]
     public void ADamageStageIsWonByHittingTheBlobAndGivesItsCreature()
     {
-        using var boot = Lobby(4);
+        using var boot = Lobby(14);
         var stage = Battle(boot);
         Assert.True(ZenbeVik.IsSeeSawSingle);
-        for (int n = 0; n < 12 && !ResultPvEPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
+        for (int n = 0; n < 20 && !ResultPvEPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
         Assert.True(ResultPvEPopup.IsOpen);
         Assert.True(stage.oppChar.CurrentTotalHp < 500);
-        Assert.True(boot.RunUntil(() => Me.GetCreature("creature_fox") != null));
-        Assert.Equal(5, Me.PvEStageNo);
+        Assert.True(boot.RunUntil(() => Me.GetCreature("creature_turtle") != null));
+        Assert.Equal(15, Me.PvEStageNo);
         Assert.Equal(5, boot.Account.Hearts);
+    }
+
+    [Fact]
+    public void ABossDuelIsWonByKnockingTheBossOutAndShowsTheVersusResult()
+    {
+        using var boot = Lobby(19);
+        var stage = Battle(boot);
+        Assert.True(ZenbeVik.IsSeeSawDuel);
+        for (int n = 0; n < 15 && !ResultWinPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
+        Assert.True(ResultWinPopup.IsOpen);
+        Assert.Equal(0, stage.oppChar.CurrentTotalHp);
+        Assert.True(boot.RunUntil(() => boot.Account.PveStage == 20));
     }
 
     [Fact]
     public void AStageIsLostWhenItsMovesRunOut()
     {
-        using var boot = Lobby(1);
+        using var boot = Lobby(6);
         var stage = Battle(boot);
         ZenbeVik.MovesLeft = 1; // the stage's last move
         SwapRow(boot, stage, 'R');
         Assert.True(ResultPvEPopup.IsOpen);
         Assert.True(Popup<ResultPvEPopup>().goTryAgainButton.activeSelf);
         Assert.False(Popup<ResultPvEPopup>().goNextButton.activeSelf);
-        Assert.Equal(1, Me.PvEStageNo);
+        Assert.Equal(6, Me.PvEStageNo);
         Assert.True(boot.RunUntil(() => Me.Heart == 4));
         Assert.Equal(4, boot.Account.Hearts);
     }
@@ -99,7 +112,7 @@ public class PvETests
     [Fact]
     public void QuittingAStartedStageCostsItsHeart()
     {
-        using var boot = Lobby(1);
+        using var boot = Lobby(6);
         var stage = Battle(boot);
         SwapRow(boot, stage, 'R');
         SceneSingleton<UIController>.Instance.OnPausePressed();
@@ -112,7 +125,7 @@ public class PvETests
     [Fact]
     public void QuittingBeforeTheFirstMoveGivesTheHeartBack()
     {
-        using var boot = Lobby(1);
+        using var boot = Lobby(6);
         Battle(boot);
         Assert.Equal(4, boot.Account.Hearts);
         SceneSingleton<UIController>.Instance.OnPausePressed();
@@ -124,7 +137,7 @@ public class PvETests
     [Fact]
     public void WithNoHeartsBattleOpensLifeRefill()
     {
-        using var boot = Lobby(1, a => { a.Hearts = 0; a.HeartTime = DateTime.UtcNow; });
+        using var boot = Lobby(6, a => { a.Hearts = 0; a.HeartTime = DateTime.UtcNow; });
         LobbyStage.Instance.OnPvEPressed();
         Popup<SelectPvEPopup>().OnBattlePressed();
         Assert.True(boot.RunUntil(() => LifeRefillPopup.IsOpen));

@@ -444,6 +444,8 @@ namespace Server
         {
             if (win) u.PvpWin++;
             else u.PvpLoss++;
+            // A win pays the arena's bonus gold (its tier's pvp row).
+            if (win) u.Gold += Table("pvp").Where(r => I(r, "id") == 100 + Tier(u).tier).Select(r => I(r, "bonus_reward")).FirstOrDefault();
             u.Gems += gems;
             u.Stars += stars;
             u.Medals = Math.Max(0, u.Medals + medals);

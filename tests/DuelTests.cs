@@ -1,0 +1,90 @@
+using Xunit;
+
+/// <summary>The duel against the AI's board: a loss, a win with its rewards in the lobby, and a qualifying round.</summary>
+public class DuelTests
+{
+    /// <summary>A player past the tutorial in the lobby; the battle server is down, so Battle falls back to the AI.</summary>
+    static GameBoot Lobby(int pvpWins, int medals)
+    {
+        Player.Scenes.BattlePort = 1;
+        var boot = new GameBoot();
+        Assert.True(boot.RunUntilScene("3.Play"));
+        boot.Account.PveStage = 20;
+        boot.Account.PvpWin = pvpWins;
+        boot.Account.Medals = medals;
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        return boot;
+    }
+
+    /// <summary>The player's moves, as fast as the board takes them: a swap that lines up two rows of five.</summary>
+    static bool PlayUntilResult(GameBoot boot, bool play)
+    {
+        return boot.RunUntil(() =>
+        {
+            var stage = SceneSingleton<PlayStage>.Instance;
+            if (play && stage.IsMatchEnd && !stage.lockSwap)
+            {
+                stage.SetRow(7, "RRGRR");
+                stage.SetRow(6, "GGRGG");
+                stage.OnDoSwapItem(6, 2, SWAP_DIRECTION.BOTTOM);
+            }
+            return ResultWinPopup.IsOpen;
+        }, 120f);
+    }
+
+    static void BackToLobby(GameBoot boot)
+    {
+        boot.Run(3f);
+        UnityEngine.Object.FindObjectOfType<ResultWinPopup>().OnLobbyPressed();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        boot.Run(6f);
+    }
+
+    [Fact]
+    public void AnIdlePlayerLosesTheAIDuel()
+    {
+        using var boot = Lobby(5, 0);
+        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        Assert.True(boot.RunUntilScene("3.Play", 60f));
+        Assert.Equal(PLAY_TYPE.PVP, ZenbeVik.CurrentMode);
+        Assert.True(PlayUntilResult(boot, false));
+        Assert.Equal(0, SceneSingleton<PlayStage>.Instance.localChar.CurrentTotalHp);
+        Assert.True(boot.RunUntil(() => boot.Account.PvpLoss == 1, 10f));
+    }
+
+    [Fact]
+    public void AWonDuelBringsMedalsGoldAndAChestToTheLobby()
+    {
+        using var boot = Lobby(5, 100);
+        int gold = boot.Account.Gold;
+        UnityEngine.PlayerPrefs.SetInt("SPROUTS_NEW_PVP_ID_101", 1); // arena tier 1's popup already seen
+        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        Assert.True(boot.RunUntilScene("3.Play", 60f));
+        Assert.True(PlayUntilResult(boot, true));
+        Assert.True(boot.RunUntil(() => boot.Account.PvpWin == 6, 10f));
+        Assert.True(boot.Account.Medals > 100);
+        Assert.True(boot.Account.Gold > gold);
+        BackToLobby(boot);
+        Assert.Equal(boot.Account.Medals, AccountManager.CurrentUser.CurrentMedal);
+        Assert.Equal(boot.Account.Gold.ToString("#,0"), SceneSingleton<UITopGold>.Instance.userGold.text);
+        Assert.True(boot.RunUntil(() => UICollectPvP.AddChests == 0 && UICollectPvP.AddGolds == 0, 10f));
+        Assert.Contains(boot.Account.Chests, c => c != null);
+    }
+
+    [Fact]
+    public void AWonQualifyingRoundMovesTheBar()
+    {
+        using var boot = Lobby(0, 0);
+        Assert.Equal(0, QualifyRound.Current.partIndex);
+        SecurityPlayerPrefs.SetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, 20), 1);
+        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        Assert.True(boot.RunUntilScene("3.Play", 60f));
+        Assert.Equal(PLAY_TYPE.PVP_QUALIFY, ZenbeVik.CurrentMode);
+        Assert.True(PlayUntilResult(boot, true));
+        Assert.True(boot.RunUntil(() => boot.Account.PvpWin == 1, 10f));
+        BackToLobby(boot);
+        Assert.Equal(1, QualifyRound.Current.partIndex);
+        Assert.Equal("1/5", SceneSingleton<LobbyStage>.Instance.qrStatus.text);
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using Server;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tutorial as a new player meets it: a battle part, naming the player, a lobby part and the
+/// gacha and arena groups, each through FTUEPopup, FTUEPart and FTUEStep against the server stand-in.
+/// </summary>
+public class FTUETests
+{
+    static User Me => AccountManager.CurrentUser;
+
+    /// <summary>The open step (each step's bubble is its own tap target).</summary>
+    static FTUEStep Step => UnityEngine.Object.FindObjectOfType<FTUEStep>();
+
+    static GameBoot Lobby(int cleared, Action<Account> setup = null)
+    {
+        var boot = new GameBoot();
+        Assert.True(boot.RunUntil(() => boot.Account != null));
+        boot.Account.PveStage = cleared;
+        setup?.Invoke(boot.Account);
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        return boot;
+    }
+
+    /// <summary>Taps the open step and returns the next one's stepNo (0: none open).</summary>
+    static int Tap(GameBoot boot)
+    {
+        Step.OnContinued();
+        boot.Run(0.2f);
+        return Step == null ? 0 : Step.stepNo;
+    }
+
+    [Fact]
+    public void Stage1TutorialLocksTheBoardAndPlaysItsScriptedSwap()
+    {
+        using var boot = new GameBoot();
+        Assert.True(boot.RunUntil(() => Step != null));
+        var stage = PlayStage.Instance;
+        Assert.Equal((1, 1), (FTUEPopup.CURRENTPART, Step.stepNo));
+        Assert.True(stage.lockSwap);
+        Assert.Equal(2, Tap(boot));
+        Assert.Equal(3, Tap(boot));
+        Assert.True(stage.goFTUEMask.activeSelf);
+        stage.SetRow(1, ".....GRGG");
+        Assert.Equal(4, Tap(boot));                    // closing step 3 swaps (1,5) right: three greens
+        Assert.True(boot.RunUntil(() => stage.score > 0));
+        Assert.False(stage.goFTUEMask.activeSelf);
+        Assert.False(PlayStage.UserSwapable);
+        Assert.Equal(5, Tap(boot));
+        Assert.Equal(0, Tap(boot));
+        Assert.True(boot.RunUntil(() => PlayStage.UserSwapable));
+    }
+
+    [Fact]
+    public void NamingTakesTheTypedNameTheGeneratedOneOrKeepsTheStepOpen()
+    {
+        using var boot = Lobby(1);
+        Assert.True(boot.RunUntil(() => Step != null));
+        var field = Step.GetComponent<FTUEChangeName>().inputAccount;
+        string generated = field.placeholder.GetComponent<UnityEngine.UI.Text>().text;
+        // Typed before the field's 16-character limit applies: the step checks it too.
+        field.text = "ABCDEFGHIJKLMNOPQ";
+        Step.OnSetPlayerNamePressed();
+        Assert.True(WarningPopup.IsOpen);
+        Assert.Equal(1, Step.stepNo);
+        WarningPopup.Close();
+        field.text = "";
+        Step.OnSetPlayerNamePressed();
+        Assert.True(boot.RunUntil(() => Step.stepNo == 2));
+        Assert.Equal(generated, boot.Account.Name);
+        Assert.Equal(generated, LobbyStage.Instance.userName.text);
+        Assert.Equal(3, Tap(boot));
+        Assert.True(SelectPvEPopup.IsOpen);
+        Step.OnContinued();                             // the battle button: stage 2 and its own tutorial
+        Assert.True(boot.RunUntilScene("3.Play"));
+        Assert.True(boot.RunUntil(() => Step != null && FTUEPopup.CURRENTPART == 2));
+
+        // A later start does not ask again: the part is done.
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.True(boot.RunUntil(() => GreetingPopup.IsOpen));
+        Assert.Null(Step);
+    }
+
+    [Fact]
+    public void Stage5LobbyPartRevealsTheAxolotlAndResumesPastItself()
+    {
+        using var boot = Lobby(5);
+        Assert.True(boot.RunUntil(() => Step != null && LobbyNewCreaturePopup.IsOpen));
+        Assert.Equal((5, 1), (FTUEPopup.CURRENTPART, Step.stepNo));
+        LobbyNewCreaturePopup.Close();
+        Assert.Equal(2, Step.stepNo);
+        for (int no = 3; no <= 6; no++) Assert.Equal(no, Tap(boot));
+        Assert.Equal(0, Tap(boot));
+        Assert.Equal(1, SecurityPlayerPrefs.GetInt("SPROUTS_FTUE_LOBBY_STAGE_5", 0));
+
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.True(boot.RunUntil(() => GreetingPopup.IsOpen));
+        Assert.Null(Step);
+    }
+
+    [Fact]
+    public void FirstWonChestLeadsTheGachaTutorialAndTheArenaGroupRunsOnce()
+    {
+        using var boot = Lobby(21, a => a.Chests[0] = new SlotChest { RowId = 1, Name = "item_gacha_small", TierBonus = 1 });
+        boot.Run(1f);
+        UICollectPvP.AddChests = 1;
+        UICollectPvP.Collect();
+        Assert.Equal((FTUEStepGroup.Gacha, 1), (Step.group, Step.stepNo));
+        Assert.Equal(2, Tap(boot));
+        Assert.True(ChestInfoPopup.IsOpen);
+        Assert.Equal(3, Tap(boot));                     // Unlock
+        Assert.True(boot.RunUntil(() => Me.GetChest(0).unlocking));
+        Assert.Equal(4, Tap(boot));
+        Assert.Equal(0, Tap(boot));
+        Assert.True(Me.HasFTUEGacha);
+
+        FTUEPopup.ReloadOnArena();
+        bool closed = false;
+        Assert.True(FTUEPopup.Open(FTUEStepGroup.Arena, ok => closed = ok));
+        Assert.Equal(0, Tap(boot));
+        Assert.True(closed && Me.HasFTUEArena);
+
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        FTUEPopup.ReloadOnGacha();
+        FTUEPopup.ReloadOnArena();
+        Assert.False(FTUEPopup.Open(FTUEStepGroup.Arena, ok => { }));
+        Assert.Null(Step);
+    }
+}
