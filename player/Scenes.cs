@@ -319,6 +319,7 @@ namespace Player
             });
             Popup<InspiringPopup>(p => p.ratings = new[] { Child("good", p.transform), Child("great", p.transform), Child("amazing", p.transform) });
             Popup<PausePopup>();
+            Popup<ChatPopup>();
             Popup<ResultPvEPopup>(p =>
             {
                 p.goNextButton.AddComponent<Animator>();

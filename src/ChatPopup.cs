@@ -1,7 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The in-match chat panel opened by UIController's chat button; it has no behaviour of its own
+/// beyond BasePopup.
+/// </summary>
 public class ChatPopup : BasePopup<ChatPopup>
 {
-    protected override void OnOpen()
-    {
-        throw new System.NotImplementedException();
-    }
 }

@@ -14,17 +14,6 @@ public class FTUETests
     /// <summary>The open step (each step's bubble is its own tap target).</summary>
     static FTUEStep Step => UnityEngine.Object.FindObjectOfType<FTUEStep>();
 
-    static GameBoot Lobby(int cleared, Action<Account> setup = null)
-    {
-        var boot = new GameBoot();
-        Assert.True(boot.RunUntil(() => boot.Account != null));
-        boot.Account.PveStage = cleared;
-        setup?.Invoke(boot.Account);
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
-        return boot;
-    }
-
     /// <summary>Taps the open step and returns the next one's stepNo (0: none open).</summary>
     static int Tap(GameBoot boot)
     {
@@ -57,7 +46,7 @@ public class FTUETests
     [Fact]
     public void NamingTakesTheTypedNameTheGeneratedOneOrKeepsTheStepOpen()
     {
-        using var boot = Lobby(1);
+        using var boot = GameBoot.Lobby(1);
         Assert.True(boot.RunUntil(() => Step != null));
         var field = Step.GetComponent<FTUEChangeName>().inputAccount;
         string generated = field.placeholder.GetComponent<UnityEngine.UI.Text>().text;
@@ -88,7 +77,7 @@ public class FTUETests
     [Fact]
     public void Stage5LobbyPartRevealsTheAxolotlAndResumesPastItself()
     {
-        using var boot = Lobby(5);
+        using var boot = GameBoot.Lobby(5);
         Assert.True(boot.RunUntil(() => Step != null && LobbyNewCreaturePopup.IsOpen));
         Assert.Equal((5, 1), (FTUEPopup.CURRENTPART, Step.stepNo));
         LobbyNewCreaturePopup.Close();
@@ -106,7 +95,7 @@ public class FTUETests
     [Fact]
     public void FirstWonChestLeadsTheGachaTutorialAndTheArenaGroupRunsOnce()
     {
-        using var boot = Lobby(21, a => a.Chests[0] = new SlotChest { RowId = 1, Name = "item_gacha_small", TierBonus = 1 });
+        using var boot = GameBoot.Lobby(21, a => a.Chests[0] = new SlotChest { RowId = 1, Name = "item_gacha_small", TierBonus = 1 });
         boot.Run(1f);
         UICollectPvP.AddChests = 1;
         UICollectPvP.Collect();

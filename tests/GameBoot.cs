@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using Server;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// The shared boot for tests: the server stand-in in-process on a free port, the start's settings
@@ -26,6 +27,21 @@ public sealed class GameBoot : IDisposable
         PrefsDir = prefsDir ?? Directory.CreateTempSubdirectory("game-prefs-").FullName;
         if (server) Server = GameServer.Start(0, DataDir, serverVersion);
         Boot(clientVersion);
+    }
+
+    /// <summary>
+    /// A new player logs in, its server account is set past stage `cleared` (and by setup), and it logs
+    /// in again: a player in the lobby.
+    /// </summary>
+    public static GameBoot Lobby(int cleared, Action<Account> setup = null)
+    {
+        var boot = new GameBoot();
+        Assert.True(boot.RunUntil(() => boot.Account != null));
+        boot.Account.PveStage = cleared;
+        setup?.Invoke(boot.Account);
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        return boot;
     }
 
     /// <summary>Resets the engine and boots the game again, with the same server and PlayerPrefs folder.</summary>

@@ -15,12 +15,7 @@ public class LobbyTests
     /// <summary>Logs a new player in, lets the test change its server account, and logs in again.</summary>
     static GameBoot Lobby(Action<Account> setup = null)
     {
-        var boot = new GameBoot();
-        Assert.True(boot.RunUntil(() => boot.Account != null));
-        boot.Account.PveStage = 20;
-        setup?.Invoke(boot.Account);
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
+        var boot = GameBoot.Lobby(20, setup);
         boot.Run(1f);
         return boot;
     }

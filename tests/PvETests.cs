@@ -11,18 +11,6 @@ public class PvETests
 {
     static User Me => AccountManager.CurrentUser;
 
-    /// <summary>A player past stage `cleared`, in the lobby.</summary>
-    static GameBoot Lobby(int cleared, Action<Account> setup = null)
-    {
-        var boot = new GameBoot();
-        Assert.True(boot.RunUntil(() => boot.Account != null));
-        boot.Account.PveStage = cleared;
-        setup?.Invoke(boot.Account);
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
-        return boot;
-    }
-
     /// <summary>The lobby's next stage, Battle, and the match until play starts (after the versus screen).</summary>
     static PlayStage Battle(GameBoot boot)
     {
@@ -54,7 +42,7 @@ public class PvETests
     [Fact]
     public void AStageIsWonWithSwapsAndTheLobbyMovesOn()
     {
-        using var boot = Lobby(6);
+        using var boot = GameBoot.Lobby(6);
         var stage = Battle(boot);
         Assert.Equal("Llama", stage.localChar.CurrentCreatureName);
         Assert.Equal(1000, stage.localChar.MaxHp);
@@ -71,7 +59,7 @@ public class PvETests
     [Fact]
     public void ADamageStageIsWonByHittingTheBlobAndGivesItsCreature()
     {
-        using var boot = Lobby(14);
+        using var boot = GameBoot.Lobby(14);
         var stage = Battle(boot);
         Assert.True(ZenbeVik.IsSeeSawSingle);
         for (int n = 0; n < 20 && !ResultPvEPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
@@ -85,7 +73,7 @@ public class PvETests
     [Fact]
     public void ABossDuelIsWonByKnockingTheBossOutAndShowsTheVersusResult()
     {
-        using var boot = Lobby(19);
+        using var boot = GameBoot.Lobby(19);
         var stage = Battle(boot);
         Assert.True(ZenbeVik.IsSeeSawDuel);
         for (int n = 0; n < 15 && !ResultWinPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
@@ -97,7 +85,7 @@ public class PvETests
     [Fact]
     public void AStageIsLostWhenItsMovesRunOut()
     {
-        using var boot = Lobby(6);
+        using var boot = GameBoot.Lobby(6);
         var stage = Battle(boot);
         ZenbeVik.MovesLeft = 1; // the stage's last move
         SwapRow(boot, stage, 'R');
@@ -112,7 +100,7 @@ public class PvETests
     [Fact]
     public void QuittingAStartedStageCostsItsHeart()
     {
-        using var boot = Lobby(6);
+        using var boot = GameBoot.Lobby(6);
         var stage = Battle(boot);
         SwapRow(boot, stage, 'R');
         SceneSingleton<UIController>.Instance.OnPausePressed();
@@ -125,7 +113,7 @@ public class PvETests
     [Fact]
     public void QuittingBeforeTheFirstMoveGivesTheHeartBack()
     {
-        using var boot = Lobby(6);
+        using var boot = GameBoot.Lobby(6);
         Battle(boot);
         Assert.Equal(4, boot.Account.Hearts);
         SceneSingleton<UIController>.Instance.OnPausePressed();
@@ -137,7 +125,7 @@ public class PvETests
     [Fact]
     public void WithNoHeartsBattleOpensLifeRefill()
     {
-        using var boot = Lobby(6, a => { a.Hearts = 0; a.HeartTime = DateTime.UtcNow; });
+        using var boot = GameBoot.Lobby(6, a => { a.Hearts = 0; a.HeartTime = DateTime.UtcNow; });
         LobbyStage.Instance.OnPvEPressed();
         Popup<SelectPvEPopup>().OnBattlePressed();
         Assert.True(boot.RunUntil(() => LifeRefillPopup.IsOpen));
