@@ -231,6 +231,7 @@ namespace Player
             Popup<GreetingPopup>();
             Popup<LobbyNewCreaturePopup>();
             Popup<JoinPopup>();
+            Popup<PvPPopup>(p => { p.pvpTiers = Enumerable.Range(0, 6).Select(_ => Add<UIPvPTier>(null, p.transform)).ToArray(); p.contentPos = new float[6]; });
         }
 
         /// <summary>A popup whose texts and parts sit under goPopup, so they are on screen only while it is open.</summary>

@@ -256,6 +256,9 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
 
                                     chestText.text = chestData.Title;
 
+                                    UserChest chest = new UserChest();
+                                    chest.From(chestName, (int)info["tier_bonus"].n, 0L);
+                                    AccountManager.CurrentUser.HasChestList[(int)info["chest_slot_number"].n] = chest;
                                     UICollectPvP.AddChests = 1;
                                 }
                                 else

@@ -56,20 +56,23 @@ public class DuelTests
     [Fact]
     public void AWonDuelBringsMedalsGoldAndAChestToTheLobby()
     {
-        using var boot = Lobby(5, 100);
+        using var boot = Lobby(5, 290);
         int gold = boot.Account.Gold;
-        UnityEngine.PlayerPrefs.SetInt("SPROUTS_NEW_PVP_ID_101", 1); // arena tier 1's popup already seen
+        SecurityPlayerPrefs.SetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, 20), 1);
         SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
         Assert.True(boot.RunUntilScene("3.Play", 60f));
         Assert.True(PlayUntilResult(boot, true));
         Assert.True(boot.RunUntil(() => boot.Account.PvpWin == 6, 10f));
-        Assert.True(boot.Account.Medals > 100);
+        Assert.True(boot.Account.Medals >= 300);      // arena tier 2
         Assert.True(boot.Account.Gold > gold);
         BackToLobby(boot);
+        UnityEngine.Object.FindObjectOfType<FTUEStep>().OnContinued(); // the arena tutorial, then the new tier
+        Assert.True(boot.RunUntil(() => PvPPopup.IsOpen, 5f));
+        PvPPopup.Close();
         Assert.Equal(boot.Account.Medals, AccountManager.CurrentUser.CurrentMedal);
-        Assert.Equal(boot.Account.Gold.ToString("#,0"), SceneSingleton<UITopGold>.Instance.userGold.text);
-        Assert.True(boot.RunUntil(() => UICollectPvP.AddChests == 0 && UICollectPvP.AddGolds == 0, 10f));
-        Assert.Contains(boot.Account.Chests, c => c != null);
+        Assert.True(UICollectPvP.AddChests == 0 && UICollectPvP.AddGolds == 0);
+        Assert.True(boot.RunUntil(() => SceneSingleton<UITopGold>.Instance.userGold.text == boot.Account.Gold.ToString("#,0"), 10f));
+        Assert.NotNull(AccountManager.CurrentUser.GetChest(System.Array.FindIndex(boot.Account.Chests, c => c != null)));
     }
 
     [Fact]

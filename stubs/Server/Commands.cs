@@ -451,15 +451,17 @@ namespace Server
             u.Medals = Math.Max(0, u.Medals + medals);
             if (medals > 0) u.AccMedals += medals;
             string chest = "";
-            int slot = -1;
+            int slot = -1, tierBonus = 0;
             if (win && AddChest(u, 2207) is (0, JsonObject added))
             {
                 chest = S(added, "chest_name");
                 slot = I(added, "chest_slot_number");
+                tierBonus = I(added, "tier_bonus");
             }
             var o = Profile(u);
             o["chest_name"] = chest;
             o["chest_slot_number"] = slot;
+            o["tier_bonus"] = tierBonus;
             return Ok(o);
         }
 
