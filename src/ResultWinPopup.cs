@@ -285,9 +285,12 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
                 else
                 {
                     AccountManager.CurrentUser.AddUnCommitedPvP(_bLocalWin, 0, 0, 0, 0);
-                    AccountManager.CurrentUser.PvpWinCnt++;
-                    AccountManager.CurrentUser.SavePvPWinCount();
-                    QualifyRound.Complete(AccountManager.CurrentUser.PvpWinCnt);
+                    if (_bLocalWin)
+                    {
+                        AccountManager.CurrentUser.PvpWinCnt++;
+                        AccountManager.CurrentUser.SavePvPWinCount();
+                        QualifyRound.Complete(AccountManager.CurrentUser.PvpWinCnt);
+                    }
 
                     goChest.SetActive(false);
                     chestErrText.gameObject.SetActive(true);

@@ -54,6 +54,24 @@ public class DuelTests
     }
 
     [Fact]
+    public void ALossPlayedOfflineIsSentWhenOnlineAgain()
+    {
+        using var boot = Lobby(5, 0);
+        UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
+        CheckInternet.SetOffLine();
+        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        Assert.True(boot.RunUntilScene("3.Play", 60f));
+        Assert.True(PlayUntilResult(boot, false));
+        boot.Run(2f);
+        Assert.Single(AccountManager.CurrentUser.UnCommitedPvPResults.List);
+        Assert.Equal(0, boot.Account.PvpLoss);
+        UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.True(boot.RunUntil(() => boot.Account.PvpLoss == 1 && AccountManager.CurrentUser.UnCommitedPvPResults.List.Count == 0, 10f));
+    }
+
+    [Fact]
     public void AWonDuelBringsMedalsGoldAndAChestToTheLobby()
     {
         using var boot = Lobby(5, 290);
