@@ -508,8 +508,8 @@ public class ANode : MonoBehaviour {
 
 	/// <summary>
 	/// This must follow the same branch order as GetSourceNode, or the animated path will not match
-	/// the chosen source. The list runs down through the empty cells, from the highest, and ends at
-	/// this node, the order AItem/Item.Drop follow. It stops before the source cell.
+	/// the chosen source. The list starts at this node and goes upward through the empty cells. It
+	/// stops before the source cell.
 	/// </summary>
 	public List<Vector3> GetMovePath() {
 		var positions = new List<Vector3> ();
@@ -518,7 +518,7 @@ public class ANode : MonoBehaviour {
 		if (topNeighbor != null
 			&& topNeighbor.item == null && topNeighbor.CanGoThrough () 
 			&& topNeighbor.GetSourceNode () != null) {
-			positions.InsertRange (0, topNeighbor.GetMovePath ());
+			positions.AddRange (topNeighbor.GetMovePath ());
 			return positions;
 		}
 		
@@ -527,7 +527,7 @@ public class ANode : MonoBehaviour {
 			if (topLeftNeighbor.item == null && topLeftNeighbor.CanGoThrough() 
 				&& topLeftNeighbor.GetSourceNode () != null) {
 
-				positions.InsertRange (0, topLeftNeighbor.GetMovePath ());
+				positions.AddRange (topLeftNeighbor.GetMovePath ());
 				return positions;
 			}
 			else if (topLeftNeighbor.item != null && topLeftNeighbor.item.Movable ()) {
@@ -540,7 +540,7 @@ public class ANode : MonoBehaviour {
 			if (topRightNeighbor.item == null && topRightNeighbor.CanGoThrough() 
 				&& topRightNeighbor.GetSourceNode () != null) {
 
-				positions.InsertRange (0, topRightNeighbor.GetMovePath ());
+				positions.AddRange (topRightNeighbor.GetMovePath ());
 				return positions;
 			}
 			else if (topRightNeighbor.item != null && topRightNeighbor.item.Movable ()) {

@@ -174,7 +174,7 @@ public class AccountManager : Singleton<AccountManager>
                     if (Params.ContainsKey("developer_player_id"))
                         Params["developer_player_id"] = _currentUser.UserId.ToString();
                     else
-                        Params["developer_player_id"] = _currentUser.UserId.ToString();
+                        Params.Add("developer_player_id", _currentUser.UserId.ToString());
 
                     NPA.NPAccount.Instance.SetMapFieldDefaultValues(Params);
                 }
@@ -790,7 +790,7 @@ public class AccountManager : Singleton<AccountManager>
                         if (Params.ContainsKey("player_level"))
                             Params["player_level"] = player_level;
                         else
-                            Params["player_level"] = player_level;
+                            Params.Add("player_level", player_level);
 
                         NPA.NPAccount.Instance.SetMapFieldDefaultValues(Params);
                     }

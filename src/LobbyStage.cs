@@ -545,7 +545,9 @@ public class LobbyStage : SceneSingleton<LobbyStage>
     {
         var cData = CreatureData.Get(creatureName, 1);
         GameObject goTemp = Util.AddChild(goCreaturePoses[nPos], Resources.Load<GameObject>(cData.model));
-        _goTeamCreatures[nPos] = new LobbyCreature(cData.model, goTemp);
+        // The tutorial creature is always stored in slot 0, whatever nPos is. ReloadTeam later
+        // compares that slot with the real team.
+        _goTeamCreatures[0] = new LobbyCreature(cData.model, goTemp);
     }
 
     /// <summary>
