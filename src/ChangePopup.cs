@@ -1,30 +1,16 @@
 using UnityEngine.UI;
-using TMPro;
 
 /// <summary>
 /// Renames the player: the typed name goes to the server, which keeps names unique.
 /// </summary>
 public class ChangePopup : BasePopup<ChangePopup>
 {
-    public const int MAX_NAME_LENGTH = 16;
-
     public InputField inputName;
-    public TextMeshProUGUI nameLength;
 
     protected override void OnOpen()
     {
-        inputName.characterLimit = MAX_NAME_LENGTH;
         inputName.placeholder.GetComponent<Text>().text = AccountManager.CurrentUser.UserName;
-        OnNameChanged(string.Empty);
-    }
-
-    /// <summary>
-    /// Bound to the input field's value change.
-    /// </summary>
-    public void OnNameChanged(string text)
-    {
-        inputName.text = text;
-        nameLength.text = string.Format("({0}/{1})", inputName.text.Length, MAX_NAME_LENGTH);
+        inputName.text = string.Empty;
     }
 
     public void OnConfirmPressed()

@@ -2,6 +2,5 @@ public enum ContextMenuResult
 {
     NONE,
     INFO,
-    SWAP,
-    CLOSE
+    SWAP
 }

@@ -5,18 +5,10 @@ using UnityEngine;
 /// </summary>
 public class CreatureShadow : MonoBehaviour
 {
-    public GameObject goShadow;
     public bool activated;
-
-    void Update()
-    {
-        if (goShadow.activeSelf != activated)
-            goShadow.SetActive(activated);
-    }
 
     public void SetActive(bool bActive)
     {
         activated = bActive;
-        goShadow.SetActive(bActive);
     }
 }

@@ -14,12 +14,11 @@ public class PageScrollSnap : MonoBehaviour
     private float _position;
     private int _currentPage = -1;
     private int _targetPage = -1;
+    private bool _interactable = true;
 
-    public bool Interactable { get; set; } = true;
-
-    public int CurrentPage
+    public bool Interactable
     {
-        get { return _currentPage; }
+        get { return _interactable; }
     }
 
     /// <summary>

@@ -1,18 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A showroom model the player turns around its vertical axis by dragging, while interactable.
+/// A showroom model the player may turn while interactable.
 /// </summary>
 public class Rotate3D : MonoBehaviour
 {
     public bool interactable;
-    public float speed = 10f;
-
-    void OnMouseDrag()
-    {
-        if (interactable == false)
-            return;
-
-        transform.Rotate(Vector3.up, -Input.GetAxis("Mouse X") * speed);
-    }
 }

@@ -20,7 +20,6 @@ public class UITopGem : SceneSingleton<UITopGem>
 
     public void ReloadGem(int nCurrentGem)
     {
-        StopAllCoroutines();
         _currentGem = nCurrentGem;
         userGem.text = string.Format("{0:#,0}", nCurrentGem);
     }
@@ -33,7 +32,6 @@ public class UITopGem : SceneSingleton<UITopGem>
 
     public void AddGem(int nAddGem)
     {
-        StopAllCoroutines();
         StartCoroutine(RunAmount(_currentGem, _currentGem + nAddGem, 1f));
     }
 

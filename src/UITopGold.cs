@@ -20,7 +20,6 @@ public class UITopGold : SceneSingleton<UITopGold>
 
     public void ReloadGold(int nCurrentGold)
     {
-        StopAllCoroutines();
         _currentGold = nCurrentGold;
         userGold.text = string.Format("{0:#,0}", nCurrentGold);
     }
@@ -33,7 +32,6 @@ public class UITopGold : SceneSingleton<UITopGold>
 
     public void AddGold(int nAddGold)
     {
-        StopAllCoroutines();
         StartCoroutine(RunAmount(_currentGold, _currentGold + nAddGold, 1f));
     }
 

@@ -61,19 +61,9 @@ public static class UnityEventManager
 
     public static void StartListeningGoEvent(string eventName, Action<GameObject> listener) { Add(_goEvents, eventName, listener); }
     public static void StopListeningGoEvent(string eventName, Action<GameObject> listener) { Remove(_goEvents, eventName, listener); }
-    public static void TriggerGoEvent(string eventName, GameObject value)
-    {
-        Action<GameObject> action = Get(_goEvents, eventName);
-        if (action != null) action(value);
-    }
 
     public static void StartListeningBoolEvent(string eventName, Action<bool> listener) { Add(_boolEvents, eventName, listener); }
     public static void StopListeningBoolEvent(string eventName, Action<bool> listener) { Remove(_boolEvents, eventName, listener); }
-    public static void TriggerBoolEvent(string eventName, bool value)
-    {
-        Action<bool> action = Get(_boolEvents, eventName);
-        if (action != null) action(value);
-    }
 
     public static void StartListeningPacketEvent(string eventName, Action<SCPacket> listener) { Add(_packetEvents, eventName, listener); }
     public static void StopListeningPacketEvent(string eventName, Action<SCPacket> listener) { Remove(_packetEvents, eventName, listener); }

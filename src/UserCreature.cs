@@ -11,6 +11,7 @@ public class UserCreature
     public int count;
     public int currentHP;
     public bool killed;
+    private bool _isNew;
 
     public UserCreature(string name, int count, int level)
     {
@@ -33,11 +34,13 @@ public class UserCreature
     /// <summary>
     /// Found since the player last looked at it: the creature list badges it.
     /// </summary>
-    public bool IsNew { get; private set; }
+    public bool IsNew {
+        get { return _isNew; }
+    }
 
     public void SetNew(bool isNew)
     {
-        IsNew = isNew;
+        _isNew = isNew;
     }
 
     public void LevelUp()

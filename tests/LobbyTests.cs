@@ -41,8 +41,7 @@ public class LobbyTests
     {
         using var boot = Lobby();
         UIPageTabs.Instance.pageTabs[1].OnTabPressed();
-        Assert.True(boot.RunUntil(() => LobbyStage.Instance.scrollPage.CurrentPage == 1));
-        Assert.Equal(1f / 3f, LobbyStage.Instance.scrollPage.HorizontalNormalizedPosition, 3);
+        Assert.True(boot.RunUntil(() => LobbyStage.Instance.scrollPage.HorizontalNormalizedPosition == 1f / 3f));
 
         LobbyStage.Instance.OnProfilePressed();
         Assert.Equal(Me.UserName + "'s profile", UnityEngine.Object.FindObjectOfType<ProfilePopup>().title.text);
@@ -142,13 +141,13 @@ public class LobbyTests
         var change = UnityEngine.Object.FindObjectOfType<ChangePopup>();
         string before = boot.Account.Name;
         LobbyStage.Instance.OnNamePressed();
-        change.OnNameChanged("");
+        change.inputName.text = "";
         change.OnConfirmPressed();
         Assert.True(WarningPopup.IsOpen);
         Assert.Equal(before, boot.Account.Name);
         WarningPopup.Close();
 
-        change.OnNameChanged("Bramble");
+        change.inputName.text = "Bramble";
         change.OnConfirmPressed();
         Assert.True(boot.RunUntil(() => !ChangePopup.IsOpen));
         Assert.Equal("Bramble", boot.Account.Name);
