@@ -16,9 +16,8 @@ namespace GooglePlayGames
 
 	public static class PlayGamesPlatform
 	{
-		static PlayGamesClientConfiguration _config;
 		public static bool DebugLogEnabled;
-		public static void InitializeInstance(PlayGamesClientConfiguration config) { _config = config; }
+		public static void InitializeInstance(PlayGamesClientConfiguration config) { }
 		public static void Activate() { if (DebugLogEnabled) System.Console.WriteLine("[PlayGames] activated"); }
 	}
 }

@@ -45,7 +45,7 @@ namespace UnityEngine
                 if (!mb.destroyed && !mb.started && mb.awoken && mb.isActiveAndEnabled)
                 {
                     mb.started = true;
-                    if (Invoke(mb, "Start", null) is IEnumerator e) StartCoroutine(mb, e, "Start");
+                    if (Invoke(mb, "Start", null) is IEnumerator e) StartCoroutine(mb, e);
                 }
             foreach (var mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "Update", null, false);
@@ -167,8 +167,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return go.tr;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (rt != null && go.GetComponent(rt) == null) AddComponent(go, rt, fill);
+                if (go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0, fill);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = go;
             go.components.Add(c);
@@ -248,7 +247,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!owner.gameObject.activeInHierarchy)
@@ -256,7 +255,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, method = method };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);

@@ -7,20 +7,13 @@ namespace UnityEngine
 {
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2 }
 
-    /// <summary>No device here: a key is down only in the frame after EngineLoop.PressKey; buttons never.</summary>
+    /// <summary>No device here: a key is down only in the frame after EngineLoop.PressKey.</summary>
     public static class Input
     {
         internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         internal static void NextFrame() { keysDown.Clear(); keysDown.UnionWith(pressed); pressed.Clear(); }
         public static Vector3 mousePosition { get; set; }
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool anyKeyDown => keysDown.Count > 0;
-        public static float GetAxis(string axisName) => 0;
     }
 
     public static class Screen
@@ -28,63 +21,45 @@ namespace UnityEngine
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
         public static float dpi => 320;
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
-        public static Rect safeArea => new Rect(0, 0, width, height);
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public enum GraphicsDeviceType { OpenGLCore = 17, Null = 4, Vulkan = 21 }
     public static class SystemInfo
     {
         public static string deviceModel => "Desktop";
-        public static string deviceName => Environment.MachineName;
-        public static string deviceUniqueIdentifier => Environment.MachineName;
         public static string operatingSystem => Environment.OSVersion.ToString();
         public static string processorType => Environment.Is64BitProcess ? "x86_64" : "x86";
-        public static int processorCount => Environment.ProcessorCount;
         public static int processorFrequency => 0;
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
         public static int graphicsMemorySize => 0;
         public static string graphicsDeviceName => "Null Device";
         public static string graphicsDeviceVendor => "None";
         public static string graphicsDeviceVersion => "NULL 1.0";
         public static GraphicsDeviceType graphicsDeviceType => GraphicsDeviceType.Null;
-        public static bool supportsVibration => false;
     }
 
     public static class Caching
     {
         public static bool ready => true;
-        public static bool ClearCache() => true;
     }
 
     public static class Social
     {
         static readonly LocalUser user = new LocalUser();
         public static ILocalUser localUser => user;
-        public static ISocialPlatform Active { get; set; }
         class LocalUser : ILocalUser
         {
-            public string id => "0";
-            public string userName => "";
             public bool authenticated => false;
-            public bool underage => false;
             public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
-            public void Authenticate(Action<bool, string> callback) => callback?.Invoke(false, "no social platform here");
         }
     }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile { string id { get; } string userName { get; } }
+    public interface IUserProfile { }
     public interface ILocalUser : IUserProfile
     {
         bool authenticated { get; }
-        bool underage { get; }
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
     }
-    public interface ISocialPlatform { ILocalUser localUser { get; } }
 }

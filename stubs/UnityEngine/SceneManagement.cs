@@ -11,10 +11,6 @@ namespace UnityEngine.SceneManagement
         readonly string sceneName;
         internal Scene(string name) { sceneName = name; }
         public string name => sceneName ?? "";
-        public bool isLoaded => sceneName != null;
-        public bool IsValid() => sceneName != null;
-        public int buildIndex => -1;
-        public GameObject[] GetRootGameObjects() => EngineLoop.objects.FindAll(g => g.tr.parentT == null && !g.asset).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
         public static bool operator !=(Scene a, Scene b) => a.sceneName != b.sceneName;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -27,19 +23,9 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() => active;
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineLoop.SceneLoad(sceneName, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadScene(sceneName, mode);
-            var op = new AsyncOperation();
-            UnityAction<Scene, LoadSceneMode> done = null;
-            done = (s, m) => { sceneLoaded -= done; op.Complete(); };
-            sceneLoaded += done;
-            return op;
-        }
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
         {
             var h = sceneLoaded;

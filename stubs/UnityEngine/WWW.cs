@@ -13,9 +13,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public byte[] data => new FormUrlEncodedContent(fields).ReadAsByteArrayAsync().Result;
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
@@ -24,16 +21,13 @@ namespace UnityEngine
         volatile bool done;
         byte[] data = new byte[0];
         string err;
-        public string url { get; }
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, (HttpContent)null) { }
         public WWW(string url, WWWForm form) : this(url, new FormUrlEncodedContent(form.fields)) { }
-        public WWW(string url, byte[] postData) : this(url, postData == null ? null : new ByteArrayContent(postData)) { }
         WWW(string url, HttpContent body)
         {
-            this.url = url;
             Task.Run(async () =>
             {
                 try
@@ -49,15 +43,10 @@ namespace UnityEngine
         }
 
         public bool isDone => done;
-        public float progress => done ? 1 : 0;
-        public float uploadProgress => done ? 1 : 0;
         public override bool keepWaiting => !done;
         public string error => done ? err : null;
         public string text => done ? Encoding.UTF8.GetString(data) : "";
         public byte[] bytes => done ? data : new byte[0];
-        public int bytesDownloaded => done ? data.Length : 0;
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
         public void Dispose() { }
     }
 }
