@@ -56,7 +56,8 @@ public class ChestShopTests
         SceneSingleton<LobbyStage>.Instance.gachaButtons[0].OnGachaPressed();
         Assert.True(boot.RunUntil(() => GachaStage.IsOpen));
         Assert.Null(Me.GetChest(0));
-        Assert.True(Me.CurrentGem >= gems);
+        Assert.Equal(gems + Me.openGachaGem, Me.CurrentGem);
+        Assert.Equal(boot.Account.Gems, Me.CurrentGem);
         OpenAll(boot);
     }
 

@@ -7,14 +7,7 @@ public class DuelTests
     static GameBoot Lobby(int pvpWins, int medals)
     {
         Player.Scenes.BattlePort = 1;
-        var boot = new GameBoot();
-        Assert.True(boot.RunUntilScene("3.Play"));
-        boot.Account.PveStage = 20;
-        boot.Account.PvpWin = pvpWins;
-        boot.Account.Medals = medals;
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
-        return boot;
+        return GameBoot.Lobby(20, a => { a.PvpWin = pvpWins; a.Medals = medals; });
     }
 
     /// <summary>The player's moves, as fast as the board takes them: a swap that lines up two rows of five.</summary>

@@ -112,7 +112,7 @@ public sealed class GameBoot : IDisposable
         BasePopup.HASPOPUP = 0;
     }
 
-    static int FreePort()
+    public static int FreePort()
     {
         var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         l.Start();

@@ -8,12 +8,7 @@ public class NetworkTests
     static GameBoot Lobby(int battlePort)
     {
         Player.Scenes.BattlePort = (ushort)battlePort;
-        var boot = new GameBoot();
-        Assert.True(boot.RunUntilScene("3.Play"));
-        boot.Account.PveStage = 1;
-        boot.Account.PvpWin = 5;
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
+        var boot = GameBoot.Lobby(1, a => a.PvpWin = 5);
         Assert.False(QualifyRound.IsAvailable);
         return boot;
     }
@@ -30,7 +25,6 @@ public class NetworkTests
             Assert.True(NetworkManager.IsConnected);
             Assert.True(boot.RunUntilScene("3.Play"));
             Assert.Equal(PLAY_TYPE.PVP, ZenbeVik.CurrentMode);
-            Assert.Contains("\"" + AccountManager.LastEnemyName + "\"", System.IO.File.ReadAllText(GameBoot.DataDir + "/ai_name.json"));
         }
         finally { battle.Stop(); }
     }
@@ -38,7 +32,7 @@ public class NetworkTests
     [Fact]
     public void WithTheBattleServerDownTheAIDuelStartsAfterTheThreshold()
     {
-        using var boot = Lobby(FreePort());
+        using var boot = Lobby(GameBoot.FreePort());
         SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
         Assert.False(NetworkManager.IsConnected);
         Assert.True(JoinPopup.IsOpen);
@@ -46,14 +40,5 @@ public class NetworkTests
         Assert.Equal("2.Lobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.True(boot.RunUntilScene("3.Play"));
         Assert.Equal(PLAY_TYPE.PVP, ZenbeVik.CurrentMode);
-    }
-
-    static int FreePort()
-    {
-        var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
     }
 }

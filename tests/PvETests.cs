@@ -36,6 +36,12 @@ public class PvETests
         Assert.True(boot.RunUntil(() => ResultPvEPopup.IsOpen || ResultWinPopup.IsOpen || PlayStage.UserSwapable));
     }
 
+    /// <summary>Red rows swapped until the match ends.</summary>
+    static void SwapUntilResult(GameBoot boot, PlayStage stage)
+    {
+        for (int n = 0; n < 20 && !ResultPvEPopup.IsOpen && !ResultWinPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
+    }
+
     static T Popup<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     // Stages 7, 15 and 20 have no battle tutorial part, so the swaps are the player's.
@@ -62,7 +68,7 @@ public class PvETests
         using var boot = GameBoot.Lobby(14);
         var stage = Battle(boot);
         Assert.True(ZenbeVik.IsSeeSawSingle);
-        for (int n = 0; n < 20 && !ResultPvEPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
+        SwapUntilResult(boot, stage);
         Assert.True(ResultPvEPopup.IsOpen);
         Assert.True(stage.oppChar.CurrentTotalHp < 500);
         Assert.True(boot.RunUntil(() => Me.GetCreature("creature_turtle") != null));
@@ -76,7 +82,7 @@ public class PvETests
         using var boot = GameBoot.Lobby(19);
         var stage = Battle(boot);
         Assert.True(ZenbeVik.IsSeeSawDuel);
-        for (int n = 0; n < 15 && !ResultWinPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
+        SwapUntilResult(boot, stage);
         Assert.True(ResultWinPopup.IsOpen);
         Assert.Equal(0, stage.oppChar.CurrentTotalHp);
         Assert.True(boot.RunUntil(() => boot.Account.PveStage == 20));

@@ -16,16 +16,12 @@ public class QuestTests
     /// </summary>
     static GameBoot Lobby(params int[] questIds)
     {
-        string prefs = Directory.CreateTempSubdirectory("game-prefs-").FullName;
-        Environment.SetEnvironmentVariable("GAME_PREFS_DIR", prefs);
-        SecurityPlayerPrefs.SetInt(UserPrefs.PREFS_PVE_CURRENT_STAGE, 20);
-        var boot = new GameBoot(prefsDir: prefs);
-        Assert.True(boot.RunUntilScene("2.Lobby"));
-        boot.Account.Quests = questIds.Select((q, i) => new DailyQuest { QId = q, MapId = 50 + i, Issued = DateTime.UtcNow }).ToList();
-        boot.Account.QuestIssue = DateTime.UtcNow;
-        boot.Account.Gems = 100;
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
+        var boot = GameBoot.Lobby(20, a =>
+        {
+            a.Quests = questIds.Select((q, i) => new DailyQuest { QId = q, MapId = 50 + i, Issued = DateTime.UtcNow }).ToList();
+            a.QuestIssue = DateTime.UtcNow;
+            a.Gems = 100;
+        });
         boot.Run(1f);
         return boot;
     }
