@@ -72,6 +72,19 @@ public class DuelTests
     }
 
     [Fact]
+    public void AWinPlayedOfflineAndSentLaterEarnsNoBonusGoldOrChest()
+    {
+        using var boot = Lobby(5, 290);
+        int gold = boot.Account.Gold;
+        AccountManager.CurrentUser.AddUnCommitedPvP(true, 0, 0, 20, 0);
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.True(boot.RunUntil(() => boot.Account.PvpWin == 6, 10f));
+        Assert.Equal(gold, boot.Account.Gold);
+        Assert.All(boot.Account.Chests, Assert.Null);
+    }
+
+    [Fact]
     public void AWonDuelBringsMedalsGoldAndAChestToTheLobby()
     {
         using var boot = Lobby(5, 290);

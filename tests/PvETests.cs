@@ -123,6 +123,31 @@ public class PvETests
     }
 
     [Fact]
+    public void AHeartSpentOfflineStaysSpentAfterTheNextLogin()
+    {
+        using var boot = GameBoot.Lobby(6);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        CheckInternet.SetOffLine();
+        Battle(boot);
+        Assert.Equal(4, Me.Heart);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.Equal(4, boot.Account.Hearts);
+        Assert.Equal(4, Me.Heart);
+    }
+
+    [Fact]
+    public void ARestoreWithoutAStartedStageGivesNoHeartBack()
+    {
+        using var boot = GameBoot.Lobby(6, a => a.Hearts = 4);
+        bool replied = false;
+        ApiSender.Instance.P_USER_RESTORE_PVE_STAGE(recv => replied = true);
+        Assert.True(boot.RunUntil(() => replied));
+        Assert.Equal(4, boot.Account.Hearts);
+    }
+
+    [Fact]
     public void WithNoHeartsBattleOpensLifeRefill()
     {
         using var boot = GameBoot.Lobby(6, a => { a.Hearts = 0; a.HeartTime = DateTime.UtcNow; });

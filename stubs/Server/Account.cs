@@ -1,4 +1,4 @@
-// The game server stand-in: one in-memory account (the state the HTTP commands read and change).
+// The game server stand-in: the in-memory accounts, one per player (the state the HTTP commands read and change).
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,8 @@ namespace Server
         public int Level = 1, Exp, Gold, Gems, Stars, PveStage, PveRewardCnt, PvpWin, PvpLoss, Medals, AccMedals;
         public int FtueCompleted, FtueChestCnt, BuyPackageNo, ChestSlotCnt = GameServer.ChestSlots, TrophyCnt1, TrophyCnt2;
         public int Hearts = GameServer.MaxHeart, ChestOrder, ChestOrderCycle, NextMapId = 1;
+        /// <summary>A PvE stage was started (2301) and not yet finished (2302) or restored (2305).</summary>
+        public bool PveStarted;
         public long TrophyStart1, TrophyStart2;
         public DateTime RegDate, LoginDate, HeartTime, QuestIssue = DateTime.MinValue;
         public List<OwnedCreature> Creatures = new List<OwnedCreature>();

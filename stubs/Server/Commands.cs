@@ -50,14 +50,20 @@ namespace Server
                     if (u.Hearts <= 0) return Fail(-2014);
                     if (u.Hearts >= MaxHeart) u.HeartTime = Now;
                     u.Hearts--;
+                    u.PveStarted = true;
                     return Ok(Hearts(u));
                 case 2302: return FinishPvE(u, a);
-                case 2303: return FinishPvP(u, a.N(1) == 1, a.N(3), a.N(4), a.N(5));
+                case 2303: return FinishPvP(u, a.N(1) == 1, a.N(2) == 1, a.N(3), a.N(4), a.N(5));
                 case 2304: return CollectPvE(u, a.N(1));
-                case 2305: Regen(u); u.Hearts = Math.Min(MaxHeart, u.Hearts + 1); return Ok(Hearts(u));
+                case 2305:
+                    // The heart of a stage started (2301) and not finished comes back; nothing else.
+                    Regen(u);
+                    if (u.PveStarted) u.Hearts = Math.Min(MaxHeart, u.Hearts + 1);
+                    u.PveStarted = false;
+                    return Ok(Hearts(u));
                 case 2401: return Exchange(u, a.N(1));
                 case 2402: u.Hearts = MaxHeart; u.HeartTime = Now; return Ok(Hearts(u));
-                case 2403: Regen(u); return Ok(Hearts(u));
+                case 2403: Regen(u); return ChargeHeart(u, a.S(2));
                 case 2501: return DailyQuests(u);
                 case 2502: return ClaimQuest(u, a.N(1));
                 case 2503: return Ok(new JsonArray());
@@ -362,6 +368,21 @@ namespace Server
             else if (n > 0) { u.Hearts += n; u.HeartTime = u.HeartTime.AddSeconds(n * HeartSeconds); }
         }
 
+        /// <summary>Applies the hearts the game used (-1) and gave back (+1) offline, in order (User.HeartSeqStr).</summary>
+        (int, JsonNode) ChargeHeart(Account u, string useSeq)
+        {
+            foreach (string step in useSeq.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            {
+                if (step == "-1" && u.Hearts > 0)
+                {
+                    if (u.Hearts >= MaxHeart) u.HeartTime = Now;
+                    u.Hearts--;
+                }
+                else if (step == "1") u.Hearts = Math.Min(MaxHeart, u.Hearts + 1);
+            }
+            return Ok(Hearts(u));
+        }
+
         static JsonObject Hearts(Account u) => new JsonObject { ["heart_cnt"] = u.Hearts, ["c_dttm"] = Iso(u.HeartTime) };
 
         (int, JsonNode) BuyItem(Account u, string code)
@@ -369,7 +390,8 @@ namespace Server
             bool heart = code == "item_fill_max_heart" || code == "item_life_refill";
             var shop = ShopRow(code) ?? (heart ? ShopRow("item_life_refill") : null);
             if (shop == null && !heart) return Fail(-3001);
-            if (!heart && (ChestRow(code, 1) != null || I(shop, "quantity") <= 0)) return Fail(-3004);
+            // Chests and in-app products (a row with a store price) are not sold here.
+            if (!heart && (ChestRow(code, 1) != null || I(shop, "quantity") <= 0 || S(shop, "price") != "")) return Fail(-3004);
             int price = shop != null ? I(shop, "sale_price") : 50;
             if (u.Gems < price) return Fail(-3003);
             u.Gems -= price;
@@ -401,6 +423,7 @@ namespace Server
             u.Gold += a.N(5);
             u.Gems += a.N(6);
             u.Stars += a.N(7);
+            u.PveStarted = false;
             string rewardName = "";
             int rewardCnt = 0;
             if (cleared)
@@ -440,19 +463,20 @@ namespace Server
             return Ok(new JsonObject { ["stage_number"] = stage, ["gold_cnt"] = u.Gold });
         }
 
-        (int, JsonNode) FinishPvP(Account u, bool win, int gems, int stars, int medals)
+        (int, JsonNode) FinishPvP(Account u, bool win, bool restore, int gems, int stars, int medals)
         {
             if (win) u.PvpWin++;
             else u.PvpLoss++;
-            // A win pays the arena's bonus gold (its tier's pvp row).
-            if (win) u.Gold += Table("pvp").Where(r => I(r, "id") == 100 + Tier(u).tier).Select(r => I(r, "bonus_reward")).FirstOrDefault();
+            // An online win pays the arena's bonus gold (its tier's pvp row) and a chest; a duel played offline
+            // and sent later (is_restore) earns neither.
+            if (win && !restore) u.Gold += Table("pvp").Where(r => I(r, "id") == 100 + Tier(u).tier).Select(r => I(r, "bonus_reward")).FirstOrDefault();
             u.Gems += gems;
             u.Stars += stars;
             u.Medals = Math.Max(0, u.Medals + medals);
             if (medals > 0) u.AccMedals += medals;
             string chest = "";
             int slot = -1, tierBonus = 0;
-            if (win && AddChest(u, 2207) is (0, JsonObject added))
+            if (win && !restore && AddChest(u, 2207) is (0, JsonObject added))
             {
                 chest = S(added, "chest_name");
                 slot = I(added, "chest_slot_number");
