@@ -73,7 +73,8 @@ namespace Player
             if (br >= 0) { index = int.Parse(cls.Substring(br + 1, cls.Length - br - 2)); cls = cls.Substring(0, br); }
             var type = typeof(LoginStage).Assembly.GetType(cls) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == cls) // e.g. InputField.set_text: typing
                 ?? throw new ArgumentException("no class " + cls);
-            var method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance | BindingFlags.FlattenHierarchy)
+            // A stand-in's non-public members (e.g. Store.Billing.SetPaid, for tests) are out of a player's reach.
+            var method = type.GetMethods((type.Assembly == typeof(GameObject).Assembly ? 0 : BindingFlags.NonPublic) | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.FlattenHierarchy)
                 .FirstOrDefault(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
                 ?? throw new ArgumentException("no method " + name + " with " + args.Length + " argument(s) on " + cls);
             object self = null;

@@ -115,7 +115,7 @@ namespace Player
             Popup<NewCreaturePopup>(p => { p.descEffect = p.desc.gameObject.AddComponent<TextEffect>(); p.descEffect.enabled = false; });
             Popup<LevelUpPopup>();
 
-            // The shop page: chests and gold for gems, gems for money (no table names the gem products).
+            // The shop page: chests and gold for gems, gems for money (item_shop's in-app row).
             Add<UIShopScroll>(s =>
             {
                 ShopRow(s.content, ShopItemType.CHEST, "item_gacha_small");

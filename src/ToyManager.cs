@@ -10,11 +10,16 @@ public class ToyManager : Singleton<ToyManager>
 
     public Dictionary<string, InappProduct> inappProducts = new Dictionary<string, InappProduct>();
 
+    /// <summary>
+    /// The in-app products the game sells: the shop's gem pack and the two starter packs.
+    /// </summary>
+    static readonly string[] ProductIds = { "com.sprouts.game.gems1", "com.sprouts.game.starter1", "com.sprouts.game.starter2" };
+
     protected override void OnInit()
     {
         AccountSN = NPA.NPAccount.Instance.GuestId;
 
-        foreach (Store.StoreProduct p in Store.Billing.Products)
+        foreach (Store.StoreProduct p in Store.Billing.QueryProducts(ProductIds))
         {
             InappProduct product = new InappProduct();
             product.productId = p.productId;

@@ -150,8 +150,10 @@ public class ChestShopTests
     public void InAppGemsAndStarterPackUnpaidGrantNothing()
     {
         using var boot = Lobby(a => { a.PveStage = 15; a.Gems = 10; });
+        Assert.Equal("$1.99", ShopItem("com.sprouts.game.gems1").gemPrice.text);
         ShopItem("com.sprouts.game.gems1").OnPressed();
         PackagePopup.Open();
+        Assert.Equal("$4.99", Popup<PackagePopup>().price.text);
         Popup<PackagePopup>().OnBuyPressed();
         boot.Run(1f);
         Assert.Equal(10, Me.CurrentGem);
@@ -174,6 +176,17 @@ public class ChestShopTests
         Assert.Equal(10, Me.GetCreature("creature_giraffe").count);
         Assert.Equal(1, Me.BuyPackageNo);
         OpenAll(boot);
+    }
+
+    [Fact]
+    public void PaidGemsArrive()
+    {
+        using var boot = Lobby(a => { a.Gems = 10; });
+        Store.Billing.SetPaid("receipt-2");
+        boot.Server.MarkPaid("receipt-2");
+        ShopItem("com.sprouts.game.gems1").OnPressed();
+        Assert.True(boot.RunUntil(() => Me.CurrentGem == 110));
+        Assert.Equal(110, boot.Account.Gems);
     }
 
     static T Popup<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
