@@ -52,7 +52,7 @@ public class DataTablesTests : IClassFixture<DataTablesFixture>
         Assert.Equal(50, ShopData.Get("item_life_refill").sale_price);
         Assert.NotNull(ShopData.Get("item_fill_max_heart"));
         foreach (var name in new[] { "item_gacha_small", "item_gacha_medium", "item_gacha_large" })
-            for (int tier = 1; tier <= 5; tier++)
+            for (int tier = 0; tier <= 5; tier++)
                 Assert.Equal(name, ChestData.Get(ShopData.Get(name).name, tier).name);
         Assert.Equal(100000, UpgradeData.GetNextCostGold(12));
         Assert.Equal(UpgradeData.GetNextCostCard(12), UpgradeData.GetNextCostCard(13));
