@@ -168,6 +168,7 @@ namespace Player
             s.iconPassive = Add<UIPowerupIcon>(i => { i.tip = tip; i.type = 1; }, s.transform);
             s.goButtons.SetActive(false);
             s.goEquip.SetActive(false);
+            s.iconCreature.gameObject.AddComponent<Animator>();
         }, team.transform);
 
         /// <summary>The lobby's popups for creatures, currencies, the profile and the settings.</summary>
@@ -229,7 +230,7 @@ namespace Player
             });
             Tutorial(true, LobbyTutorial);
             Popup<GreetingPopup>();
-            Popup<LobbyNewCreaturePopup>();
+            Popup<LobbyNewCreaturePopup>(p => { p.descEffect = p.desc.gameObject.AddComponent<TextEffect>(); p.descEffect.enabled = false; });
             Popup<JoinPopup>();
             Popup<PvPPopup>(p => { p.pvpTiers = Enumerable.Range(0, 6).Select(_ => Add<UIPvPTier>(null, p.transform)).ToArray(); p.contentPos = new float[6]; });
         }
@@ -321,6 +322,8 @@ namespace Player
             Popup<InspiringPopup>(p => p.ratings = new[] { Child("good", p.transform), Child("great", p.transform), Child("amazing", p.transform) });
             Popup<PausePopup>();
             Popup<ChatPopup>();
+            Popup<ObstaclePopup>();
+            Popup<NewGoalPopup>();
             Popup<ResultPvEPopup>(p =>
             {
                 p.goNextButton.AddComponent<Animator>();
