@@ -108,6 +108,10 @@ public class PlayStage : SceneSingleton<PlayStage> {
 			node.GenerateItem (ITEM_TYPE.GEM_RANDOM);
 			node.item.GenerateColor (ITEM_TYPE.NONE);
 		}
+		// A tutorial stage's own board, so its scripted swaps make the lines they teach.
+		if (ZenbeVik.IsPvE)
+			for (int i = 0; i < PvEData.Current.rows.Count; i++)
+				SetRow (i, PvEData.Current.rows[i]);
 		PlaceObjectives ();
 		dropTime = 1;
 		_idleSince = Time.time;
@@ -696,7 +700,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	}
 
 	/// <summary>
-	/// Typed input: row i's plain gems from letters (P purple, G green, R red, Y yellow, B blue, O orange);
+	/// Row i's plain gems from letters (P purple, G green, R red, Y yellow, B blue, O orange);
 	/// any other letter keeps its cell.
 	/// </summary>
 	public void SetRow(int i, string letters) {

@@ -34,6 +34,10 @@ public class PvEData
     /// </summary>
     public List<UserCreature> localCreatures = new List<UserCreature>();
     public bool player_loadout;
+    /// <summary>
+    /// A tutorial stage's fixed board, top row first (PlayStage.SetRow letters); empty for a random board.
+    /// </summary>
+    public List<string> rows = new List<string>();
 
     string _localizedTitle = string.Empty;
 
@@ -117,6 +121,9 @@ public class PvEData
             localCreatures.Add(new UserCreature(obj["local_creatures"][i].str, 0, (int)obj["local_levels"][i].n));
         }
         player_loadout = obj["player_loadout"].b;
+        if (obj["rows"] != null)
+            foreach (var row in obj["rows"].list)
+                rows.Add(row.str);
     }
 
     public string Title {

@@ -22,6 +22,15 @@ public class FTUETests
         return Step == null ? 0 : Step.stepNo;
     }
 
+    /// <summary>A later start does not ask again: the part is done, and the lobby greets.</summary>
+    static void RestartOpensNoStep(GameBoot boot)
+    {
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.True(boot.RunUntil(() => GreetingPopup.IsOpen));
+        Assert.Null(Step);
+    }
+
     [Fact]
     public void Stage1TutorialLocksTheBoardAndPlaysItsScriptedSwap()
     {
@@ -33,14 +42,29 @@ public class FTUETests
         Assert.Equal(2, Tap(boot));
         Assert.Equal(3, Tap(boot));
         Assert.True(stage.goFTUEMask.activeSelf);
-        stage.SetRow(1, ".....GRGG");
-        Assert.Equal(4, Tap(boot));                    // closing step 3 swaps (1,5) right: three greens
+        Assert.Equal(4, Tap(boot));                    // closing step 3 swaps (1,5) right: the stage's three greens
         Assert.True(boot.RunUntil(() => stage.score > 0));
+        Assert.Equal(3, stage.colorScores[2]);
         Assert.False(stage.goFTUEMask.activeSelf);
         Assert.False(PlayStage.UserSwapable);
         Assert.Equal(5, Tap(boot));
         Assert.Equal(0, Tap(boot));
         Assert.True(boot.RunUntil(() => PlayStage.UserSwapable));
+    }
+
+    [Fact]
+    public void Stage8TutorialShowsTheGuardAndGoesOnWhenItCloses()
+    {
+        using var boot = GameBoot.Lobby(7);
+        LobbyStage.Instance.OnPvEPressed();
+        UnityEngine.Object.FindObjectOfType<SelectPvEPopup>().OnBattlePressed();
+        Assert.True(boot.RunUntil(() => Step != null && FTUEPopup.CURRENTPART == 8));
+        Assert.Equal(2, Tap(boot));
+        Assert.True(ObstaclePopup.IsOpen);
+        Assert.Equal("Guard", UnityEngine.Object.FindObjectOfType<ObstaclePopup>().title.text);
+        UnityEngine.Object.FindObjectOfType<ObstaclePopup>().OnClosePressed();
+        boot.Run(0.2f);
+        Assert.Equal(3, Step.stepNo);
     }
 
     [Fact]
@@ -67,11 +91,7 @@ public class FTUETests
         Assert.True(boot.RunUntilScene("3.Play"));
         Assert.True(boot.RunUntil(() => Step != null && FTUEPopup.CURRENTPART == 2));
 
-        // A later start does not ask again: the part is done.
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
-        Assert.True(boot.RunUntil(() => GreetingPopup.IsOpen));
-        Assert.Null(Step);
+        RestartOpensNoStep(boot);
     }
 
     [Fact]
@@ -80,16 +100,16 @@ public class FTUETests
         using var boot = GameBoot.Lobby(5);
         Assert.True(boot.RunUntil(() => Step != null && LobbyNewCreaturePopup.IsOpen));
         Assert.Equal((5, 1), (FTUEPopup.CURRENTPART, Step.stepNo));
-        LobbyNewCreaturePopup.Close();
+        var reveal = UnityEngine.Object.FindObjectOfType<LobbyNewCreaturePopup>();
+        Assert.True(boot.RunUntil(() => reveal.goClose.activeSelf));   // the reveal ends with its text and close button
+        reveal.OnTabPressed();                          // the text's typing completes
+        reveal.OnTabPressed();
+        Assert.False(LobbyNewCreaturePopup.IsOpen);
         Assert.Equal(2, Step.stepNo);
         for (int no = 3; no <= 6; no++) Assert.Equal(no, Tap(boot));
         Assert.Equal(0, Tap(boot));
         Assert.Equal(1, SecurityPlayerPrefs.GetInt("SPROUTS_FTUE_LOBBY_STAGE_5", 0));
-
-        boot.Boot();
-        Assert.True(boot.RunUntilScene("2.Lobby"));
-        Assert.True(boot.RunUntil(() => GreetingPopup.IsOpen));
-        Assert.Null(Step);
+        RestartOpensNoStep(boot);
     }
 
     [Fact]
