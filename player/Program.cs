@@ -12,8 +12,9 @@ namespace Player
     /// <summary>
     /// The start: boots the game against the server stand-in, runs the frame loop, and reads typed input as
     /// the touch screen: `Class.Method [args]` (or `Class[n].Method`) calls that method on the live object of
-    /// that class, as the button wired to it would; `wait S` runs S seconds of frames; `screen` prints the
-    /// texts of the active UI objects; `quit` ends.
+    /// that class, as the button wired to it would; `swipe I J DIR` and `tap I J` touch the board's cell (row I,
+    /// column J); `wait S` runs S seconds of frames; `screen` prints the texts of the active UI objects and the
+    /// board; `quit` ends.
     /// </summary>
     public static class Program
     {
@@ -58,10 +59,45 @@ namespace Player
                 case "wait": EngineLoop.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return true;
                 case "screen": Console.Write(Screen()); return true;
             }
-            try { Call(words[0], words.Skip(1).ToArray()); }
+            try
+            {
+                if (words[0] == "swipe") Swipe(int.Parse(words[1]), int.Parse(words[2]), (SWAP_DIRECTION)Enum.Parse(typeof(SWAP_DIRECTION), words[3], true));
+                else if (words[0] == "tap") Tap(int.Parse(words[1]), int.Parse(words[2]));
+                else Call(words[0], words.Skip(1).ToArray());
+            }
             catch (TargetInvocationException e) { Console.WriteLine("Exception: " + e.InnerException); }
             catch (Exception e) { Console.WriteLine("? " + e.Message); }
             return true;
+        }
+
+        /// <summary>A finger swiping the board's cell (i, j) a cell towards dir (LEFT, RIGHT, TOP, BOTTOM).</summary>
+        public static void Swipe(int i, int j, SWAP_DIRECTION dir) => Touch(i, j, dir);
+
+        /// <summary>A finger tapping the board's cell (i, j).</summary>
+        public static void Tap(int i, int j) => Touch(i, j, SWAP_DIRECTION.NONE);
+
+        /// <summary>
+        /// A touch as the engine passes it on: the pointer (Input.mousePosition) on the cell through the main
+        /// camera, OnMouseDown to the scripts of the item there, a frame; for a swipe the pointer a cell further
+        /// and OnMouseDrag, a frame; then OnMouseUp.
+        /// </summary>
+        static void Touch(int i, int j, SWAP_DIRECTION dir)
+        {
+            var stage = UnityEngine.Object.FindObjectOfType<PlayStage>() ?? throw new ArgumentException("no board");
+            Node node = stage.GetNode(i, j) ?? throw new ArgumentException("no cell " + i + "," + j);
+            GameObject target = node.item != null ? node.item.gameObject : throw new ArgumentException("no item at " + i + "," + j);
+            Camera camera = Camera.main;
+            Input.mousePosition = camera.WorldToScreenPoint(node.itemPosition);
+            target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+            EngineLoop.RunFrame();
+            if (dir != SWAP_DIRECTION.NONE && target)
+            {
+                Vector3 step = dir == SWAP_DIRECTION.LEFT ? Vector3.left : dir == SWAP_DIRECTION.RIGHT ? Vector3.right : dir == SWAP_DIRECTION.TOP ? Vector3.up : Vector3.down;
+                Input.mousePosition = camera.WorldToScreenPoint(node.itemPosition + step * stage.NodeSize());
+                target.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+                EngineLoop.RunFrame();
+            }
+            if (target) target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
         }
 
         static void Call(string target, string[] args)
@@ -123,6 +159,32 @@ namespace Player
                 if (string.IsNullOrEmpty(text)) continue;
                 sb.Append(Path(c.transform)).Append(": ").AppendLine(text.Replace("\n", " | "));
             }
+            var stage = UnityEngine.Object.FindObjectOfType<PlayStage>();
+            if (stage != null && stage.GetNode(0, 0) != null) sb.Append(Board(stage));
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// The board, a cell per gem: its colour letter (P purple, G green, R red, Y yellow, B blue, O orange;
+        /// @ rainbow, A ability, S single power, . empty), then ~ while it swaps, - row gem, | column gem,
+        /// * bomb, z zapped, f frozen, x other obstacle on the item, then o for an obstacle on the node or 1-4
+        /// for an HP block.
+        /// </summary>
+        static string Board(PlayStage stage)
+        {
+            var sb = new StringBuilder("Board (score " + stage.score + ")\n");
+            for (int i = 0; i < stage.rows; i++)
+                for (int j = 0; j < stage.cols; j++)
+                {
+                    Node node = stage.GetNode(i, j);
+                    Item item = node.item;
+                    char letter = item == null ? '.' : item.IsRainbowPowerGem() ? '@' : ItemDef.IsAbility(item.type) ? 'A' : ".PGRYBO"[item.color];
+                    if (item != null && item.color == 0 && letter == '.') letter = 'S';
+                    char mark = item == null ? ' ' : item.IsSwapping ? '~' : item.IsRowPowerGem() ? '-' : item.IsColPowerGem() ? '|' : item.IsBombPowerGem() ? '*'
+                        : item.IsZappedGem() ? 'z' : item.IsObstacleFreeze() ? 'f' : item.IsObstableGem() ? 'x' : ' ';
+                    char layer = node.obstacle != null ? 'o' : node.hp != null ? (char)('1' + (int)node.hp.type) : ' ';
+                    sb.Append(letter).Append(mark).Append(layer).Append(j == stage.cols - 1 ? "\n" : " ");
+                }
             return sb.ToString();
         }
 

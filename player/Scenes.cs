@@ -148,7 +148,7 @@ namespace Player
             for (int i = 0; i < 4; i++)
                 tabs.pageTabs[i] = Add<PageTab>(t => { t.tabIndex = i; t.gameObject.AddComponent<UnityEngine.UI.Toggle>(); t.goBadge.SetActive(false); }, tabs.transform);
             l.tabMenu = Array.ConvertAll(tabs.pageTabs, t => t.GetComponent<UnityEngine.UI.Toggle>());
-            Add<Move3DCamera>(m => m.gameObject.AddComponent<Camera>());
+            Add<Move3DCamera>(m => { m.gameObject.AddComponent<Camera>(); m.tag = "MainCamera"; });
             Add<UICheckInternet>();
             Add<UIGettingExpStars>();
         }
@@ -267,6 +267,19 @@ namespace Player
             if (go.GetComponent<T>() == null) go.AddComponent<T>();
         }
 
+        /// <summary>The placeholder gem prefab at this path carries the item's renderer, animator, script and tap button.</summary>
+        static void ItemPrefab(string path)
+        {
+            var prefab = Resources.Load<GameObject>(path);
+            if (prefab.GetComponent<Item>() != null) return;
+            prefab.AddComponent<SpriteRenderer>();
+            prefab.AddComponent<Animator>();
+            var item = prefab.AddComponent<Item>();
+            item.fxParticles = new ParticleSystem[0];
+            item.goSubIcon.AddComponent<SpriteRenderer>();
+            prefab.AddComponent<SpecialItemButton>();
+        }
+
         static UIQuestItem QuestRow(UIQuests page, int index) => Add<UIQuestItem>(r =>
         {
             r.index = index;
@@ -335,6 +348,17 @@ namespace Player
                 p.goLobby.AddComponent<Animator>();
                 p.goLobby.AddComponent<AnimatedButton>();
             });
+            // The board's camera (orthographic, the 9 columns across the screen), its prefabs and the board.
+            var cam = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            cam.orthographic = true;
+            cam.orthographicSize = 8f;
+            cam.transform.position = new Vector3(0f, 0f, -10f);
+            Prefab<Node>(Configure.NodePrefab());
+            Prefab<Tile>(Configure.TilePrefab());
+            Prefab<Obstacle>(Configure.Obstacle());
+            Prefab<Counter>(Configure.Counter());
+            foreach (string path in new[] { Configure.Gem(), "Prefabs/Items/breaker_rainbow", "Prefabs/Items/item_ability", Configure.PowerGemBomb(), Configure.PowerGemCol(), Configure.PowerGemRow() })
+                ItemPrefab(path);
             Add<PlayStage>(c => { c.goFTUEMask.SetActive(false); c.fxOppCreatureApear.SetActive(false); });
             Add<AIPowerUpController>();
             // The duel (issue 10): the opponent's board beside the player's, seen by its minimap camera, and its prefabs.
@@ -344,6 +368,9 @@ namespace Player
                 Prefab<SpriteRenderer>("Prefabs/Items/AI/" + item);
                 Prefab<AItem>("Prefabs/Items/AI/" + item);
             }
+            Prefab<ANode>(Configure.ANodePrefab());
+            Prefab<Obstacle>(Configure.ObstacleAI());
+            Prefab<Counter>(Configure.CounterAI());
             Prefab<SpriteRenderer>(HPData.GetAIPrefab());
             Prefab<HPBlock>(HPData.GetAIPrefab());
             Tutorial(false, GameTutorial);

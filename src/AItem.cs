@@ -79,7 +79,7 @@ public class AItem : MonoBehaviour {
 	/// Freeze, poison, void, cage and boulder retype the item; cloud, guard, storm and fire sit on the node.
 	/// </summary>
 	public void SetObstacle(ITEM_TYPE t) {
-		GameObject goObstacle = UnityPooler.GameObjectPool.Get (PlayStage.Prefab<Obstacle> (Configure.ObstacleAI ()));
+		GameObject goObstacle = UnityPooler.GameObjectPool.Get (Resources.Load<GameObject> (Configure.ObstacleAI ()));
 		Obstacle obs = goObstacle.GetComponent<Obstacle> ();
 		switch (t) {
 		case ITEM_TYPE.OBSTACLE_CLOUD:
@@ -104,7 +104,7 @@ public class AItem : MonoBehaviour {
 
 	public void SetZapGem(ITEM_TYPE t) {
 		SetGeneral (t);
-		_counter = Util.AddChild (gameObject, PlayStage.Prefab<Counter> (Configure.CounterAI ())).GetComponent<Counter> ();
+		_counter = Util.AddChild (gameObject, Resources.Load<GameObject> (Configure.CounterAI ())).GetComponent<Counter> ();
 		_counter.SetInfo (itemNo, Singleton<Configure>.Instance.timerGemCount, type);
 	}
 

@@ -66,7 +66,7 @@ public class Node : MonoBehaviour {
 		else if (ItemDef.IsRowPower (type))
 			path = Configure.PowerGemRow ();
 
-		GameObject objItem = UnityPooler.GameObjectPool.Get (PlayStage.ItemPrefab (path));
+		GameObject objItem = UnityPooler.GameObjectPool.Get (Resources.Load<GameObject> (path));
 		int index = Item.ITEM_NO++;
 		objItem.name = string.Format ("Item {0}", index);
 		item = objItem.GetComponent<Item> ();

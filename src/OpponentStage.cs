@@ -28,7 +28,7 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 		_nodes = new ANode[rows, cols];
 		for (int i = 0; i < rows; i++) {
 			for (int j = 0; j < cols; j++) {
-				ANode node = Instantiate (PlayStage.Prefab<ANode> (Configure.ANodePrefab ()), transform).GetComponent<ANode> ();
+				ANode node = Instantiate (Resources.Load<GameObject> (Configure.ANodePrefab ()), transform).GetComponent<ANode> ();
 				node.name = string.Format ("ANode {0},{1}", i, j);
 				node.transform.localPosition = Vector3.zero;
 				node.board = this;
@@ -37,7 +37,7 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 				node.order = node.OrderOnBoard ();
 				node.bottom = i == rows - 1;
 				node.itemPosition = transform.position + NodeLocalPosition (i, j);
-				node.tile = Instantiate (PlayStage.Prefab<Tile> (Configure.TilePrefab ()), node.transform).GetComponent<Tile> ();
+				node.tile = Instantiate (Resources.Load<GameObject> (Configure.TilePrefab ()), node.transform).GetComponent<Tile> ();
 				node.tile.type = (i + j) % 2 == 0 ? TILE_TYPE.LIGHT_TILE : TILE_TYPE.DARK_TILE;
 				_nodes[i, j] = node;
 			}

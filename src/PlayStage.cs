@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 using DG.Tweening;
 
@@ -15,10 +14,6 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	[Header("Board")]
 	public int rows = 8;
 	public int cols = Node.MAX_COL;
-	/// <summary>
-	/// Seed of RandomRange for this board; 0 draws a new one.
-	/// </summary>
-	public int seed;
 
 	[Header("FTUE")]
 	public bool lockSwap;
@@ -40,7 +35,6 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	public SproutCharacter localChar;
 	public SproutCharacter oppChar;
 
-	static System.Random _random = new System.Random ();
 	Node[,] _nodes;
 	bool _running, _again;
 	float _idleSince;
@@ -57,49 +51,23 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	const string LETTERS = ".PGRYBO";
 
 	public static int RandomRange(int min, int max) {
-		return _random.Next (min, max);
-	}
-
-	/// <summary>
-	/// A prefab of the board; the component is added when the prefab lacks it.
-	/// </summary>
-	public static GameObject Prefab<T>(string path) where T : Component {
-		GameObject prefab = Resources.Load<GameObject> (path);
-		if (prefab.GetComponent<T> () == null)
-			prefab.AddComponent<T> ();
-		return prefab;
-	}
-
-	public static GameObject ItemPrefab(string path) {
-		GameObject prefab = Resources.Load<GameObject> (path);
-		if (prefab.GetComponent<Item> () == null) {
-			prefab.AddComponent<SpriteRenderer> ();
-			prefab.AddComponent<Animator> ();
-			Item item = prefab.AddComponent<Item> ();
-			item.fxParticles = new ParticleSystem[0];
-			item.goSubIcon.AddComponent<SpriteRenderer> ();
-			prefab.AddComponent<SpecialItemButton> ();
-		}
-		return prefab;
+		return UnityEngine.Random.Range (min, max);
 	}
 
 	void Start() {
 		if (ZenbeVik.IsPvE)
 			LevelLoader.Instance.Load (PvEData.Current);
-		Prefab<Obstacle> (Configure.Obstacle ());
-		Prefab<Counter> (Configure.Counter ());
-		_random = seed != 0 ? new System.Random (seed) : new System.Random ();
 		_nodes = new Node[rows, cols];
 		for (int i = 0; i < rows; i++) {
 			for (int j = 0; j < cols; j++) {
-				Node node = Instantiate (Prefab<Node> (Configure.NodePrefab ()), transform).GetComponent<Node> ();
+				Node node = Instantiate (Resources.Load<GameObject> (Configure.NodePrefab ()), transform).GetComponent<Node> ();
 				node.name = string.Format ("Node {0},{1}", i, j);
 				node.transform.localPosition = new Vector3 ((j - (cols - 1) / 2f) * NodeSize (), ((rows - 1) / 2f - i) * NodeSize (), 0);
 				node.board = this;
 				node.i = i;
 				node.j = j;
 				node.itemPosition = node.transform.position;
-				node.tile = Instantiate (Prefab<Tile> (Configure.TilePrefab ()), node.transform).GetComponent<Tile> ();
+				node.tile = Instantiate (Resources.Load<GameObject> (Configure.TilePrefab ()), node.transform).GetComponent<Tile> ();
 				node.tile.type = (i + j) % 2 == 0 ? TILE_TYPE.LIGHT_TILE : TILE_TYPE.DARK_TILE;
 				_nodes[i, j] = node;
 			}
@@ -703,25 +671,5 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		for (int j = 0; j < letters.Length && j < cols; j++)
 			if (LETTERS.IndexOf (letters[j]) > 0)
 				_nodes[i, j].ChangeItem (ItemDef.GetGem (LETTERS.IndexOf (letters[j])));
-	}
-
-	/// <summary>
-	/// Logs the board, a cell per gem: its colour letter (@ rainbow, A ability, S single power, . empty),
-	/// then - row gem, | column gem, * bomb, z zapped, f frozen, x other obstacle on the item, then
-	/// o for an obstacle on the node or 1-4 for an HP block.
-	/// </summary>
-	public void PrintBoard() {
-		var sb = new StringBuilder ("Board (score " + score + ")\n");
-		foreach (Node node in _nodes) {
-			Item item = node.item;
-			char letter = item == null ? '.' : item.IsRainbowPowerGem () ? '@' : ItemDef.IsAbility (item.type) ? 'A' : LETTERS[item.color];
-			if (item != null && item.color == 0 && letter == '.')
-				letter = 'S';
-			char mark = item == null ? ' ' : item.IsRowPowerGem () ? '-' : item.IsColPowerGem () ? '|' : item.IsBombPowerGem () ? '*'
-				: item.IsZappedGem () ? 'z' : item.IsObstacleFreeze () ? 'f' : item.IsObstableGem () ? 'x' : ' ';
-			char layer = node.obstacle != null ? 'o' : node.hp != null ? (char)('1' + (int)node.hp.type) : ' ';
-			sb.Append (letter).Append (mark).Append (layer).Append (node.j == cols - 1 ? "\n" : " ");
-		}
-		Debug.Log (sb.ToString ());
 	}
 }

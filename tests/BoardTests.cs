@@ -22,8 +22,9 @@ public class BoardTests
         ZenbeVik.SetMode(PLAY_TYPE.PVP);
         Player.Scenes.Build("3.Play");
         var stage = PlayStage.Instance;
-        stage.seed = 7;
         EngineLoop.RunFrame();
+        Assert.True(EngineLoop.RunUntil(() => PlayStage.UserSwapable, 20f)); // the versus screen has closed
+        Random.InitState(7);
         for (int i = 0; i < stage.rows; i++) stage.SetRow(i, i < rows.Length ? rows[i] : NoMove[i]);
         return stage;
     }
@@ -31,7 +32,7 @@ public class BoardTests
     static void Settle(PlayStage stage)
     {
         EngineLoop.RunFrame();
-        Assert.True(EngineLoop.RunUntil(() => stage.IsMatchEnd, 20f));
+        Assert.True(EngineLoop.RunUntil(() => PlayStage.UserSwapable, 20f));
     }
 
     static Item At(PlayStage stage, int i, int j) => stage.GetNode(i, j).item;
@@ -45,7 +46,7 @@ public class BoardTests
     public void ASwapThatMakesALineClearsItDropsAndRefills()
     {
         var stage = Board(NoMove[0], "YBPOGRYBO", "PPYRBOPGR");
-        stage.OnDoSwapItem(1, 2, SWAP_DIRECTION.BOTTOM);
+        Player.Program.Swipe(1, 2, SWAP_DIRECTION.BOTTOM);
         Settle(stage);
         Assert.Equal(30, stage.score);
         Assert.True(NoHole(stage));
@@ -58,7 +59,7 @@ public class BoardTests
         var stage = Board();
         ZenbeVik.LimitType = LIMIT_TYPE.TURN; ZenbeVik.MovesLeft = 20;
         Item item = At(stage, 0, 0);
-        stage.OnDoSwapItem(0, 0, SWAP_DIRECTION.RIGHT);
+        Player.Program.Swipe(0, 0, SWAP_DIRECTION.RIGHT);
         Settle(stage);
         Assert.Same(item, At(stage, 0, 0));
         Assert.Equal(20, ZenbeVik.MovesLeft);
@@ -69,7 +70,7 @@ public class BoardTests
     public void FourInALineMakesAColumnGemThatClearsItsColumnWhenFired()
     {
         var stage = Board(NoMove[0], NoMove[1], "GGRGBOPGR", "YBGPGRYBO");
-        stage.OnDoSwapItem(2, 2, SWAP_DIRECTION.BOTTOM);
+        Player.Program.Swipe(2, 2, SWAP_DIRECTION.BOTTOM);
         Settle(stage);
         Item gem = stage.ColumnItems(0, 2).Select(n => n.item).Concat(stage.RowItems(2, 0).Select(n => n.item)).First(x => x.IsRowPowerGem() || x.IsColPowerGem());
         Assert.Equal(ITEM_TYPE.GEM_LIFE_COL, gem.type); // a vertical swap gives a column gem
@@ -84,7 +85,7 @@ public class BoardTests
     public void FiveInALineMakesARainbowThatClearsAColourWithAGem()
     {
         var stage = Board(NoMove[0], NoMove[1], "GGRGGOPBR", "YBGPBRYOO");
-        stage.OnDoSwapItem(2, 2, SWAP_DIRECTION.BOTTOM);
+        Player.Program.Swipe(2, 2, SWAP_DIRECTION.BOTTOM);
         Settle(stage);
         Item rainbow = At(stage, 2, 2);
         Assert.Equal(ITEM_TYPE.GEM_RAINBOW, rainbow.type);
@@ -92,7 +93,7 @@ public class BoardTests
         int count = stage.RowItems(0, 0).Concat(Enumerable.Range(1, stage.rows - 1).SelectMany(i => stage.RowItems(i, 0)))
             .Count(n => n.item.color == color && ItemDef.IsRainbowBreakable(n.item.type));
         int score = stage.score;
-        stage.OnDoSwapItem(2, 2, SWAP_DIRECTION.BOTTOM);
+        Player.Program.Swipe(2, 2, SWAP_DIRECTION.BOTTOM);
         Settle(stage);
         Assert.True(stage.score - score >= 10 * (count + 1)); // every gem of that colour and the rainbow
         Assert.DoesNotContain(ITEM_TYPE.GEM_RAINBOW, new[] { At(stage, 2, 2).type, At(stage, 3, 2).type });
@@ -103,7 +104,7 @@ public class BoardTests
     public void AnLOrTMakesABomb()
     {
         var stage = Board(NoMove[0], "YBORRBRBO", "PGRYBRPGR");
-        stage.OnDoSwapItem(1, 6, SWAP_DIRECTION.LEFT);
+        Player.Program.Swipe(1, 6, SWAP_DIRECTION.LEFT);
         Settle(stage);
         Assert.Contains(Enumerable.Range(0, stage.rows * stage.cols).Select(k => At(stage, k / stage.cols, k % stage.cols)), x => x.type == ITEM_TYPE.GEM_WARMTH_BOMB);
     }
@@ -115,7 +116,7 @@ public class BoardTests
         stage.GetNode(2, 0).ChangeItem(ITEM_TYPE.OBSTACLE_CLOUD);
         stage.GetNode(3, 1).ChangeItem(ITEM_TYPE.OBSTACLE_FREEZE);
         stage.GetNode(2, 1).AddHP(HP_TYPE.HP_2);
-        stage.OnDoSwapItem(1, 2, SWAP_DIRECTION.BOTTOM);
+        Player.Program.Swipe(1, 2, SWAP_DIRECTION.BOTTOM);
         Settle(stage);
         Assert.Null(stage.GetNode(2, 0).obstacle);
         Assert.False(At(stage, 3, 1).IsObstacleFreeze());

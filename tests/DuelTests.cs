@@ -23,11 +23,11 @@ public class DuelTests
         return boot.RunUntil(() =>
         {
             var stage = SceneSingleton<PlayStage>.Instance;
-            if (play && stage.IsMatchEnd && !stage.lockSwap)
+            if (play && stage.IsMatchEnd && PlayStage.UserSwapable)
             {
                 stage.SetRow(7, "RRGRR");
                 stage.SetRow(6, "GGRGG");
-                stage.OnDoSwapItem(6, 2, SWAP_DIRECTION.BOTTOM);
+                Player.Program.Swipe(6, 2, SWAP_DIRECTION.BOTTOM);
             }
             return ResultWinPopup.IsOpen;
         }, 120f);

@@ -29,11 +29,16 @@ public class PvETests
     /// <summary>A swap that lines up the bottom row in one colour (letters as PlayStage.SetRow).</summary>
     static void SwapRow(GameBoot boot, PlayStage stage, char gem)
     {
-        stage.SetRow(6, ".." + gem);
-        stage.SetRow(7, new string(gem, 2) + "." + new string(gem, 6));
-        stage.OnDoSwapItem(6, 2, SWAP_DIRECTION.BOTTOM);
+        Swipe(stage, gem);
         EngineLoop.RunFrame();
         Assert.True(boot.RunUntil(() => ResultPvEPopup.IsOpen || ResultWinPopup.IsOpen || PlayStage.UserSwapable));
+    }
+
+    static void Swipe(PlayStage stage, char gem)
+    {
+        stage.SetRow(6, ".." + gem);
+        stage.SetRow(7, new string(gem, 2) + "." + new string(gem, 6));
+        Player.Program.Swipe(6, 2, SWAP_DIRECTION.BOTTOM);
     }
 
     static T Popup<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
@@ -90,6 +95,10 @@ public class PvETests
         ZenbeVik.MovesLeft = 1; // the stage's last move
         SwapRow(boot, stage, 'R');
         Assert.True(ResultPvEPopup.IsOpen);
+        int score = stage.score;
+        Swipe(stage, 'G');                                   // after the result the board takes no swap
+        boot.Run(2f);
+        Assert.Equal((0, score), (ZenbeVik.MovesLeft, stage.score));
         Assert.True(Popup<ResultPvEPopup>().goTryAgainButton.activeSelf);
         Assert.False(Popup<ResultPvEPopup>().goNextButton.activeSelf);
         Assert.Equal(6, Me.PvEStageNo);
@@ -105,6 +114,10 @@ public class PvETests
         SwapRow(boot, stage, 'R');
         SceneSingleton<UIController>.Instance.OnPausePressed();
         Assert.True(ZenbeVik.MatchPaused);
+        int moves = ZenbeVik.MovesLeft, score = stage.score;
+        Swipe(stage, 'G');                                   // paused: the board takes no swap
+        boot.Run(2f);
+        Assert.Equal((moves, score), (ZenbeVik.MovesLeft, stage.score));
         Popup<PausePopup>().OnQuitPressed();
         Assert.True(boot.RunUntilScene("2.Lobby"));
         Assert.Equal(4, boot.Account.Hearts);

@@ -7,7 +7,10 @@ namespace UnityEngine
 {
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2 }
 
-    /// <summary>No device here: a key is down only in the frame after EngineLoop.PressKey; buttons never.</summary>
+    /// <summary>
+    /// No device here: a key is down only in the frame after EngineLoop.PressKey; buttons never. mousePosition is
+    /// the pointer in screen pixels, where the start puts it for a typed touch.
+    /// </summary>
     public static class Input
     {
         internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();

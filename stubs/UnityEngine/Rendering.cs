@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine rendering and physics parts: plain state holders (nothing is drawn or simulated).
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -39,7 +40,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main => FindObjectOfType<Camera>();
+        /// <summary>The first live camera tagged "MainCamera", as in Unity.</summary>
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
         public float orthographicSize { get; set; } = 5;
         public bool orthographic { get; set; }
         public float fieldOfView { get; set; } = 60;
@@ -52,8 +54,19 @@ namespace UnityEngine
         public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
-        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x - transform.position.x + Screen.width / 2f, p.y - transform.position.y + Screen.height / 2f, p.z - transform.position.z);
-        public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x - Screen.width / 2f + transform.position.x, p.y - Screen.height / 2f + transform.position.y, p.z + transform.position.z);
+        // A camera looking down +z, unrotated: pixels per world unit at a depth (the view's height spans Screen.height).
+        float PixelsPerUnit(float depth) => Screen.height / (orthographic ? 2 * orthographicSize : 2 * depth * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2));
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 d = p - transform.position;
+            float k = PixelsPerUnit(d.z);
+            return new Vector3(d.x * k + Screen.width / 2f, d.y * k + Screen.height / 2f, d.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float k = PixelsPerUnit(p.z);
+            return transform.position + new Vector3((p.x - Screen.width / 2f) / k, (p.y - Screen.height / 2f) / k, p.z);
+        }
         public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
         public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
     }
