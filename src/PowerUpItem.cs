@@ -19,7 +19,7 @@ public class PowerUpItem : MonoBehaviour
 
     public bool IsCharged
     {
-        get { return charge >= Singleton<Configure>.Instance.skillGemCount; }
+        get { return activeData != null && charge >= activeData.charge; }
     }
 
     /// <summary>

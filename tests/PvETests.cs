@@ -88,6 +88,23 @@ public class PvETests
     }
 
     [Fact]
+    public void AnAbilityChargesAtItsTableValueAndFiresOnATap()
+    {
+        using var boot = GameBoot.Lobby(6);
+        var stage = Battle(boot);
+        PowerUpItem power = SceneSingleton<PowerUpController>.Instance.powerUpItems[0];
+        power.charge = power.activeData.charge - 9;          // the row of nine gems of its colour makes up the rest
+        SwapRow(boot, stage, ".PGRYBO"[power.itemColor]);
+        Assert.NotNull(power.useItem);
+        Node node = power.useItem.node;
+        int score = stage.score;
+        Player.Program.Tap(node.i, node.j);
+        Assert.True(boot.RunUntil(() => PlayStage.UserSwapable && stage.score > score));
+        Assert.Null(power.useItem);
+        Assert.False(ItemDef.IsAbility(node.item.type));
+    }
+
+    [Fact]
     public void AStageIsLostWhenItsMovesRunOut()
     {
         using var boot = GameBoot.Lobby(6);
