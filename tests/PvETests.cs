@@ -29,9 +29,7 @@ public class PvETests
     /// <summary>A swap that lines up the bottom row in one colour (letters as PlayStage.SetRow).</summary>
     static void SwapRow(GameBoot boot, PlayStage stage, char gem)
     {
-        stage.SetRow(6, ".." + gem);
-        stage.SetRow(7, new string(gem, 2) + "." + new string(gem, 6));
-        stage.OnDoSwapItem(6, 2, SWAP_DIRECTION.BOTTOM);
+        Swipe(stage, gem);
         EngineLoop.RunFrame();
         Assert.True(boot.RunUntil(() => ResultPvEPopup.IsOpen || ResultWinPopup.IsOpen || PlayStage.UserSwapable));
     }
@@ -40,6 +38,13 @@ public class PvETests
     static void SwapUntilResult(GameBoot boot, PlayStage stage)
     {
         for (int n = 0; n < 20 && !ResultPvEPopup.IsOpen && !ResultWinPopup.IsOpen; n++) SwapRow(boot, stage, 'R');
+    }
+
+    static void Swipe(PlayStage stage, char gem)
+    {
+        stage.SetRow(6, ".." + gem);
+        stage.SetRow(7, new string(gem, 2) + "." + new string(gem, 6));
+        Player.Program.Swipe(6, 2, SWAP_DIRECTION.BOTTOM);
     }
 
     static T Popup<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
@@ -89,6 +94,23 @@ public class PvETests
     }
 
     [Fact]
+    public void AnAbilityChargesAtItsTableValueAndFiresOnATap()
+    {
+        using var boot = GameBoot.Lobby(6);
+        var stage = Battle(boot);
+        PowerUpItem power = SceneSingleton<PowerUpController>.Instance.powerUpItems[0];
+        power.charge = power.activeData.charge - 9;          // the row of nine gems of its colour makes up the rest
+        SwapRow(boot, stage, ".PGRYBO"[power.itemColor]);
+        Assert.NotNull(power.useItem);
+        Node node = power.useItem.node;
+        int score = stage.score;
+        Player.Program.Tap(node.i, node.j);
+        Assert.True(boot.RunUntil(() => PlayStage.UserSwapable && stage.score > score));
+        Assert.Null(power.useItem);
+        Assert.False(ItemDef.IsAbility(node.item.type));
+    }
+
+    [Fact]
     public void AStageIsLostWhenItsMovesRunOut()
     {
         using var boot = GameBoot.Lobby(6);
@@ -96,6 +118,10 @@ public class PvETests
         ZenbeVik.MovesLeft = 1; // the stage's last move
         SwapRow(boot, stage, 'R');
         Assert.True(ResultPvEPopup.IsOpen);
+        int score = stage.score;
+        Swipe(stage, 'G');                                   // after the result the board takes no swap
+        boot.Run(2f);
+        Assert.Equal((0, score), (ZenbeVik.MovesLeft, stage.score));
         Assert.True(Popup<ResultPvEPopup>().goTryAgainButton.activeSelf);
         Assert.False(Popup<ResultPvEPopup>().goNextButton.activeSelf);
         Assert.Equal(6, Me.PvEStageNo);
@@ -111,6 +137,10 @@ public class PvETests
         SwapRow(boot, stage, 'R');
         SceneSingleton<UIController>.Instance.OnPausePressed();
         Assert.True(ZenbeVik.MatchPaused);
+        int moves = ZenbeVik.MovesLeft, score = stage.score;
+        Swipe(stage, 'G');                                   // paused: the board takes no swap
+        boot.Run(2f);
+        Assert.Equal((moves, score), (ZenbeVik.MovesLeft, stage.score));
         Popup<PausePopup>().OnQuitPressed();
         Assert.True(boot.RunUntilScene("2.Lobby"));
         Assert.Equal(4, boot.Account.Hearts);

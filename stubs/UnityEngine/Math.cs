@@ -174,5 +174,6 @@ namespace UnityEngine
         static System.Random rng = new System.Random();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static void InitState(int seed) => rng = new System.Random(seed);
     }
 }
