@@ -48,8 +48,12 @@ public class UIQuests : SceneSingleton<UIQuests>
             questItems[i].index = i;
             questItems[i].transform.localScale = Vector3.one;
 
+            // A slot already counting down to this expiry keeps its timer: an expired one has asked once.
             if (quests[i].IsEmpty)
-                questItems[i].SetEmpty(quests[i]);
+            {
+                if (!questItems[i].goEmpty.activeSelf || questItems[i].nextTime != QuestManager.Instance.IssueDate.AddHours(6))
+                    questItems[i].SetEmpty(quests[i]);
+            }
             else
                 questItems[i].SetQuest(quests[i]);
 

@@ -33,6 +33,21 @@ public class QuestTests
     static UIQuestItem[] Rows => SceneSingleton<UIQuests>.Instance.questItems;
 
     [Fact]
+    public void OfflineAnExpiredEmptySlotAsksOnceAndStops()
+    {
+        using var boot = GameBoot.Lobby(6);             // nothing saved its quests: offline the slots are empty and long expired
+        boot.StopServer();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        boot.Boot();
+        bool lobby = boot.RunUntilScene("2.Lobby");
+        boot.Run(2f);
+        int asking = Rows.Count(r => r.IsInvoking("UpdateTimer"));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Assert.True(lobby);
+        Assert.Equal(0, asking);
+    }
+
+    [Fact]
     public void QuestPageShowsEachSlotAndTheCountdownOfAnEmptyOne()
     {
         using var boot = Lobby(109, 102);
