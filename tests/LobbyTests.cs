@@ -159,6 +159,7 @@ public class LobbyTests
     public void SettingsSwitchSoundAndMinimapAndResetWipesThePlayer()
     {
         using var boot = Lobby();
+        long userId = Me.UserId;
         var settings = UnityEngine.Object.FindObjectOfType<SettingPopup>();
         LobbyStage.Instance.OnSettingPressed();
         settings.musicToggle.isOn = false;
@@ -171,6 +172,9 @@ public class LobbyTests
         settings.OnResetPressed();
         Assert.False(PlayerPrefs.HasKey("ShowMinimap"));
         Assert.True(boot.RunUntilScene("1.Login"));
+        boot.Boot();                                    // the next start keeps the account
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.Equal(userId, Me.UserId);
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the publisher's NPA account/analytics SDK: a guest account id kept in PlayerPrefs; events log a line.
+// Stand-in for the publisher's NPA account/analytics SDK: a guest account id kept in its own file in the prefs folder; events log a line.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -7,7 +7,6 @@ namespace NPA
 {
 	public class NPAccount
 	{
-		const string GuestIdKey = "NPA_GUEST_ID";
 		static NPAccount _instance;
 		public static NPAccount Instance { get { return _instance ?? (_instance = new NPAccount()); } }
 
@@ -15,18 +14,16 @@ namespace NPA
 
 		Dictionary<string, object> _mapFieldDefaults = new Dictionary<string, object>();
 
-		/// <summary>The guest account id: generated on first use, then kept in PlayerPrefs.</summary>
+		/// <summary>The guest account id: generated on first use, then kept in the SDK's own file in the prefs folder (the game's PlayerPrefs don't hold it).</summary>
 		public string GuestId
 		{
 			get
 			{
-				string id = PlayerPrefs.GetString(GuestIdKey, "");
-				if (id == "")
-				{
-					id = System.Guid.NewGuid().ToString("N");
-					PlayerPrefs.SetString(GuestIdKey, id);
-					PlayerPrefs.Save();
-				}
+				string path = System.IO.Path.Combine(Application.persistentDataPath, "npa_guest_id");
+				if (System.IO.File.Exists(path)) return System.IO.File.ReadAllText(path);
+				string id = System.Guid.NewGuid().ToString("N");
+				System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+				System.IO.File.WriteAllText(path, id);
 				return id;
 			}
 		}
