@@ -75,6 +75,11 @@ namespace Player
             Add<UIQuests>(q => q.questItems = new[] { QuestRow(q, 0), QuestRow(q, 1), QuestRow(q, 2) });
             Add<UICollectQuest>(c => c.collectItems = new[] { Add<UICollectItem>(null, c.transform), Add<UICollectItem>(null, c.transform), Add<UICollectItem>(null, c.transform) });
             Chests();
+            // The test panel: the stage, duel and quest tools with their own field defaults.
+            var tools = Child("TestPanel", null).transform;
+            Add<PvETools>(null, tools);
+            Add<PvPTools>(null, tools);
+            Add<QuestTools>(null, tools);
         }
 
         /// <summary>Chest slots, the star chest, the chest opening, the shop and their popups.</summary>
@@ -144,6 +149,10 @@ namespace Player
             l.goExpProgress.SetActive(false);
             l.userGold = Add<UITopGold>(null, l.goTopMenu.transform).userGold;
             l.userGem = Add<UITopGem>(null, l.goTopMenu.transform).userGem;
+            l.userMedal = Add<UITopMedal>(null, l.goMedal.transform).userMedal;
+            Prefab<TMPro.TextMeshProUGUI>("Prefabs/UI/MedalText");
+            l.qrStatus.transform.SetParent(l.goQualifyRound.transform, false);
+            l.qrProgress.transform.SetParent(l.goQualifyRound.transform, false);
             var tabs = Add<UIPageTabs>(t => t.pageTabs = new PageTab[4], l.transform);
             for (int i = 0; i < 4; i++)
                 tabs.pageTabs[i] = Add<PageTab>(t => { t.tabIndex = i; t.gameObject.AddComponent<UnityEngine.UI.Toggle>(); t.goBadge.SetActive(false); }, tabs.transform);
@@ -323,6 +332,9 @@ namespace Player
             Popup<ChatPopup>();
             Popup<ResultPvEPopup>(p =>
             {
+                // The win text sits in the win panel; the loss panel carries its own label.
+                p.winText.transform.SetParent(p.goWinStage.transform, false);
+                p.goTryAgain.AddComponent<TMPro.TextMeshProUGUI>().text = "Try Again";
                 p.goNextButton.AddComponent<Animator>();
                 p.goNextButton.AddComponent<AnimatedButton>();
                 p.goLobby.AddComponent<AnimatedButton>();

@@ -90,6 +90,7 @@ public class DuelTests
         Assert.Equal(boot.Account.Medals, AccountManager.CurrentUser.CurrentMedal);
         Assert.True(UICollectPvP.AddChests == 0 && UICollectPvP.AddGolds == 0);
         Assert.True(boot.RunUntil(() => SceneSingleton<UITopGold>.Instance.userGold.text == boot.Account.Gold.ToString("#,0"), 10f));
+        Assert.True(boot.RunUntil(() => SceneSingleton<UITopMedal>.Instance.userMedal.text == boot.Account.Medals.ToString("#,0"), 10f));
         Assert.NotNull(AccountManager.CurrentUser.GetChest(System.Array.FindIndex(boot.Account.Chests, c => c != null)));
     }
 
@@ -107,5 +108,22 @@ public class DuelTests
         BackToLobby(boot);
         Assert.Equal(1, QualifyRound.Current.partIndex);
         Assert.Equal("1/5", SceneSingleton<LobbyStage>.Instance.qrStatus.text);
+    }
+
+    [Fact]
+    public void AfterTheLastQualifyingRoundTheBarLeavesWithItsTexts()
+    {
+        using var boot = Lobby(0, 0);
+        SecurityPlayerPrefs.SetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, 20), 1);
+        for (int i = 1; i <= 5; i++)
+        {
+            UnityEngine.Object.FindObjectOfType<PvPTools>().OnResultPvP();
+            Assert.True(boot.RunUntil(() => boot.Account.PvpWin == i, 10f));
+        }
+        boot.Boot();
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        var lobby = SceneSingleton<LobbyStage>.Instance;
+        Assert.True(boot.RunUntil(() => lobby.qrStatus.text == "5/5" && !lobby.goQualifyRound.activeSelf, 10f));
+        Assert.False(lobby.qrStatus.gameObject.activeInHierarchy);
     }
 }

@@ -178,6 +178,15 @@ public class LobbyTests
     }
 
     [Fact]
+    public void TestPanelClearStageMovesTheNextStageOn()
+    {
+        using var boot = Lobby();
+        UnityEngine.Object.FindObjectOfType<PvETools>().OnClearStage();
+        Assert.True(boot.RunUntil(() => LobbyStage.Instance.nextPvEStage.text == "Stage 22"));
+        Assert.Equal(21, boot.Account.PveStage);
+    }
+
+    [Fact]
     public void TestHookListsTheStagesAndOpensOneInTestMode()
     {
         using var boot = Lobby();

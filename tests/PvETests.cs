@@ -92,6 +92,7 @@ public class PvETests
         Assert.True(ResultPvEPopup.IsOpen);
         Assert.True(Popup<ResultPvEPopup>().goTryAgainButton.activeSelf);
         Assert.False(Popup<ResultPvEPopup>().goNextButton.activeSelf);
+        Assert.False(Popup<ResultPvEPopup>().winText.gameObject.activeInHierarchy);
         Assert.Equal(6, Me.PvEStageNo);
         Assert.True(boot.RunUntil(() => Me.Heart == 4));
         Assert.Equal(4, boot.Account.Hearts);
