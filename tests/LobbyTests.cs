@@ -158,6 +158,7 @@ public class LobbyTests
     public void SettingsSwitchSoundAndMinimapAndResetWipesThePlayer()
     {
         using var boot = Lobby();
+        long userId = Me.UserId;
         var settings = UnityEngine.Object.FindObjectOfType<SettingPopup>();
         LobbyStage.Instance.OnSettingPressed();
         settings.musicToggle.isOn = false;
@@ -170,6 +171,18 @@ public class LobbyTests
         settings.OnResetPressed();
         Assert.False(PlayerPrefs.HasKey("ShowMinimap"));
         Assert.True(boot.RunUntilScene("1.Login"));
+        boot.Boot();                                    // the next start keeps the account
+        Assert.True(boot.RunUntilScene("2.Lobby"));
+        Assert.Equal(userId, Me.UserId);
+    }
+
+    [Fact]
+    public void TestPanelClearStageMovesTheNextStageOn()
+    {
+        using var boot = Lobby();
+        UnityEngine.Object.FindObjectOfType<PvETools>().OnClearStage();
+        Assert.True(boot.RunUntil(() => LobbyStage.Instance.nextPvEStage.text == "Stage 22"));
+        Assert.Equal(21, boot.Account.PveStage);
     }
 
     [Fact]

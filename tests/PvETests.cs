@@ -124,6 +124,7 @@ public class PvETests
         Assert.Equal((0, score), (ZenbeVik.MovesLeft, stage.score));
         Assert.True(Popup<ResultPvEPopup>().goTryAgainButton.activeSelf);
         Assert.False(Popup<ResultPvEPopup>().goNextButton.activeSelf);
+        Assert.False(Popup<ResultPvEPopup>().winText.gameObject.activeInHierarchy);
         Assert.Equal(6, Me.PvEStageNo);
         Assert.True(boot.RunUntil(() => Me.Heart == 4));
         Assert.Equal(4, boot.Account.Hearts);
