@@ -115,13 +115,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		localChar.MaxHp = oppChar.MaxHp = localChar.TotalHp + oppChar.TotalHp;
 		ZenbeVik.WithAI = true;
 
-		SceneSingleton<CreatureController>.Instance.Load (localChar, oppChar);
-		UIController ui = SceneSingleton<UIController>.Instance;
-		ui.SetToStartPosition ();
-		ui.Init (localChar, oppChar);
-		ui.Show ();
-		ui.InitTimer ();
-		lockSwap = true;
+		UIController ui = ShowSides ();
 		IntroPlayPopup.Open (localChar, oppChar, () => {
 			SceneSingleton<PowerUpController>.Instance.Show ();
 			SceneSingleton<AIPowerUpController>.Instance.Show ();
@@ -132,6 +126,20 @@ public class PlayStage : SceneSingleton<PlayStage> {
 			lockSwap = false;
 			SceneSingleton<OpponentStage>.Instance.StartAI ();
 		});
+	}
+
+	/// <summary>
+	/// Both sides' creatures and the match UI, swaps locked until the versus screen closes.
+	/// </summary>
+	UIController ShowSides() {
+		SceneSingleton<CreatureController>.Instance.Load (localChar, oppChar);
+		UIController ui = SceneSingleton<UIController>.Instance;
+		ui.SetToStartPosition ();
+		ui.Init (localChar, oppChar);
+		ui.Show ();
+		ui.InitTimer ();
+		lockSwap = true;
+		return ui;
 	}
 
 	/// <summary>
@@ -153,13 +161,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		ZenbeVik.MovesLeft = stage.limit_type == LIMIT_TYPE.TURN ? stage.limit : 0;
 		ZenbeVik.PvETimeLeft = stage.limit;
 
-		SceneSingleton<CreatureController>.Instance.Load (localChar, oppChar);
-		UIController ui = SceneSingleton<UIController>.Instance;
-		ui.SetToStartPosition ();
-		ui.Init (localChar, oppChar);
-		ui.Show ();
-		ui.InitTimer ();
-		lockSwap = true;
+		UIController ui = ShowSides ();
 		IntroPlayPopup.Open (localChar, oppChar, () => StartCoroutine (RunMatchStart ()));
 	}
 

@@ -38,22 +38,11 @@ namespace Server
             server._listener = new TcpListener(IPAddress.Loopback, port);
             server._listener.Start();
             server.Port = ((IPEndPoint)server._listener.LocalEndpoint).Port;
-            _ = server.AcceptLoop();
+            _ = GameServer.AcceptLoop(server._listener, server.Serve);
             return server;
         }
 
         public void Stop() => _listener.Stop();
-
-        async Task AcceptLoop()
-        {
-            while (true)
-            {
-                TcpClient client;
-                try { client = await _listener.AcceptTcpClientAsync(); }
-                catch (Exception) { return; }
-                _ = Task.Run(() => Serve(client));
-            }
-        }
 
         void Serve(TcpClient client)
         {

@@ -45,7 +45,7 @@ namespace Server
             server._listener = new TcpListener(IPAddress.Loopback, httpPort);
             server._listener.Start();
             server.Port = ((IPEndPoint)server._listener.LocalEndpoint).Port;
-            _ = server.AcceptLoop();
+            _ = AcceptLoop(server._listener, server.Serve);
             return server;
         }
 
@@ -56,14 +56,15 @@ namespace Server
 
         public Account FindByNpsn(string npsn) { lock (_lock) return Accounts.Values.FirstOrDefault(a => a.Npsn == npsn); }
 
-        async Task AcceptLoop()
+        /// <summary>Serves each connection to the listener on its own task until the listener stops.</summary>
+        internal static async Task AcceptLoop(TcpListener listener, Action<TcpClient> serve)
         {
             while (true)
             {
                 TcpClient client;
-                try { client = await _listener.AcceptTcpClientAsync(); }
+                try { client = await listener.AcceptTcpClientAsync(); }
                 catch (Exception) { return; }
-                _ = Task.Run(() => Serve(client));
+                _ = Task.Run(() => serve(client));
             }
         }
 
