@@ -129,14 +129,15 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	}
 
 	/// <summary>
-	/// Both sides' creatures and the match UI, swaps locked until the versus screen closes.
+	/// Both sides' creatures and the match UI (unless the tutorial shows it), swaps locked until the versus screen closes.
 	/// </summary>
-	UIController ShowSides() {
+	UIController ShowSides(bool showUI = true) {
 		SceneSingleton<CreatureController>.Instance.Load (localChar, oppChar);
 		UIController ui = SceneSingleton<UIController>.Instance;
 		ui.SetToStartPosition ();
 		ui.Init (localChar, oppChar);
-		ui.Show ();
+		if (showUI)
+			ui.Show ();
 		ui.InitTimer ();
 		lockSwap = true;
 		return ui;
@@ -161,16 +162,20 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		ZenbeVik.MovesLeft = stage.limit_type == LIMIT_TYPE.TURN ? stage.limit : 0;
 		ZenbeVik.PvETimeLeft = stage.limit;
 
-		UIController ui = ShowSides ();
-		IntroPlayPopup.Open (localChar, oppChar, () => StartCoroutine (RunMatchStart ()));
+		// The battle tutorial: the part of this stage, if any. Part 1 shows the match UI, its objectives and power-ups itself.
+		FTUEPopup.ReloadOnGame ();
+		bool tutorialShowsUI = FTUEPopup.CURRENTPART == FTUEPart.STAGE1;
+		ShowSides (!tutorialShowsUI);
+		IntroPlayPopup.Open (localChar, oppChar, () => StartCoroutine (RunMatchStart (tutorialShowsUI)));
 	}
 
-	IEnumerator RunMatchStart() {
+	IEnumerator RunMatchStart(bool tutorialShowsUI) {
 		UIController ui = SceneSingleton<UIController>.Instance;
 		// The objectives fly in one by one: the clock and the moves start once all are shown.
-		while (ui.collections.Count < PvEData.Current.objectives.Count)
+		while (!tutorialShowsUI && ui.collections.Count < PvEData.Current.objectives.Count)
 			yield return null;
-		SceneSingleton<PowerUpController>.Instance.Show ();
+		if (!tutorialShowsUI)
+			SceneSingleton<PowerUpController>.Instance.Show ();
 		if (ZenbeVik.LimitType == LIMIT_TYPE.TURN)
 			ui.RunMoves ();
 		else
@@ -178,8 +183,6 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		ZenbeVik.MatchStartSec = Time.realtimeSinceStartup;
 		_started = true;
 		lockSwap = false;
-		// The battle tutorial: the part of this stage, if any, runs its steps.
-		FTUEPopup.ReloadOnGame ();
 		FTUEPopup.Open (FTUEStepGroup.Game, success => { });
 	}
 

@@ -48,8 +48,14 @@ public class FTUETests
         Assert.False(stage.goFTUEMask.activeSelf);
         Assert.False(PlayStage.UserSwapable);
         Assert.Equal(5, Tap(boot));
-        Assert.Equal(0, Tap(boot));
+        Assert.Equal(0, Tap(boot));                    // step 5 shows the match UI: one objective row, the stage's own
         Assert.True(boot.RunUntil(() => PlayStage.UserSwapable));
+        var ui = UIController.Instance;
+        Assert.True(boot.RunUntil(() => ui.collections.Count == 1, 5f));
+        boot.Run(2f);
+        Assert.Single(ui.collections);
+        Assert.Equal(1, ui.goCollection.transform.childCount);
+        Assert.True(ui.movesText.gameObject.activeInHierarchy);
     }
 
     [Fact]
