@@ -91,6 +91,7 @@ namespace Player
                 lobby.gachaButtons[i] = Add<UIGachaButton>(b => { b.slotIndex = i; b.gachaButton = Add<AnimatedButton>(null, b.transform); }, lobby.goGachaButtons.transform);
             Add<UITopStar>(s => { s.gachaName = "item_gacha_star"; s.gachaButton = Add<AnimatedButton>(null, s.transform); });
             Add<UICollectStar>();
+            Add<UICollectPvP>();
             Popup<PVEProgressPopup>(p => p.items = new[] { Add<UIPvEProgressItem>(null, p.goPopup.transform), Add<UIPvEProgressItem>(null, p.goPopup.transform), Add<UIPvEProgressItem>(null, p.goPopup.transform) });
             Popup<ChestInfoPopup>();
 

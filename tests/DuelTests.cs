@@ -114,6 +114,9 @@ public class DuelTests
         BackToLobby(boot);
         Assert.Equal(1, QualifyRound.Current.partIndex);
         Assert.Equal("1/5", SceneSingleton<LobbyStage>.Instance.qrStatus.text);
+        // The won chest leads into the gacha tutorial, which replaces the lobby's greeting.
+        Assert.Equal(FTUEStepGroup.Gacha, UnityEngine.Object.FindObjectOfType<FTUEStep>().group);
+        Assert.False(GreetingPopup.IsOpen);
     }
 
     [Fact]

@@ -125,6 +125,7 @@ public class FTUETests
         boot.Run(1f);
         UICollectPvP.AddChests = 1;
         UICollectPvP.Collect();
+        Assert.True(boot.RunUntil(() => Step != null));  // once the chest has landed
         Assert.Equal((FTUEStepGroup.Gacha, 1), (Step.group, Step.stepNo));
         Assert.Equal(2, Tap(boot));
         Assert.True(ChestInfoPopup.IsOpen);
