@@ -217,14 +217,21 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	}
 
 	/// <summary>
-	/// A PvE stage's obstacle and block objectives put that many obstacles or HP blocks on the board.
+	/// A PvE stage's obstacle and block objectives put that many obstacles or HP blocks on the board;
+	/// obstacles go first on a tutorial board's lower-case cells, the rest at random.
 	/// </summary>
 	void PlaceObjectives() {
 		if (!ZenbeVik.IsPvE || PvEData.Current == null)
 			return;
+		var marked = new List<Node> ();
+		for (int i = 0; i < PvEData.Current.rows.Count; i++)
+			for (int j = 0; j < PvEData.Current.rows[i].Length && j < cols; j++)
+				if (char.IsLower (PvEData.Current.rows[i][j]))
+					marked.Add (_nodes[i, j]);
 		foreach (PvEObjective objective in PvEData.Current.objectives) {
 			for (int n = 0, tries = 0; objective.objective.type == OBJECTIVE_TYPE.OBSTACLE && n < objective.count && tries < 1000; tries++) {
-				Node node = _nodes[RandomRange (0, rows), RandomRange (0, cols)];
+				Node node = marked.Count > 0 ? marked[0] : _nodes[RandomRange (0, rows), RandomRange (0, cols)];
+				marked.Remove (node);
 				if (node.obstacle == null && node.item.IsNormalGem ()) {
 					node.ChangeItem (objective.objective.variable);
 					n++;
@@ -670,12 +677,12 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	}
 
 	/// <summary>
-	/// Row i's plain gems from letters (P purple, G green, R red, Y yellow, B blue, O orange);
-	/// any other letter keeps its cell.
+	/// Row i's plain gems from letters (P purple, G green, R red, Y yellow, B blue, O orange; lower case
+	/// too); any other letter keeps its cell.
 	/// </summary>
 	public void SetRow(int i, string letters) {
 		for (int j = 0; j < letters.Length && j < cols; j++)
-			if (LETTERS.IndexOf (letters[j]) > 0)
-				_nodes[i, j].ChangeItem (ItemDef.GetGem (LETTERS.IndexOf (letters[j])));
+			if (LETTERS.IndexOf (char.ToUpper (letters[j])) > 0)
+				_nodes[i, j].ChangeItem (ItemDef.GetGem (LETTERS.IndexOf (char.ToUpper (letters[j]))));
 	}
 }

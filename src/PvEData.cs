@@ -35,7 +35,8 @@ public class PvEData
     public List<UserCreature> localCreatures = new List<UserCreature>();
     public bool player_loadout;
     /// <summary>
-    /// A tutorial stage's fixed board, top row first (PlayStage.SetRow letters); empty for a random board.
+    /// A tutorial stage's fixed board, top row first (PlayStage.SetRow letters; a lower-case letter's gem
+    /// holds the stage's obstacle); empty for a random board.
     /// </summary>
     public List<string> rows = new List<string>();
 

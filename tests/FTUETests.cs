@@ -52,19 +52,33 @@ public class FTUETests
         Assert.True(boot.RunUntil(() => PlayStage.UserSwapable));
     }
 
-    [Fact]
-    public void Stage8TutorialShowsTheGuardAndGoesOnWhenItCloses()
+    /// <summary>
+    /// The guard sits on its node and the ice on its gem; the scripted swap's line is next to the
+    /// stage's marked one, so the obstacle objective (the stage's first) counts down.
+    /// </summary>
+    [Theory]
+    [InlineData(8, "Guard", 6, 3, ITEM_TYPE.OBSTACLE_GUARD)]
+    [InlineData(14, "Ice", 6, 2, ITEM_TYPE.OBSTACLE_FREEZE)]
+    public void ObstacleTutorialShowsItsObstacleAndTheScriptedSwapClearsOne(int part, string title, int i, int j, ITEM_TYPE type)
     {
-        using var boot = GameBoot.Lobby(7);
+        using var boot = GameBoot.Lobby(part - 1);
         LobbyStage.Instance.OnPvEPressed();
         UnityEngine.Object.FindObjectOfType<SelectPvEPopup>().OnBattlePressed();
-        Assert.True(boot.RunUntil(() => Step != null && FTUEPopup.CURRENTPART == 8));
+        Assert.True(boot.RunUntil(() => Step != null && FTUEPopup.CURRENTPART == part));
+        var node = PlayStage.Instance.GetNode(i, j);
+        Assert.Equal(type, (node.obstacle ?? node.item.obstacle).obstacle);
+        var objective = UIController.Instance.GetObjective(0);
+        int count = int.Parse(objective.count.text);
         Assert.Equal(2, Tap(boot));
         Assert.True(ObstaclePopup.IsOpen);
-        Assert.Equal("Guard", UnityEngine.Object.FindObjectOfType<ObstaclePopup>().title.text);
+        Assert.Equal(title, UnityEngine.Object.FindObjectOfType<ObstaclePopup>().title.text);
         UnityEngine.Object.FindObjectOfType<ObstaclePopup>().OnClosePressed();
         boot.Run(0.2f);
         Assert.Equal(3, Step.stepNo);
+        Assert.Equal(0, Tap(boot));                    // closing step 3 plays the scripted swap
+        Assert.True(boot.RunUntil(() => PlayStage.Instance.score > 0 && PlayStage.Instance.IsMatchEnd));
+        Assert.Null(node.obstacle ?? node.item.obstacle);
+        Assert.True(int.Parse(objective.count.text) < count);
     }
 
     [Fact]
