@@ -141,4 +141,20 @@ public class FTUETests
         Assert.False(FTUEPopup.Open(FTUEStepGroup.Arena, ok => { }));
         Assert.Null(Step);
     }
+
+    [Fact]
+    public void Stage54TutorialShowsTheStormOnABoardThatHoldsStorms()
+    {
+        using var boot = GameBoot.Lobby(53);
+        LobbyStage.Instance.OnPvEPressed();
+        UnityEngine.Object.FindObjectOfType<SelectPvEPopup>().OnBattlePressed();
+        Assert.True(boot.RunUntil(() => Step != null && FTUEPopup.CURRENTPART == 54));
+        Assert.True(ObstaclePopup.IsOpen);
+        Assert.Equal("Storm", UnityEngine.Object.FindObjectOfType<ObstaclePopup>().title.text);
+        int storms = 0;
+        for (int i = 0; i < PlayStage.Instance.rows; i++)
+            for (int j = 0; j < PlayStage.Instance.cols; j++)
+                if (PlayStage.Instance.GetNode(i, j).obstacle?.obstacle == ITEM_TYPE.OBSTACLE_STORM) storms++;
+        Assert.Equal(20, storms);
+    }
 }
