@@ -684,8 +684,10 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	/// too); any other letter keeps its cell.
 	/// </summary>
 	public void SetRow(int i, string letters) {
-		for (int j = 0; j < letters.Length && j < cols; j++)
-			if (LETTERS.IndexOf (char.ToUpper (letters[j])) > 0)
-				_nodes[i, j].ChangeItem (ItemDef.GetGem (LETTERS.IndexOf (char.ToUpper (letters[j]))));
+		for (int j = 0; j < letters.Length && j < cols; j++) {
+			int gem = LETTERS.IndexOf (char.ToUpper (letters[j]));
+			if (gem > 0)
+				_nodes[i, j].ChangeItem (ItemDef.GetGem (gem));
+		}
 	}
 }
