@@ -305,9 +305,14 @@ public class ANode : MonoBehaviour {
 		if (countedNodes.Count < matches)
 			countedNodes.Clear ();
 		
-		// Find vertical matches
-		if (direction != FIND_DIRECTION.ROW)
-			countedNodes = FindMoreMatches (item.color, countedNodes, FIND_DIRECTION.COLUMN);
+		// Find vertical matches: the column is walked on its own, since this node's item is
+		// already counted by a row run, and joins only when it reaches the threshold itself.
+		if (direction != FIND_DIRECTION.ROW) {
+			Dictionary<int, AItem> columnNodes = FindMoreMatches (item.color, new Dictionary<int, AItem> (), FIND_DIRECTION.COLUMN);
+			if (columnNodes.Count >= matches)
+				foreach (KeyValuePair<int, AItem> pair in columnNodes)
+					countedNodes[pair.Key] = pair.Value;
+		}
 
 		if (countedNodes.Count < matches)
 			countedNodes.Clear ();
@@ -360,9 +365,13 @@ public class ANode : MonoBehaviour {
 		if (countedNodes.Count < matches)
 			countedNodes.Clear ();
 
-		// Find vertical matches
-		if (direction != FIND_DIRECTION.ROW)
-			countedNodes = PredictMoreMatches (newItem, newItem.color, countedNodes, FIND_DIRECTION.COLUMN);
+		// Find vertical matches, walked on their own as in FindMatches
+		if (direction != FIND_DIRECTION.ROW) {
+			Dictionary<int, AItem> columnNodes = PredictMoreMatches (newItem, newItem.color, new Dictionary<int, AItem> (), FIND_DIRECTION.COLUMN);
+			if (columnNodes.Count >= matches)
+				foreach (KeyValuePair<int, AItem> pair in columnNodes)
+					countedNodes[pair.Key] = pair.Value;
+		}
 		
 		if (countedNodes.Count < matches)
 			countedNodes.Clear ();

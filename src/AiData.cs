@@ -39,13 +39,13 @@ public class AiData
     }
 
     /// <summary>
-    /// Random.Range with int arguments excludes the maximum, so the last entry is never picked. An
-    /// empty list throws.
+    /// Random.Range with int arguments excludes the maximum, so the count itself is the bound and
+    /// every entry can be picked. An empty list throws.
     /// </summary>
     public static AiData GetRandom()
     {
         Debug.Log(_aiList.Count);
-        return _aiList[Random.Range(0, _aiList.Count - 1)];
+        return _aiList[Random.Range(0, _aiList.Count)];
     }
 
     /// <summary>

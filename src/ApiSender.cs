@@ -73,7 +73,8 @@ public class ApiSender : Singleton<ApiSender>
                 {
                     JSONObject err = new JSONObject();
                     err.AddField("errno", -1);
-                    callback(err);
+                    if (callback != null)
+                        callback(err);
                     CheckInternet.SetOffLine();
                     return;
                 }
@@ -91,7 +92,8 @@ public class ApiSender : Singleton<ApiSender>
                     {
                         JSONObject err = new JSONObject();
                         err.AddField("errno", -1);
-                        callback(err);
+                        if (callback != null)
+                            callback(err);
                         CheckInternet.SetOffLine();
                         return;
                     }
@@ -142,7 +144,8 @@ public class ApiSender : Singleton<ApiSender>
 			Debug.Log("www error : " + www.error);
 			JSONObject err = new JSONObject();
 			err.AddField("errno", -1);
-			callback( err );
+			if (callback != null)
+				callback( err );
             CheckInternet.SetOffLine();
 		}
 		else if (www.isDone) 
@@ -155,7 +158,8 @@ public class ApiSender : Singleton<ApiSender>
             Debug.Log("Network Err");
             JSONObject err = new JSONObject();
             err.AddField("errno", -1);
-            callback(err);
+            if (callback != null)
+                callback(err);
             CheckInternet.SetOffLine();
         }
 

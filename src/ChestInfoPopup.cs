@@ -41,7 +41,10 @@ public class ChestInfoPopup : BasePopup<ChestInfoPopup>
 
 	public static void OnUpdate()
 	{
-		_popup.UpdatePopup();
+		if (_popup != null)
+		{
+			_popup.UpdatePopup();
+		}
 	}
 
 	public static Vector3 GetUnlockButtonPos()

@@ -311,20 +311,15 @@ public class CreaturePopup : BasePopup<CreaturePopup>
             }
 
             activePowerup.powerupName = uCreature.cData.active;
-            if (nextCData != null)
-            {
-                activePowerup.powerupNext = nextCData.active;
-            }
+            // At the top level there is no next power-up, not the last viewed creature's.
+            activePowerup.powerupNext = nextCData != null ? nextCData.active : null;
             activePowerup.creatureLv = uCreature.level;
             // Both powerup panels receive the same list, which already holds the attack and
             // defence rows.
             activePowerup.Reload(_upgradeChanges);
 
             passivePowerup.powerupName = uCreature.cData.passive;
-            if (nextCData != null)
-            {
-                passivePowerup.powerupNext = nextCData.passive;
-            }
+            passivePowerup.powerupNext = nextCData != null ? nextCData.passive : null;
             passivePowerup.creatureLv = uCreature.level;
             passivePowerup.Reload(_upgradeChanges);
 
@@ -356,7 +351,8 @@ public class CreaturePopup : BasePopup<CreaturePopup>
         if (_CanUpgrade == true)
         {
             // Cleared before the request so that repeated taps cannot send a second upgrade. It is
-            // set again only by the later ReloadInfo.
+            // set again by the later ReloadInfo, or when the request fails so the press can be
+            // retried.
             _CanUpgrade = false;
             // A copy is taken before the server call so that UpgradePopup can show the creature as
             // it was before the upgrade.
@@ -381,10 +377,12 @@ public class CreaturePopup : BasePopup<CreaturePopup>
                 }
                 else if ((int)recv["errno"].n == -1)
                 {
+                    _CanUpgrade = true;
                     WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_UPGRADE");
                 }
                 else
                 {
+                    _CanUpgrade = true;
                     WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_UNKOWN");
                 }
             });

@@ -50,8 +50,7 @@ public class FTUEStep : MonoBehaviour
 		FTUEPopup.Save(stepNo);
 
 		// A positive duration makes the step close itself. A player tap before then can also call
-		// Close, so this Invoke would still fire on the now-inactive step afterwards unless
-		// cancelled elsewhere.
+		// Close, which cancels this Invoke so the step closes once.
 		if (duration > 0f)
 		{
 			Invoke("Close", duration);
@@ -99,6 +98,7 @@ public class FTUEStep : MonoBehaviour
 	/// </summary>
 	public void Close()
 	{
+		CancelInvoke("Close");
 		OnClose();
 
 		gameObject.SetActive(false);

@@ -242,18 +242,17 @@ public class GachaStage : SceneSingleton<GachaStage>
 		float animIncrement = Mathf.Min(animDuration/nOpenCount, 0.1f);
 		float fillCount = 0;
 
-		activeProgress.fillAmount = 0;
-
+		// The bar keeps the owned amount RunCreatureFlying set, and each step fills one more card.
 		if(gCreature.totalCount == 0)
 		{
 			fillCount = 0;
 		}
 		else
 		{
-			// The first fill target is totalCount/costCard, and each later step adds 1/costCard.
-			// With 4 cards and a cost of 10, the targets are 0.4, 0.5 and 0.6.
+			// The first fill target is (totalCount+1)/costCard, with the count it shows, and each
+			// later step adds 1/costCard. With 4 cards and a cost of 10, the targets are 0.5, 0.6
+			// and 0.7.
 			fillCount = (float)gCreature.totalCount / (float)costCard;
-			fillCount += activeProgress.fillAmount;
 		}
 
 		float fillStep = (float)1 / costCard;
@@ -262,6 +261,7 @@ public class GachaStage : SceneSingleton<GachaStage>
 		int displayCount = (int)gCreature.totalCount;
 		for(int i=0; i<nOpenCount; i++)
 		{
+			fillCount += fillStep;
 			LeanTween.scaleX(goProgress, 1.1f, animIncrement/4).setDelay(delay);
 			activeProgress.DOFillAmount(fillCount, animIncrement).SetDelay(delay).OnComplete(()=>{
 				displayCount++;
@@ -290,7 +290,6 @@ public class GachaStage : SceneSingleton<GachaStage>
 				}
 			});
 
-			fillCount += fillStep;
 			delay += animIncrement;
 		}
 	}

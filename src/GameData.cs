@@ -94,9 +94,9 @@ public class UserQuest
             mapId = (int)obj["map_id"].n;
         questId = (int)obj["quest_id"].n;
         complete = (int)obj["complete"].n;
-        // clear_time is written with ToString and read back with DateTime.Parse, so both sides
-        // must use the same culture format.
-        clearTime = DateTime.Parse(obj["clear_time"].str);
+        // clear_time is written and read back with the invariant culture, so a change of the
+        // device locale still reads it.
+        clearTime = DateTime.Parse(obj["clear_time"].str, System.Globalization.CultureInfo.InvariantCulture);
         ReloadData();
     }
 
@@ -106,7 +106,7 @@ public class UserQuest
         res.AddField("map_id", mapId);
         res.AddField("quest_id", questId);
         res.AddField("complete", complete);
-        res.AddField("clear_time", clearTime.ToString());
+        res.AddField("clear_time", clearTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
         return res;
     }
 

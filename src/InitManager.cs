@@ -237,11 +237,11 @@ public class InitManager : Singleton<InitManager> {
             textAsset = request.GetAsset<TextAsset>();
         }
 
-        // Missing data is only logged. After one frame the matching Init still receives null.
+        // Missing data is only logged, and that table is never initialized, as with a null request.
         if (textAsset == null)
         {
             Debug.LogErrorFormat("Data {0} is not found!", fileName);
-            yield return null;
+            yield break;
         }
 
         if (fileName.Equals("localizations"))

@@ -22,8 +22,9 @@ public class InspiringPopup : BasePopup<InspiringPopup>
 
 	protected override void OnOpen()
 	{
-		// Resets the ratings one second after opening; this calls OnClose by name, not ClosePopup.
-		Invoke("OnClose", 1f);
+		// Closes one second after opening; ClosePopup hides the popup and resets the ratings in
+		// OnClose.
+		Invoke("ClosePopup", 1f);
 	}
 
 	protected override void OnClose()

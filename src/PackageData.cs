@@ -65,7 +65,7 @@ public class PackageData
         if(LastIssueDate.AddHours(Current.duration + Current.cooltime) < DateTime.UtcNow) {
             // cooldown 넘으면 이슈 한다.
             LastIssueDate = DateTime.UtcNow;
-            SecurityPlayerPrefs.SetString("SPROUTS_PACKAGE_ISSUE_DATE", LastIssueDate.ToString());
+            SecurityPlayerPrefs.SetString("SPROUTS_PACKAGE_ISSUE_DATE", LastIssueDate.ToString(System.Globalization.CultureInfo.InvariantCulture));
         } else {
             // Inside the cycle but past the duration, the package stays hidden until the cooltime
             // ends.
@@ -86,11 +86,11 @@ public class PackageData
             _packageList.Add(data);
         }
 
-        // The saved date is written with the current culture's ToString and parsed back with
-        // DateTime.Parse, so both must run under the same culture.
+        // The saved date is written and parsed back with the invariant culture, so a change of the
+        // device locale still reads it.
         string date = SecurityPlayerPrefs.GetString("SPROUTS_PACKAGE_ISSUE_DATE", string.Empty);
         if (!string.IsNullOrEmpty(date)) {
-            LastIssueDate = DateTime.Parse(date);
+            LastIssueDate = DateTime.Parse(date, System.Globalization.CultureInfo.InvariantCulture);
         } else {
             // With no saved date, the first Reload issues a package straight away.
             LastIssueDate = DateTime.Parse("1970-01-01");

@@ -250,9 +250,9 @@ public class QuestManager : Singleton<QuestManager> {
         string issueDateStr = SecurityPlayerPrefs.GetString("SPROUTS_QUEST_ISSUE_DATE", string.Empty);
         if (string.IsNullOrEmpty(issueDateStr) == false)
         {
-            // Parsing uses the current culture, as does the ToString in SaveToFile, so both must
-            // run under the same culture.
-            IssueDate = DateTime.Parse(issueDateStr);
+            // Parsed with the invariant culture, as SaveToFile writes it, so a change of the device
+            // locale between sessions still reads it.
+            IssueDate = DateTime.Parse(issueDateStr, System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {
@@ -291,6 +291,6 @@ public class QuestManager : Singleton<QuestManager> {
             objJson.Add(CurrentQuests[i].ToJson());
         }
         SecurityPlayerPrefs.SetString("SPROUTS_QUESTS", objJson.ToString());
-        SecurityPlayerPrefs.SetString("SPROUTS_QUEST_ISSUE_DATE", IssueDate.ToString());
+        SecurityPlayerPrefs.SetString("SPROUTS_QUEST_ISSUE_DATE", IssueDate.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 }

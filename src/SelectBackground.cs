@@ -163,8 +163,8 @@ public class SelectBackground : MonoBehaviour {
         // The camera sweeps to the barrier and fires "Grab" only when the local HP bar is exactly
         // empty or full. Otherwise the creature only plays its damage animation.
         if (localHPBarAmount == 0f || localHPBarAmount == 1f) {
-            posX = goTriggeredBarrier.transform.position.x + creatureOffset;
             if (goTriggeredBarrier != null) {
+                posX = goTriggeredBarrier.transform.position.x + creatureOffset;
                 cameraCreature.transform.DORotate(new Vector3(rotateX, rotateY, rotateZ), 0.6f);
                 cameraCreature.transform.DOMove(new Vector3(posX, posY, posZ), 0.6f).SetEase(Ease.OutBack).OnComplete(() => {
                     if (animTriggeredBarrier != null)

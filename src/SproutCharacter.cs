@@ -291,10 +291,10 @@ public class SproutCharacter
 
         if (currentAttackLayouts != null)
         {
+            // Cleared first, so calling Reload again recomputes the sum instead of adding to it.
+            CurrentAttackBlock = 0;
             for (int i = 0; i < currentAttackLayouts.Count; i++)
             {
-                // CurrentAttackBlock is not cleared first, so calling Reload again adds the sum on
-                // top of the old value.
                 CurrentAttackBlock += currentAttackLayouts[i];
             }
         }

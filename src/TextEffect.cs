@@ -95,6 +95,8 @@ public class TextEffect : MonoBehaviour {
         teletypeComplete = false;        
         // Overrides the cached character count so the next run reveals the new length.
         _text.textInfo.characterCount = characterCount;
+        // A repeating teletype may still run; it is stopped so one reveal drives the text.
+        StopCoroutine("RunStart");
         StartCoroutine("RunStart");
     }
 }

@@ -43,8 +43,9 @@ public class UICheckInternet : SceneSingleton<UICheckInternet>
         {
             if (this._tween != null)
             {
-                // The yoyo loop is infinite and must be killed explicitly.
-                DOTween.Kill(this._tween);
+                // The yoyo loop is infinite and must be killed explicitly, by its target: DOTween
+                // kills by target or id, not by the tween object.
+                DOTween.Kill(this.icon);
                 this._tween = null;
             }
             this.icon.enabled = false;

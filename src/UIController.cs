@@ -1137,9 +1137,9 @@ public class UIController : SceneSingleton<UIController>
             UICollection collection = SceneSingleton<UIController>.Instance.GetObjectiveDamage();
             if ( collection != null)
             {
-                // Objective damage is the change in the bar scaled by local current HP plus the
-                // opponent's maximum. For example, (400 + 1000) × (0.6 − 0.5) = 140.
-                int cDamage = (int)((_localChar.CurrentTotalHp + _oppChar.TotalHp) * (ratio - localHPBar.fillAmount));
+                // Objective damage is the change in the bar scaled by the bar's own total, both
+                // sides' maximum HP. For example, (1000 + 1000) × (0.6 − 0.5) = 200.
+                int cDamage = (int)((_localChar.TotalHp + _oppChar.TotalHp) * (ratio - localHPBar.fillAmount));
                 collection.updateObjectiveDamage(cDamage);
             }
         }

@@ -89,12 +89,11 @@ public class UIPowerupDesc : MonoBehaviour
 
             title.text = pData.Title;
 
-            // pNextData.variable picks the layout before pNextData is null-checked, so a missing
-            // next level throws here. A variable of 0 marks an obstacle, which has only a gem cost
-            // to show.
+            // The variable picks the layout, from the current level when there is no next one. A
+            // variable of 0 marks an obstacle, which has only a gem cost to show.
             if (_isActive)
             {
-                switch (pNextData.variable)
+                switch ((pNextData ?? pData).variable)
                 {
                     // obstacle upgrade condition
                     case 0:
@@ -105,7 +104,7 @@ public class UIPowerupDesc : MonoBehaviour
                             variableDesc.text = "Gems needed";
 
                             // show value changes
-                            if (pNextData.charge != pData.charge && _enoughCreature)
+                            if (pNextData != null && pNextData.charge != pData.charge && _enoughCreature)
                             {
                                 lvlUpVariable.SetActive(true);
                                 lvlUpVarAnimator.Play("Jump");
@@ -219,7 +218,7 @@ public class UIPowerupDesc : MonoBehaviour
             {
                 // Non-active power-ups show only the variable, never the charge. Obstacles show
                 // the description text instead of stats.
-                switch (pNextData.variable)
+                switch ((pNextData ?? pData).variable)
                 {
                     // obstacle condition
                     case 0:

@@ -124,6 +124,27 @@ public class BoardTests
     }
 
     [Fact]
+    public void TheOpponentBoardCountsBothArmsOfAnLAndFoldsACheerAfterASecond()
+    {
+        Board();
+        // The opponent's board: a green L with its corner at (2,0), two greens down and two across.
+        var ai = OpponentStage.Instance;
+        string[] rows = { "GPRYBOPGR", "GBOPGRYBO", "GGGYBOPGR", "YBOPGRYBO" };
+        for (int i = 0; i < rows.Length; i++)
+            for (int j = 0; j < ai.cols; j++)
+                ai.GetNode(i, j).ChangeItem(ItemDef.GetGem(".PGRYBO".IndexOf(rows[i][j])));
+        Assert.Equal(5, ai.GetNode(2, 0).FindMatches().Count);
+        ai.GetNode(2, 0).ChangeItem(ItemDef.GetGem(1));
+        Assert.Equal(5, ai.GetNode(2, 0).PredictMatches(ai.GetNode(0, 7).item)); // a green swapped into the corner
+
+        // A long cascade's cheer closes itself after a second, so the next one shows again.
+        InspiringPopup.Open(0);
+        Assert.True(EngineLoop.RunUntil(() => !InspiringPopup.IsOpen, 3f));
+        InspiringPopup.Open(1);
+        Assert.True(InspiringPopup.IsOpen);
+    }
+
+    [Fact]
     public void ABoardWithoutAMoveReshuffles()
     {
         var stage = Board();

@@ -127,6 +127,29 @@ public class ChestShopTests
     }
 
     [Fact]
+    public void AChestsCardsFillTheBarOnFromTheCardsOwned()
+    {
+        using var boot = Lobby(a => { a.Gems = 100; a.Creatures.ForEach(c => { c.Level = 6; c.Count = 10; }); });
+        ShopItemInfoPopup.OpenChest("item_gacha_small", Me.PvpTier);
+        Popup<ShopItemInfoPopup>().OnBuyPressed();
+        Assert.True(boot.RunUntil(() => GachaStage.IsOpen));
+        GachaCreature won = Me.openGachaCreatures[0];
+        int cost = UpgradeData.GetNextCostCard(won.level);
+        var stage = GachaStage.Instance;
+        var tap = typeof(UIChest).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
+        float least = 1f;
+        bool Counting() => stage.activeProgress.gameObject.activeSelf && stage.txtCreatureName.text == won.title;
+        Assert.True(boot.RunUntil(() =>
+        {
+            if (Counting()) least = Math.Min(least, stage.activeProgress.fillAmount);
+            else if (stage.AvailableGacha()) tap.Invoke(stage.chestButton, null);
+            return Counting() && stage.upgradeCount.text == string.Format("{0}/{1}", won.totalCount + won.getCount, cost);
+        }));
+        Assert.Equal((float)(won.totalCount + won.getCount) / cost, stage.activeProgress.fillAmount, 3);
+        Assert.True(least >= (float)won.totalCount / cost - 0.001f);
+    }
+
+    [Fact]
     public void GoldForGems()
     {
         using var boot = Lobby(a => { a.Gems = 50; a.Gold = 100; });
@@ -188,6 +211,21 @@ public class ChestShopTests
         ShopItem("com.sprouts.game.gems1").OnPressed();
         Assert.True(boot.RunUntil(() => Me.CurrentGem == 110));
         Assert.Equal(110, boot.Account.Gems);
+    }
+
+    [Fact]
+    public void APaidPurchaseWithTheServerDownShowsTheConnectionLostUntilOnlineAgain()
+    {
+        using var boot = Lobby(a => { a.Gems = 10; });
+        boot.StopServer();
+        Store.Billing.SetPaid("receipt-3");
+        ShopItem("com.sprouts.game.gems1").OnPressed();
+        var icon = SceneSingleton<UICheckInternet>.Instance.icon;
+        Assert.True(boot.RunUntil(() => icon.enabled, 10f));
+        Assert.True(DG.Tweening.DOTween.IsTweening(icon));
+        Assert.Equal(10, Me.CurrentGem);
+        CheckInternet.SetOnline();
+        Assert.False(DG.Tweening.DOTween.IsTweening(icon));
     }
 
     static T Popup<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();

@@ -135,6 +135,26 @@ public class LobbyTests
     }
 
     [Fact]
+    public void ATopLevelCreatureShowsMaxAndARefusedUpgradeCanBePressedAgain()
+    {
+        using var boot = Lobby(a => { a.Creature("creature_llama").Level = 13; a.Creature("creature_giraffe").Count = 20; a.Gold = 1000; });
+        var popup = UnityEngine.Object.FindObjectOfType<CreaturePopup>();
+        CreaturePopup.Open("creature_llama");                   // no next level: the power-ups show as they are
+        Assert.Equal("<color=#29F6FFFF>MAX</color>", popup.count.text);
+
+        // The server refuses (the cards went meanwhile); once they are back the same press upgrades.
+        CreaturePopup.Open("creature_giraffe");
+        boot.Account.Creature("creature_giraffe").Count = 0;
+        CreaturePopup.OnFTUEUpgrade();
+        Assert.True(boot.RunUntil(() => WarningPopup.IsOpen));
+        WarningPopup.Close();
+        boot.Account.Creature("creature_giraffe").Count = 20;
+        CreaturePopup.OnFTUEUpgrade();
+        Assert.True(boot.RunUntil(() => UpgradePopup.IsOpen, 10f));
+        Assert.Equal(2, boot.Account.Creature("creature_giraffe").Level);
+    }
+
+    [Fact]
     public void RenameGoesToTheServerAndAnEmptyNameIsRefused()
     {
         using var boot = Lobby();

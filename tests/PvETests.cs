@@ -73,6 +73,10 @@ public class PvETests
         using var boot = GameBoot.Lobby(14);
         var stage = Battle(boot);
         Assert.True(ZenbeVik.IsSeeSawSingle);
+        var goal = SceneSingleton<UIController>.Instance.GetObjectiveDamage();
+        int left = int.Parse(goal.count.text);
+        SwapRow(boot, stage, 'R');                       // the goal counts down by the damage dealt
+        Assert.InRange(left - int.Parse(goal.count.text), stage.localChar.TotalDamages - 1, stage.localChar.TotalDamages);
         SwapUntilResult(boot, stage);
         Assert.True(ResultPvEPopup.IsOpen);
         Assert.True(stage.oppChar.CurrentTotalHp < 500);

@@ -56,6 +56,26 @@ public class QuestTests
     }
 
     [Fact]
+    public void QuestsSavedUnderOneLocaleLoadUnderAnother()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            using var boot = Lobby(109);
+            QuestManager.Instance.Complete(109);       // saves the quests and their issue date
+            DateTime issued = QuestManager.Instance.IssueDate;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            boot.Boot();
+            Assert.True(boot.RunUntilScene("2.Lobby"));
+            boot.Run(1f);
+            Assert.Equal(issued.Date, QuestManager.Instance.IssueDate.Date);
+            Assert.Equal("1/5", Rows[0].status.text);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void OpeningAShopChestMovesQuest102ForwardAndSavesIt()
     {
         using var boot = Lobby(102);

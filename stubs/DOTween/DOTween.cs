@@ -13,7 +13,7 @@ namespace DG.Tweening
 	public class Tween : TweenBase
 	{
 		public object id;
-		internal bool Matches(object o) { return ReferenceEquals(this, o) || ReferenceEquals(target, o) || (id != null && id.Equals(o)); }
+		internal bool Matches(object o) { return ReferenceEquals(target, o) || (id != null && id.Equals(o)); }
 	}
 
 	public class Tweener : Tween
@@ -41,7 +41,7 @@ namespace DG.Tweening
 
 	public static class DOTween
 	{
-		/// <summary>Kills every tween with this target or id (or this tween itself); with complete, each first jumps to its end and calls OnComplete.</summary>
+		/// <summary>Kills every tween with this target or id; with complete, each first jumps to its end and calls OnComplete.</summary>
 		public static int Kill(object targetOrId, bool complete = false)
 		{
 			var hits = TweenBase.Running.OfType<Tween>().Where(t => t.Matches(targetOrId)).ToList();

@@ -45,8 +45,11 @@ namespace UnityEngine
         {
             var r = EngineLoop.Invoke(this, methodName, value) as IEnumerator;
             if (r == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return EngineLoop.StartCoroutine(this, r);
+            var c = EngineLoop.StartCoroutine(this, r);
+            if (c != null) c.method = methodName;
+            return c;
         }
+        public void StopCoroutine(string methodName) { foreach (var c in EngineLoop.coroutines) if (c.owner == this && c.method == methodName) c.stopped = true; }
         public void StopAllCoroutines() { foreach (var c in EngineLoop.coroutines) if (c.owner == this) c.stopped = true; }
 
         public void Invoke(string methodName, float time) => EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = -1 });
@@ -60,6 +63,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
+        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, stopped, endOfFrame;
         internal float resumeAt = float.MinValue;
