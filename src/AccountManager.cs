@@ -112,8 +112,9 @@ public class AccountManager : Singleton<AccountManager>
         for(int i = 0; i< _currentUser.teamCreatures.Count; i++)
         {
             CreatureData data = _currentUser.teamCreatures[i].cData;
+            // A creature's hit points are the total of its HP layout, as SproutCharacter reads them.
             if (data != null)
-                HPs.Add(data.attack_layout);
+                HPs.Add(HPData.Get(data.attack_layout).total);
         }
         return HPs;
     }
@@ -277,10 +278,11 @@ public class AccountManager : Singleton<AccountManager>
         {
             Debug.Log(string.Format("{0} has failed to authenticate : {1} code:({2})", _currentUser.AccountSN, actual.szSvrMsg, actual.kReturnCode));
         }
-        // The pending callback runs for the first auth reply only and is then cleared.
+        // The pending callback runs for the first auth reply only, told whether it was accepted
+        // (10002), and is then cleared.
         if (_authCallback != null)
         {
-            _authCallback(true);
+            _authCallback(actual.kReturnCode == 10002);
             _authCallback = null;
         }
     }
@@ -968,7 +970,8 @@ public class AccountManager : Singleton<AccountManager>
 
             for (int i = 1; i <= 3; i++)
             {
-                _currentUser.AddTeam(teams[i]);
+                if (teams.ContainsKey(i))
+                    _currentUser.AddTeam(teams[i]);
             }
 
             _currentUser.SaveTeam();

@@ -50,7 +50,7 @@ public class AuthConfig : SceneSingleton<AuthConfig>
 		PACKET_GUID = packetGuid;
 		CHAR_NAME = charName;
 		USE_LOCAL_SERVER = useLocalServer;
-		OFFLINE = false;
+		OFFLINE = offline;
         SystemLanguage lang = SystemLanguage.English;
 
         if (Util.IsMobilePlatform())

@@ -60,9 +60,8 @@ public class ShopItemInfoPopup : BasePopup<ShopItemInfoPopup> {
         _itemType = ShopItemType.CHEST;
 
         _shopData = ShopData.Get(shopItemName);
-        // An unknown item returns before the buy button is turned back on, so it keeps whatever
-        // state it had before.
-        if (_shopData == null) return;
+        // An unknown item turns the buy button off, since there is nothing to buy.
+        if (_shopData == null) { buyButton.interactable = false; return; }
 
         Image imgItem = CachedResources.Load<Image>(_shopData.icon);
         if(imgItem != null)
@@ -102,7 +101,7 @@ public class ShopItemInfoPopup : BasePopup<ShopItemInfoPopup> {
         _itemType = ShopItemType.GOLD;
 
         _shopData = ShopData.Get(shopItemName);
-        if (_shopData == null) return;
+        if (_shopData == null) { buyButton.interactable = false; return; }
 
         Image imgItem = CachedResources.Load<Image>(_shopData.icon);
         if (imgItem != null) {

@@ -175,9 +175,8 @@ public class CreaturePopup : BasePopup<CreaturePopup>
                     {
                         activePowerup._enoughCreature = true;
                         passivePowerup._enoughCreature = true;
-                        // The bar uses strictly more gold than the cost, while _enoughGold below
-                        // allows equal gold.
-                        if (AccountManager.CurrentUser.CurrentGold > _costGold)
+                        // Like _enoughGold below, gold equal to the cost is enough.
+                        if (AccountManager.CurrentUser.CurrentGold >= _costGold)
                         {
                             SetUpgradable(true, true);
                         }

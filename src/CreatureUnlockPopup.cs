@@ -35,12 +35,8 @@ public class CreatureUnlockPopup : BasePopup<CreatureUnlockPopup>
 	{
         base.OnOpen();
 
-        // Built only once per instance. Later opens keep the first lock state, even if the player
-        // has progressed since.
-        if (_initialized == false)
-		{
-            Reload();
-		}
+        // Rebuilt on every open, so tiers the player has unlocked since show as unlocked.
+        Reload();
     }
 
     /// <summary>
@@ -51,6 +47,7 @@ public class CreatureUnlockPopup : BasePopup<CreatureUnlockPopup>
         var pvpWinCnt = AccountManager.CurrentUser.PvpWinCnt;
 
         _initialized = true;
+        _tierCreatures.Clear();
 
         var list1 = new List<UICreatureSlot>(stage1_creatures);
         _tierCreatures.Add(list1);

@@ -271,7 +271,7 @@ public class GachaStage : SceneSingleton<GachaStage>
 				LeanTween.scaleX(goProgress, 1f, animIncrement/4);
 
 				// Once the displayed count reaches the card cost, the bar switches to the level-up
-				// look. The button only jumps when gold is strictly above costGold.
+				// look. The button jumps when the gold covers costGold.
 				if(displayCount>=costCard)
 				{
 					goLevelUp.SetActive(true);
@@ -279,7 +279,7 @@ public class GachaStage : SceneSingleton<GachaStage>
 
 					activeProgress.overrideSprite = Resources.Load<Image>("Prefabs/Sprites/UI/bar_upgrade_active").sprite;
 
-					if(AccountManager.CurrentUser.CurrentGold > costGold)
+					if(AccountManager.CurrentUser.CurrentGold >= costGold)
 					{
 						levelUpAnimator.Play("Jump");
 					}

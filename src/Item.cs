@@ -693,6 +693,8 @@ public class Item : MonoBehaviour
         ResetSwap();
         if ( _counter != null ) {
             Destroy(_counter.gameObject);
+            // Its counter never reached zero, so the CounterZero listener is removed here.
+            UnityEventManager.StopListeningIntEvent("CounterZero", OnCounterZero);
         }
         // All state is reset before the object goes back to the pool, so a reused item starts as
         // NONE with no swap, drop or destroy flags set.
@@ -1189,9 +1191,10 @@ public class Item : MonoBehaviour
     void BigColumnBreakerExplosion ()
     {
         Singleton<AudioManager>.Instance.SweepExplodeAudio();
-        // The blast covers three adjacent columns centred on this item. What happens at board
-        // edges depends on ColumnItems.
-        ColSweepDestroy(node.j - 1);
+        // The blast covers three adjacent columns centred on this item. A column beyond the left
+        // edge is skipped, since -1 would sweep this item's own column.
+        if ( node.j > 0 )
+            ColSweepDestroy(node.j - 1);
         ColSweepDestroy(node.j);
         ColSweepDestroy(node.j + 1);
     }
@@ -1214,7 +1217,8 @@ public class Item : MonoBehaviour
     {
         Singleton<AudioManager>.Instance.SweepExplodeAudio();
         // Likewise, the blast covers three adjacent rows centred on this item.
-        RowSweepDestroy(node.i - 1);
+        if ( node.i > 0 )
+            RowSweepDestroy(node.i - 1);
         RowSweepDestroy(node.i);
         RowSweepDestroy(node.i + 1);
     }
@@ -1576,13 +1580,13 @@ public class Item : MonoBehaviour
             // height. For example, an item 2.05 node sizes above the first point gets three extra
             // points, since the loop runs until the remainder is 0.1 or less.
             float dropCount = transform.position.y - dropPath[0].y;
-            // The tween time scales with the path length divided by the node size, so longer falls
-            // take proportionally longer at the configured dropTime per unit.
-            float fullDistance = (dropPath.Count / board.NodeSize());
             while ( dropCount > 0.1f ) {
                 dropCount -= board.NodeSize();
                 dropPath.Insert(0, (dropPath[0] + new Vector3(0, board.NodeSize(), node.itemPosition.z)));
             }
+            // The tween time scales with the path length, the prepended points included, divided
+            // by the node size, so longer falls take proportionally longer at dropTime per unit.
+            float fullDistance = (dropPath.Count / board.NodeSize());
             if ( fullDistance < 0 ) {
                 transform.position = dropPath[dropPath.Count - 1];
                 dropPath.Clear();

@@ -113,10 +113,14 @@ public class LobbyNewCreaturePopup : BasePopup<LobbyNewCreaturePopup>
         
         UserCreature uCreature = new UserCreature(_creatureName, 0, 1);
         
-        MeshRenderer r = Resources.Load<MeshRenderer>(uCreature.cData.coin);
         // This copies the slot-1 texture from the coin prefab, so both renderers need at least two
-        // materials. Renderer.materials gives this renderer its own material instances.
-        meshCoinCreature.materials[1].mainTexture = r.sharedMaterials[1].mainTexture;
+        // materials. Renderer.materials gives this renderer its own material instances. A creature
+        // without data keeps the coin as it is, as the model below is skipped.
+        if (uCreature.cData != null)
+        {
+            MeshRenderer r = Resources.Load<MeshRenderer>(uCreature.cData.coin);
+            meshCoinCreature.materials[1].mainTexture = r.sharedMaterials[1].mainTexture;
+        }
 
         meshCoinCreature.transform.DOShakeRotation(shakeDuration, 30f, 50, 90f, false);
         meshCoinCreature.transform.DOShakePosition(shakeDuration, 30f, 50, 90f, false, false);

@@ -696,7 +696,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
                 // Over an hour left shows hours and minutes. Under an hour shows minutes and
                 // seconds. At zero or less, the pack is reloaded and hidden.
                 if (3600 < leftSecond)
-                    packageRemain.text = string.Format("{0}h {1:d2}m", (endDate - System.DateTime.UtcNow).Hours, (endDate - System.DateTime.UtcNow).Minutes);
+                    packageRemain.text = string.Format("{0}h {1:d2}m", (int)(endDate - System.DateTime.UtcNow).TotalHours, (endDate - System.DateTime.UtcNow).Minutes);
                 else if (0 < leftSecond)
                     packageRemain.text = string.Format("{0}m {1:d2}s", (endDate - System.DateTime.UtcNow).Minutes, (endDate - System.DateTime.UtcNow).Seconds);
                 else

@@ -320,10 +320,9 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 
 			#region Fabric.LogCustom npa.ReportMapCustomEvent
 
-			// Unix time in seconds, as a float, so it loses sub-second precision. For example, a
-			// value around 1.7e9 keeps only about 7 significant digits.
+			// Unix time in seconds, as a double: a float keeps only about 7 significant digits.
 			System.DateTime systemEpoch = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-			var spanSeconds = (float)(System.DateTime.UtcNow - systemEpoch).TotalSeconds;
+			var spanSeconds = (System.DateTime.UtcNow - systemEpoch).TotalSeconds;
 
 			{ 
 				Dictionary<string, object> dictionary = new Dictionary<string, object>();
@@ -406,7 +405,9 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 
 	public void OnNextPressed()
 	{
-		// The Next button disables the Lobby button, since both lead to the same lobby load.
+		// The Next button disables itself and the Lobby button, since both lead to the same lobby
+		// load.
+		goNextButton.GetComponent<AnimatedButton>().interactable = false;
 		goLobby.GetComponent<AnimatedButton>().interactable = false;
 		if (NetworkManager.IsConnected) NetworkManager.Instance.OnLocalDisconnected();
 

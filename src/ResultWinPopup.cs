@@ -172,7 +172,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
             power += step * Time.deltaTime;
             float currentDiff = Mathf.Lerp(0f, diff, power);
             float currentValue = start + currentDiff;
-            target.text = string.Format("{0:#,###}", Mathf.CeilToInt(currentValue));
+            target.text = string.Format("{0:#,0}", Mathf.CeilToInt(currentValue));
             yield return new WaitForEndOfFrame();
         }
     }
@@ -378,7 +378,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
                         {"c_opp_medal_cnt", (_oppMedal)},
                         {"c_my_squad", myLineup},
                         {"c_opp_squad", oppLineup},
-                        {"c_opp_creature_damage", _localPlayer.TotalDamages},
+                        {"c_opp_creature_damage", _oppPlayer.TotalDamages},
                         {"c_swipe_match", SceneSingleton<PlayStage>.Instance.swapSuccessCnt},
                         {"c_match_duration", fTotalDuration},
                         {"c_arena_no", arenaNo},
@@ -386,7 +386,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
                     });
                 
                 System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-                float snapshotTs = (float)(System.DateTime.UtcNow - epochStart).TotalSeconds;
+                double snapshotTs = (System.DateTime.UtcNow - epochStart).TotalSeconds;
                 NPA.NPAccount.Instance.ReportMapCustomEvent("device_stats", 
                     new Dictionary<string, object>
                     {

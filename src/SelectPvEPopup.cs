@@ -38,8 +38,15 @@ public class SelectPvEPopup : BasePopup<SelectPvEPopup> {
     bool _bTest = false;
 
     bool _battlePressed;
+    // The start button's x as the scene places it, restored for stages with the player's own team.
+    float _startX;
 
     public AnimatedButton startButton;
+
+    protected override void Init()
+    {
+        _startX = goStart.transform.localPosition.x;
+    }
 
     /// <summary>
     /// Does nothing while no popup instance exists; otherwise refills the contents before showing,
@@ -183,6 +190,7 @@ public class SelectPvEPopup : BasePopup<SelectPvEPopup> {
             }
             goSetTeam.SetActive(false);
         } else {
+            goStart.transform.localPosition = new Vector3(_startX, fY, 0);
             team.text = "My Team";
             goSetTeam.SetActive(true);
             Debug.Log("UNLOCKED CREATURES :" + AccountManager.CurrentUser.GetUnlockedCreatureCnt());

@@ -92,8 +92,9 @@ public class SwapModePopup : BasePopup<SwapModePopup> {
 		alert.text = msg;
 		alert.enabled = true;
 		
-		// Resets alpha to fully opaque at once, so a repeated alert fades from 1 again instead of
-		// from where the last fade stopped.
+		// Kills the last alert's fade, whose completion would hide this one, then resets alpha to
+		// fully opaque at once, so a repeated alert fades from 1 again.
+		alert.DOKill();
 		alert.DOFade(1f, 0f);
 		alert.DOFade(0f, 1.5f).OnComplete(() => alert.enabled = false);
 	}

@@ -180,6 +180,7 @@ public class UIController : SceneSingleton<UIController>
         if (_prevDebugStr.Equals(msg))
             return;
 
+        _prevDebugStr = msg;
         Debug.LogWarning(msg);
     }
 

@@ -24,14 +24,15 @@ public class UIDragButton : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
     public void OnPointerDown(PointerEventData eventData)
     {
 		swaponce = false;
-		// Tagged with this component as id so OnPointerUp can kill the grow tween before scaling
-		// back.
+		// Both tweens are tagged with this component as id, so each press or release kills the
+		// other's running tween first.
+		DOTween.Kill(this, false);
 		transform.DOScale(Vector3.one * Configure.Instance.swapGrowScale, Configure.Instance.swapTime).SetId(this);
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
 		DOTween.Kill(this, false);
-		transform.DOScale(Vector3.one, Configure.Instance.swapTime);
+		transform.DOScale(Vector3.one, Configure.Instance.swapTime).SetId(this);
     }
 }

@@ -243,9 +243,8 @@ public class UIPowerupDesc : MonoBehaviour
                                     lvlUpVarAnimator.Play("Jump");
 
                                     // Values over 99 are stored in hundredths of a percent, for
-                                    // example 1500 becomes "15%". In this branch the check reads
-                                    // the next level's value but formats the current one.
-                                    if (pNextData.variable > 99)
+                                    // example 1500 becomes "15%".
+                                    if (pData.variable > 99)
                                     {
                                         variableCurrent.text = string.Format("<color=yellow>{0}%</color>", (pData.variable / 100f));
                                     }

@@ -118,8 +118,8 @@ public class UITeamSlot : MonoBehaviour
 
 			if (uCreature.count >= nextLevelCostCard)
 			{
-				// Strict comparison: gold exactly equal to the cost does not count as enough.
-				if(AccountManager.CurrentUser.CurrentGold > nextLevelCostGold)
+				// Gold exactly equal to the cost is enough.
+				if(AccountManager.CurrentUser.CurrentGold >= nextLevelCostGold)
 				{
 					SetUpgradable(true, true);           //레밸업버튼 활성화
 				}

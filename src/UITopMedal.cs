@@ -26,9 +26,11 @@ public class UITopMedal : SceneSingleton<UITopMedal>
     }
     public void AddMedal(int nAddMedal)
     {
-        // The roll starts from _currentMedal, which only changes when a roll finishes, so it still
-        // holds the older value while one is running.
+        // A running roll is stopped and _currentMedal takes the new total at once, so a second
+        // addition within the roll rolls on from the first one's total.
+        StopAllCoroutines();
         StartCoroutine(RunAmount(_currentMedal, _currentMedal+nAddMedal, 1f));
+        _currentMedal += nAddMedal;
 
         GameObject objChild = Util.AddChild(tfIcon.gameObject, Resources.Load<GameObject>("Prefabs/UI/MedalText"));
         TextMeshProUGUI addMedalText = objChild.GetComponent<TextMeshProUGUI>();

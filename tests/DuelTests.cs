@@ -98,6 +98,14 @@ public class DuelTests
         Assert.True(boot.RunUntil(() => SceneSingleton<UITopGold>.Instance.userGold.text == boot.Account.Gold.ToString("#,0"), 10f));
         Assert.True(boot.RunUntil(() => SceneSingleton<UITopMedal>.Instance.userMedal.text == boot.Account.Medals.ToString("#,0"), 10f));
         Assert.NotNull(AccountManager.CurrentUser.GetChest(System.Array.FindIndex(boot.Account.Chests, c => c != null)));
+
+        // Two medal gains within one roll add up.
+        var top = SceneSingleton<UITopMedal>.Instance;
+        top.AddMedal(5);
+        boot.Run(0.5f);
+        top.AddMedal(3);
+        boot.Run(2f);
+        Assert.Equal((boot.Account.Medals + 8).ToString("#,0"), top.userMedal.text);
     }
 
     [Fact]

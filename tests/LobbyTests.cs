@@ -155,6 +155,17 @@ public class LobbyTests
     }
 
     [Fact]
+    public void ResettingCreatureLevelsKeepsATeamOfTwo()
+    {
+        using var boot = Lobby(a => { a.Creature("creature_giraffe").Level = 3; a.Creature("creature_axolotl").ActiveIdx = 0; });
+        bool answered = false;
+        ApiSender.Instance.P_USER_RESET_CREATURE_LEVEL(r => answered = true);
+        Assert.True(boot.RunUntil(() => answered, 10f));
+        Assert.Equal(new[] { "creature_llama", "creature_giraffe" }, Me.GetTeams().Select(c => c.name));
+        Assert.Equal(1, Me.GetCreature("creature_giraffe").level);
+    }
+
+    [Fact]
     public void RenameGoesToTheServerAndAnEmptyNameIsRefused()
     {
         using var boot = Lobby();
