@@ -1188,8 +1188,8 @@ public class AccountManager : Singleton<AccountManager>
                             , { "virtual_currency_amount", cnt}
                             , { "virtual_currency_free_amount", cnt}
                             , { "virtual_currency_paid_amount", 0}
-                            , { "virtual_currency_balance", _currentUser.CurrentGem}
-                            , { "virtual_currency_free_balance", _currentUser.CurrentGem}
+                            , { "virtual_currency_balance", _currentUser.CurrentGold}
+                            , { "virtual_currency_free_balance", _currentUser.CurrentGold}
                             , { "virtual_currency_paid_balance", 0}
                             , { "source", gachaType == "star" && cnt > 0 ? "speedup" : action }
                             , { "action", "open_chest" }
@@ -1452,8 +1452,8 @@ public class AccountManager : Singleton<AccountManager>
                 _currentUser.UseGold(cost_value);
 
                 NPA.NPAccount.Instance.ReportMapCustomEvent("econ_sink",
-                            new Dictionary<string, object>() { { "virtual_currency", "gem" }
-                            , { "virtual_currency_type", "hard" }
+                            new Dictionary<string, object>() { { "virtual_currency", "gold" }
+                            , { "virtual_currency_type", "soft" }
                             , { "virtual_currency_amount", cost_value }
                             , { "virtual_currency_free_amount", cost_value }
                             , { "virtual_currency_paid_amount", 0 }

@@ -135,7 +135,8 @@ public class ApiSender : Singleton<ApiSender>
 				failed = true;
 				break;	
 			}
-			timer += Time.deltaTime;
+			// Unscaled, so the timeout also runs while the game is paused (time scale 0).
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 

@@ -168,6 +168,8 @@ public class UIController : SceneSingleton<UIController>
     {
         goDialog.SetActive(true);
         dialogText.text = msg;
+        // A pending hide of an earlier message is cancelled, so each message shows 3 seconds.
+        CancelInvoke("HideMessage");
         Invoke("HideMessage", 3f);
     }
     void HideMessage()
