@@ -27,8 +27,6 @@ public class CreatureUnlockPopup : BasePopup<CreatureUnlockPopup>
     public GameObject[] goTierUnlock;
     public GameObject[] goTierUnlocked;
 
-    private bool _initialized;
-
     private List<List<UICreatureSlot>> _tierCreatures = new List<List<UICreatureSlot>>();
 
     protected override void OnOpen()
@@ -46,7 +44,6 @@ public class CreatureUnlockPopup : BasePopup<CreatureUnlockPopup>
 	{
         var pvpWinCnt = AccountManager.CurrentUser.PvpWinCnt;
 
-        _initialized = true;
         _tierCreatures.Clear();
 
         var list1 = new List<UICreatureSlot>(stage1_creatures);

@@ -240,20 +240,10 @@ public class GachaStage : SceneSingleton<GachaStage>
 		// Each count step lasts at most 0.1s and the whole count at most 1s. For example, 5 cards
 		// give 0.1s per step and 20 cards give 0.05s.
 		float animIncrement = Mathf.Min(animDuration/nOpenCount, 0.1f);
-		float fillCount = 0;
-
-		// The bar keeps the owned amount RunCreatureFlying set, and each step fills one more card.
-		if(gCreature.totalCount == 0)
-		{
-			fillCount = 0;
-		}
-		else
-		{
-			// The first fill target is (totalCount+1)/costCard, with the count it shows, and each
-			// later step adds 1/costCard. With 4 cards and a cost of 10, the targets are 0.5, 0.6
-			// and 0.7.
-			fillCount = (float)gCreature.totalCount / (float)costCard;
-		}
+		// The bar keeps the owned amount RunCreatureFlying set, and each step fills one more card:
+		// the first target is (totalCount+1)/costCard, with the count it shows. With 4 cards and a
+		// cost of 10, the targets are 0.5, 0.6 and 0.7.
+		float fillCount = (float)gCreature.totalCount / (float)costCard;
 
 		float fillStep = (float)1 / costCard;
 

@@ -79,7 +79,5 @@ public class UITopMedal : SceneSingleton<UITopMedal>
 
             yield return new WaitForEndOfFrame();
         }
-
-        _currentMedal = end;
     }
 }

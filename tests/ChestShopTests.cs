@@ -20,17 +20,19 @@ public class ChestShopTests
         return boot;
     }
 
+    /// <summary>A tap on the chest, through its own touch handler.</summary>
+    static readonly MethodInfo Tap = typeof(UIChest).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
+
     static SlotChest Small() => new SlotChest { RowId = 1, Name = "item_gacha_small", TierBonus = 1 };
 
     /// <summary>Taps the chest until the rewards list opens, then closes it (back to the lobby).</summary>
     static void OpenAll(GameBoot boot)
     {
-        var tap = typeof(UIChest).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
         Assert.True(GachaStage.IsOpen);
         Assert.True(boot.RunUntil(() =>
         {
             if (NewCreaturePopup.IsOpen) NewCreaturePopup.Close();
-            else tap.Invoke(GachaStage.Instance.chestButton, null);
+            else Tap.Invoke(GachaStage.Instance.chestButton, null);
             boot.Run(0.2f);
             return GachaPopup.IsOpen;
         }, 60f));
@@ -136,13 +138,12 @@ public class ChestShopTests
         GachaCreature won = Me.openGachaCreatures[0];
         int cost = UpgradeData.GetNextCostCard(won.level);
         var stage = GachaStage.Instance;
-        var tap = typeof(UIChest).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance);
         float least = 1f;
         bool Counting() => stage.activeProgress.gameObject.activeSelf && stage.txtCreatureName.text == won.title;
         Assert.True(boot.RunUntil(() =>
         {
             if (Counting()) least = Math.Min(least, stage.activeProgress.fillAmount);
-            else if (stage.AvailableGacha()) tap.Invoke(stage.chestButton, null);
+            else if (stage.AvailableGacha()) Tap.Invoke(stage.chestButton, null);
             return Counting() && stage.upgradeCount.text == string.Format("{0}/{1}", won.totalCount + won.getCount, cost);
         }));
         Assert.Equal((float)(won.totalCount + won.getCount) / cost, stage.activeProgress.fillAmount, 3);
