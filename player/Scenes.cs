@@ -305,13 +305,13 @@ namespace Player
             Add<MsgPopup>();
             Add<WarningPopup>();
             Add<AccountPopup>();
-            // The board (issue 8): its curves, the power-up slots, the reshuffle popup, the objectives UI.
+            // The board: its curves, the power-up slots, the reshuffle popup, the objectives UI.
             var linear = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             Add<GemAnimCurves>(c => { c.destroyCurve = c.dropCurve = c.dropCurve2 = c.dropCurve3 = linear; });
             var powerUps = Add<PowerUpController>();
             for (int k = 0; k < 3; k++) powerUps.powerUpItems.Add(Add<PowerUpItem>(null, powerUps.transform));
             Add<NoMatchPopup>();
-            // The match (issue 9): the team and objective rows, the moves and clock under the puzzle panel,
+            // The match: the team and objective rows, the moves and clock under the puzzle panel,
             // the creatures, the versus screen, the cheers, the pause and the two results.
             Add<UIController>(u =>
             {
@@ -376,7 +376,7 @@ namespace Player
                 ItemPrefab(path);
             Add<PlayStage>(c => { c.goFTUEMask.SetActive(false); c.fxOppCreatureApear.SetActive(false); });
             Add<AIPowerUpController>();
-            // The duel (issue 10): the opponent's board beside the player's, seen by its minimap camera, and its prefabs.
+            // The duel: the opponent's board beside the player's, seen by its minimap camera, and its prefabs.
             Add<OpponentStage>(o => o.transform.position = new Vector3(100f, 0f, 0f));
             foreach (string item in new[] { "ai_item", "ai_item_bomb", "ai_item_col", "ai_item_row", "ai_item_ability", "ai_breaker_rainbow" })
             {
