@@ -105,7 +105,7 @@ public class AItem : MonoBehaviour {
 	public void SetZapGem(ITEM_TYPE t) {
 		SetGeneral (t);
 		_counter = Util.AddChild (gameObject, Resources.Load<GameObject> (Configure.CounterAI ())).GetComponent<Counter> ();
-		_counter.SetInfo (itemNo, Singleton<Configure>.Instance.timerGemCount, type);
+		_counter.SetInfo (itemNo, Configure.Instance.timerGemCount, type);
 	}
 
 	public void SetAbility(ITEM_TYPE t, int nPowerIndex) {
@@ -129,7 +129,7 @@ public class AItem : MonoBehaviour {
 		bool rainbow = ItemDef.IsRainbow (type) || ItemDef.IsRainbow (target.type);
 		bool lines = other.PredictMatches (this) > 0 || from.PredictMatches (target) > 0;
 		SwapTransaction trx = SwapTransaction.Add (from, other, this, target);
-		float time = Singleton<Configure>.Instance.swapTime;
+		float time = Configure.Instance.swapTime;
 		board.Moving (true);
 		transform.DOMove (other.itemPosition, time).SetId (this);
 		target.transform.DOMove (from.itemPosition, time).SetId (target).OnComplete (() => {
@@ -167,7 +167,7 @@ public class AItem : MonoBehaviour {
 		node.ObstacleExplode ();
 		if (ItemDef.IsRowPower (type) || ItemDef.IsColPower (type) || ItemDef.IsBombPower (type))
 			board.Blast (node, ItemDef.IsRowPower (type), ItemDef.IsColPower (type));
-		transform.DOScale (Vector3.zero, Singleton<Configure>.Instance.destroyTime).OnComplete (() => {
+		transform.DOScale (Vector3.zero, Configure.Instance.destroyTime).OnComplete (() => {
 			ANode at = node;
 			ITEM_TYPE become = next;
 			if (at.item == this)
@@ -184,7 +184,7 @@ public class AItem : MonoBehaviour {
 	public void Drop(Vector3 from) {
 		dropping = true;
 		transform.position = from;
-		float time = Singleton<Configure>.Instance.dropTime * Mathf.Max (1f, Vector3.Distance (from, node.itemPosition) / board.NodeSize ());
+		float time = Configure.Instance.dropTime * Mathf.Max (1f, Vector3.Distance (from, node.itemPosition) / board.NodeSize ());
 		transform.DOMove (node.itemPosition, time).OnComplete (() => dropping = false);
 	}
 

@@ -152,7 +152,7 @@ public class AccountManager : Singleton<AccountManager>
         {
             if ((int)recv["errno"].n == 0)
             {
-                SceneSingleton<LoginStage>.Instance.RunProgress(0.7f, 1.5f, "Replenishing lives...");
+                LoginStage.Instance.RunProgress(0.7f, 1.5f, "Replenishing lives...");
 
                 double diff;
                 diff = DateTime.UtcNow.Subtract(lastHeartChargeTime).TotalSeconds;
@@ -186,7 +186,7 @@ public class AccountManager : Singleton<AccountManager>
                         NPA.NPAccount.Instance.ReportMapCustomEvent("funnel", new Dictionary<string, object>() { { "funnel_step", "login" } });
                         Fabric.Answers.Answers.LogLogin("TOY", true, null);
 
-                        SceneSingleton<LoginStage>.Instance.RunProgress(0.9f, 1.5f, "Waking up creatures...");
+                        LoginStage.Instance.RunProgress(0.9f, 1.5f, "Waking up creatures...");
 
                         callback(true);
                     }
@@ -645,7 +645,7 @@ public class AccountManager : Singleton<AccountManager>
         }
         else
         {
-            SceneSingleton<LoginStage>.Instance.systemMsg.text = "Something went wrong (id not found)...";
+            LoginStage.Instance.systemMsg.text = "Something went wrong (id not found)...";
         }
     }
 
@@ -1046,14 +1046,14 @@ public class AccountManager : Singleton<AccountManager>
         }
 
         // Only screens that currently exist are reloaded.
-        if (SceneSingleton<LobbyStage>.Instance != null)
-            SceneSingleton<LobbyStage>.Instance.Reload();
+        if (LobbyStage.Instance != null)
+            LobbyStage.Instance.Reload();
 
-        if (SceneSingleton<UIMyTeam>.Instance != null)
-            SceneSingleton<UIMyTeam>.Instance.Reload();
+        if (UIMyTeam.Instance != null)
+            UIMyTeam.Instance.Reload();
 
-        if (SceneSingleton<UICreatures>.Instance != null)
-            SceneSingleton<UICreatures>.Instance.Reload();
+        if (UICreatures.Instance != null)
+            UICreatures.Instance.Reload();
     }
 
     /// <summary>
@@ -1317,11 +1317,11 @@ public class AccountManager : Singleton<AccountManager>
         // Gacha views and open team and creature screens are reloaded so they show the new counts.
         UnityEventManager.TriggerEvent("ReloadGacha");
 
-        if (SceneSingleton<UIMyTeam>.Instance != null)
-            SceneSingleton<UIMyTeam>.Instance.Reload();
+        if (UIMyTeam.Instance != null)
+            UIMyTeam.Instance.Reload();
         
-        if(SceneSingleton<UICreatures>.Instance != null)
-            SceneSingleton<UICreatures>.Instance.Reload();
+        if(UICreatures.Instance != null)
+            UICreatures.Instance.Reload();
     }
 
     void P_USER_ADD_CHEST(JSONObject jsonObj)
@@ -1490,7 +1490,7 @@ public class AccountManager : Singleton<AccountManager>
 
         // Gold bought here also feeds the collect animation, after the top bar has been reloaded.
         if (reward_type.Equals("GOLD"))
-            SceneSingleton<UICollectCurrency>.Instance.AddGold(reward_value);
+            UICollectCurrency.Instance.AddGold(reward_value);
     }
 
     void P_USER_FINISH_PVP_STAGE(JSONObject jsonObj)
@@ -1687,14 +1687,14 @@ public class AccountManager : Singleton<AccountManager>
             }
         }
 
-        Singleton<QuestManager>.Instance.SetNewDailyQuest(maps);
+        QuestManager.Instance.SetNewDailyQuest(maps);
 
         if (info.GetField("q_id") != null)
         {
             int map_id = (int)info["map_id"].n;
             int q_id = (int)info["q_id"].n;
             DateTime questDate = DateTime.Parse(info["q_dttm"].str);
-            Singleton<QuestManager>.Instance.AddDailyQuest(q_id, map_id, TimeManager.ToServerDate(questDate));
+            QuestManager.Instance.AddDailyQuest(q_id, map_id, TimeManager.ToServerDate(questDate));
         }
         else
         {
@@ -1707,7 +1707,7 @@ public class AccountManager : Singleton<AccountManager>
                 int map_id = (int)quest["map_id"].n;
                 int q_id = (int)quest["q_id"].n;
                 DateTime questDate = DateTime.Parse(quest["q_dttm"].str);
-                Singleton<QuestManager>.Instance.AddDailyQuest(q_id, map_id, TimeManager.ToServerDate(questDate));
+                QuestManager.Instance.AddDailyQuest(q_id, map_id, TimeManager.ToServerDate(questDate));
             }
         }
     }
@@ -1845,13 +1845,13 @@ public class AccountManager : Singleton<AccountManager>
 
         // Revenue is reported only for products the store catalogue has loaded, since the price
         // text, currency and amount all come from it.
-        if (Singleton<ToyManager>.Instance.inappProducts.ContainsKey(product_id))
+        if (ToyManager.Instance.inappProducts.ContainsKey(product_id))
         {
-            string displayed_price = Singleton<ToyManager>.Instance.inappProducts[product_id].localizedPrice;
-            string price_locale = Singleton<ToyManager>.Instance.inappProducts[product_id].priceCurrencyCode;
+            string displayed_price = ToyManager.Instance.inappProducts[product_id].localizedPrice;
+            string price_locale = ToyManager.Instance.inappProducts[product_id].priceCurrencyCode;
             // The catalogue amount is divided by 1,000,000 and rounded to two decimals, with
             // halves going away from zero. Example: 1990000 becomes 1.99 and 4995000 becomes 5.00.
-            float price_amount = (float)Math.Round((decimal)Singleton<ToyManager>.Instance.inappProducts[product_id].priceAmount / 1000000m, 2, MidpointRounding.AwayFromZero);
+            float price_amount = (float)Math.Round((decimal)ToyManager.Instance.inappProducts[product_id].priceAmount / 1000000m, 2, MidpointRounding.AwayFromZero);
 
             NPA.NPAccount.Instance.ReportMapCustomEvent("purchase",
                 new Dictionary<string, object>() { { "displayed_price", displayed_price }
@@ -1882,6 +1882,6 @@ public class AccountManager : Singleton<AccountManager>
         // The gem collect animation plays only for DIAMOND, because CHEST purchases show the chest
         // screen instead.
         if (reward_type.Equals("DIAMOND"))
-            SceneSingleton<UICollectCurrency>.Instance.AddGem(reward_value);
+            UICollectCurrency.Instance.AddGem(reward_value);
     }
 }

@@ -22,7 +22,7 @@ public class ChangePopup : BasePopup<ChangePopup>
             return;
         }
 
-        Singleton<ApiSender>.Instance.P_USER_CHANGE_NAME(name, delegate (JSONObject recv)
+        ApiSender.Instance.P_USER_CHANGE_NAME(name, delegate (JSONObject recv)
         {
             int errno = (int)recv["errno"].n;
             if (errno == 0)

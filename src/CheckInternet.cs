@@ -31,15 +31,15 @@ public class CheckInternet {
     public static void SetOffLine() {
         _internetstate = NetworkReachability.NotReachable;
         // Passing true tells the UI that the connection is lost; SetOnline passes false.
-        if (SceneSingleton<UICheckInternet>.Instance != null) {
-            SceneSingleton<UICheckInternet>.Instance.OnCheckInternet(true);
+        if (UICheckInternet.Instance != null) {
+            UICheckInternet.Instance.OnCheckInternet(true);
         }
     }
 
     public static void SetOnline() {
         _internetstate = Application.internetReachability;
-        if (SceneSingleton<UICheckInternet>.Instance != null) {
-            SceneSingleton<UICheckInternet>.Instance.OnCheckInternet(false);
+        if (UICheckInternet.Instance != null) {
+            UICheckInternet.Instance.OnCheckInternet(false);
         }
     }
 }

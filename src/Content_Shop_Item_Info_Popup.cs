@@ -132,12 +132,12 @@ public class ShopItemInfoPopup : BasePopup<ShopItemInfoPopup> {
         {
             // The callback reads the _shopData field, so it uses whatever item is loaded when the
             // reply arrives.
-            Singleton<ApiSender>.Instance.P_USER_GACHA_OPEN_SHOP(_shopData.name, recv => {
+            ApiSender.Instance.P_USER_GACHA_OPEN_SHOP(_shopData.name, recv => {
                 int errno = (int)recv["errno"].n;
                 if(errno == 0)
                 {
                     GachaStage.Show(_shopData.name);
-                    Singleton<QuestManager>.Instance.Complete(102);// Gacha Open
+                    QuestManager.Instance.Complete(102);// Gacha Open
                 }
                 else if(errno == -2013)
                 {
@@ -166,7 +166,7 @@ public class ShopItemInfoPopup : BasePopup<ShopItemInfoPopup> {
         }
         else
         {
-            Singleton<ApiSender>.Instance.P_USER_BUY_ITEM(_shopData.name, recv => {
+            ApiSender.Instance.P_USER_BUY_ITEM(_shopData.name, recv => {
                 int errno = (int)recv["errno"].n;
                 if (errno == 0)
                 {

@@ -68,7 +68,7 @@ public class CurrencyPopup : BasePopup<CurrencyPopup>
 			return;
 		}
 
-		Singleton<ApiSender>.Instance.P_USER_EXCHANGE_DIAMOND_TO_GOLD(_demandGold
+		ApiSender.Instance.P_USER_EXCHANGE_DIAMOND_TO_GOLD(_demandGold
 		, delegate(JSONObject recv) 
 		{
 			int nErrorNo = (int)recv["errno"].n;

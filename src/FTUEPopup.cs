@@ -118,11 +118,11 @@ public class FTUEPopup : BasePopup<FTUEPopup>
         // Picks the first team slot that can be upgraded now; -1 means none, and the upgrade step
         // is then skipped.
         UIMyTeam.FtueUpgradableSlotIndex = -1;
-        if (SceneSingleton<UIMyTeam>.Instance != null)
+        if (UIMyTeam.Instance != null)
         {
-            for( int i = 0; i < SceneSingleton<UIMyTeam>.Instance.myTeams.Length; ++i)
+            for( int i = 0; i < UIMyTeam.Instance.myTeams.Length; ++i)
             {
-                if (SceneSingleton<UIMyTeam>.Instance.myTeams[i].IsUpgradableNow == true)
+                if (UIMyTeam.Instance.myTeams[i].IsUpgradableNow == true)
                 {
                     UIMyTeam.FtueUpgradableSlotIndex = i;
                     break;

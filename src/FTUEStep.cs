@@ -163,7 +163,7 @@ public class FTUEStep : MonoBehaviour
 					if (tfFinger != null)
 					{
 						Debug.Log("PART1 - after if tfFinger");
-						tfFinger.position = SceneSingleton<LobbyStage>.Instance.stageButton.transform.position;
+						tfFinger.position = LobbyStage.Instance.stageButton.transform.position;
 					}
 				}
 			}
@@ -175,14 +175,14 @@ public class FTUEStep : MonoBehaviour
 					{
 						// Tab indexes are fixed here: 1 is the tab scrolled to by PageScroll 1 in
 						// OnClose, 2 the one scrolled to by PageScroll 2.
-						tfFinger.position = SceneSingleton<UIPageTabs>.Instance.pageTabs[1].goNormal.transform.position;
+						tfFinger.position = UIPageTabs.Instance.pageTabs[1].goNormal.transform.position;
 					}
 				}
 				else if (stepNo == 5)
 				{
 					if (tfFinger != null)
 					{
-						tfFinger.position = SceneSingleton<UIPageTabs>.Instance.pageTabs[2].goNormal.transform.position;
+						tfFinger.position = UIPageTabs.Instance.pageTabs[2].goNormal.transform.position;
 					}
 				}
 			}
@@ -192,14 +192,14 @@ public class FTUEStep : MonoBehaviour
 				{
 					if (tfFinger != null)
 					{
-						tfFinger.position = SceneSingleton<UIPageTabs>.Instance.pageTabs[1].goNormal.transform.position;
+						tfFinger.position = UIPageTabs.Instance.pageTabs[1].goNormal.transform.position;
 					}
 				}
 				else if (stepNo == 3)
 				{
 					if (tfFinger != null)
 					{
-						tfFinger.position = SceneSingleton<UIMyTeam>.Instance.myTeams[1].goEquip.transform.position;
+						tfFinger.position = UIMyTeam.Instance.myTeams[1].goEquip.transform.position;
 					}
 				}
 				else if (stepNo == 4)
@@ -208,7 +208,7 @@ public class FTUEStep : MonoBehaviour
 					{
 						// The creature's position comes after OnOpen of step 2 has granted the
 						// giraffe and reloaded the list, so its entry should exist by now.
-						tfFinger.position = SceneSingleton<UICreatures>.Instance.GetCreaturePos("creature_giraffe");
+						tfFinger.position = UICreatures.Instance.GetCreaturePos("creature_giraffe");
 					}
 				}
 			}
@@ -218,7 +218,7 @@ public class FTUEStep : MonoBehaviour
 				{
 					if (tfFinger != null)
 					{
-						tfFinger.position = SceneSingleton<UITopStar>.Instance.tfCollect_chest.position;
+						tfFinger.position = UITopStar.Instance.tfCollect_chest.position;
 					}
 				}
 			}
@@ -228,21 +228,21 @@ public class FTUEStep : MonoBehaviour
 				{
 					if (tfFinger != null)
 					{
-						tfFinger.position = SceneSingleton<UIPageTabs>.Instance.pageTabs[1].goNormal.transform.position;
+						tfFinger.position = UIPageTabs.Instance.pageTabs[1].goNormal.transform.position;
 					}
 				}
 				else if (stepNo == 3)
 				{
 					if (tfFinger != null)
 					{
-						tfFinger.position = SceneSingleton<UIMyTeam>.Instance.myTeams[2].goEquip.transform.position;
+						tfFinger.position = UIMyTeam.Instance.myTeams[2].goEquip.transform.position;
 					}
 				}
 				else if (stepNo == 4)
 				{
 					if (tfFinger != null)
 					{
-						tfFinger.position = SceneSingleton<UICreatures>.Instance.GetCreaturePos("creature_llama");
+						tfFinger.position = UICreatures.Instance.GetCreaturePos("creature_llama");
 					}
 				}
 			}
@@ -253,7 +253,7 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (tfFinger != null)
 				{
-					tfFinger.position = SceneSingleton<LobbyStage>.Instance.gachaButtons[0].iconChest.transform.position;
+					tfFinger.position = LobbyStage.Instance.gachaButtons[0].iconChest.transform.position;
 				}
 			}
 			else if (stepNo == 2)
@@ -270,7 +270,7 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (tfFinger != null)
 				{
-					tfFinger.position = SceneSingleton<LobbyStage>.Instance.gachaButtons[0].iconChest.transform.position;
+					tfFinger.position = LobbyStage.Instance.gachaButtons[0].iconChest.transform.position;
 				}
 			}
 		}
@@ -280,7 +280,7 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (tfFinger != null)
 				{
-					tfFinger.position = SceneSingleton<UIPageTabs>.Instance.pageTabs[1].goNormal.transform.position;
+					tfFinger.position = UIPageTabs.Instance.pageTabs[1].goNormal.transform.position;
 				}
 			}
 			else if (stepNo == 2)
@@ -334,7 +334,7 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 2)
 				{
-					AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.stageButton;
+					AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 
 					var anim = stageButton.GetComponent<Animator>();
 					anim.enabled = true;
@@ -342,7 +342,7 @@ public class FTUEStep : MonoBehaviour
 
 					// Reparenting the settings object under this step keeps it drawn with the
 					// tutorial layer. It is not moved back in this class.
-					SceneSingleton<LobbyStage>.Instance.goSetting.transform.SetParent(transform);
+					LobbyStage.Instance.goSetting.transform.SetParent(transform);
 				}
 				else if (stepNo == 3)
 				{
@@ -361,14 +361,14 @@ public class FTUEStep : MonoBehaviour
 			}
 			else if (FTUEPopup.CURRENTPART < 5)
 			{
-				AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.stageButton;
+				AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 				stageButton.transform.SetParent(transform);
 
 				var anim = stageButton.GetComponent<Animator>();
 				anim.enabled = true;
 				anim.SetTrigger("Pulse");
 
-				SceneSingleton<LobbyStage>.Instance.goSetting.transform.SetParent(transform);
+				LobbyStage.Instance.goSetting.transform.SetParent(transform);
 			}
 			else if (FTUEPopup.CURRENTPART == 5)
 			{
@@ -385,7 +385,7 @@ public class FTUEStep : MonoBehaviour
 				{
 					FTUEPopup.Front();
 
-					AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.stageButton;
+					AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 
 					var anim = stageButton.GetComponent<Animator>();
 					anim.enabled = true;
@@ -410,31 +410,31 @@ public class FTUEStep : MonoBehaviour
 					if ((creature != null) && (creature.count == 0))
 					{
 						AccountManager.CurrentUser.AddCreature("creature_giraffe", 1);
-						SceneSingleton<UICreatures>.Instance.Reload();
+						UICreatures.Instance.Reload();
 					}
 				}
 				else if (stepNo == 5)
 				{
 					AccountManager.CurrentUser.EquipCreature("creature_giraffe");
-					if (SceneSingleton<UIMyTeam>.Instance != null)
+					if (UIMyTeam.Instance != null)
 					{
-						SceneSingleton<UIMyTeam>.Instance.Reload();
+						UIMyTeam.Instance.Reload();
 					}
-					if (SceneSingleton<UICreatures>.Instance != null)
+					if (UICreatures.Instance != null)
 					{
-						SceneSingleton<UICreatures>.Instance.Reload();
+						UICreatures.Instance.Reload();
 					}
-					if (SceneSingleton<LobbyStage>.Instance != null)
+					if (LobbyStage.Instance != null)
 					{
-						SceneSingleton<LobbyStage>.Instance.Reload();
+						LobbyStage.Instance.Reload();
 					}
 					// The three reloads are null-guarded, but UITeamScroll is used unguarded and
 					// must exist at this point.
-					SceneSingleton<UITeamScroll>.Instance.MoveTeamSection();
+					UITeamScroll.Instance.MoveTeamSection();
 				}
 				else if (stepNo == 6)
 				{
-					AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.stageButton;
+					AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 
 					var anim = stageButton.GetComponent<Animator>();
 					anim.enabled = true;
@@ -456,29 +456,29 @@ public class FTUEStep : MonoBehaviour
 					if ((creature != null) && (creature.count == 0))
 					{
 						AccountManager.CurrentUser.AddCreature("creature_llama", 1);
-						SceneSingleton<UICreatures>.Instance.Reload();
+						UICreatures.Instance.Reload();
 					}
 				}
 				else if (stepNo == 5)
 				{
 					AccountManager.CurrentUser.EquipCreature("creature_llama");
-					if (SceneSingleton<UIMyTeam>.Instance != null)
+					if (UIMyTeam.Instance != null)
 					{
-						SceneSingleton<UIMyTeam>.Instance.Reload();
+						UIMyTeam.Instance.Reload();
 					}
-					if (SceneSingleton<UICreatures>.Instance != null)
+					if (UICreatures.Instance != null)
 					{
-						SceneSingleton<UICreatures>.Instance.Reload();
+						UICreatures.Instance.Reload();
 					}
-					if (SceneSingleton<LobbyStage>.Instance != null)
+					if (LobbyStage.Instance != null)
 					{
-						SceneSingleton<LobbyStage>.Instance.Reload();
+						LobbyStage.Instance.Reload();
 					}
-					SceneSingleton<UITeamScroll>.Instance.MoveTeamSection();
+					UITeamScroll.Instance.MoveTeamSection();
 				}
 				else if (stepNo == 6)
 				{
-					AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.stageButton;
+					AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 
 					var anim = stageButton.GetComponent<Animator>();
 					anim.enabled = true;
@@ -489,17 +489,17 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 1)
 				{
-					SceneSingleton<LobbyStage>.Instance.goBattleDisabled.SetActive(true);
-					SceneSingleton<LobbyStage>.Instance.goMedal.SetActive(false);
-					SceneSingleton<LobbyStage>.Instance.goGachaButtons.SetActive(false);
+					LobbyStage.Instance.goBattleDisabled.SetActive(true);
+					LobbyStage.Instance.goMedal.SetActive(false);
+					LobbyStage.Instance.goGachaButtons.SetActive(false);
 				}
 				else if (stepNo == 2)
 				{
-					SceneSingleton<LobbyStage>.Instance.battleButton.gameObject.SetActive(true);
-					SceneSingleton<LobbyStage>.Instance.fxBattleUnlock.SetActive(true);
-					SceneSingleton<LobbyStage>.Instance.goBattleDisabled.SetActive(false);
+					LobbyStage.Instance.battleButton.gameObject.SetActive(true);
+					LobbyStage.Instance.fxBattleUnlock.SetActive(true);
+					LobbyStage.Instance.goBattleDisabled.SetActive(false);
 
-					GameObject goMedal = SceneSingleton<LobbyStage>.Instance.goMedal;
+					GameObject goMedal = LobbyStage.Instance.goMedal;
 					goMedal.SetActive(true);
 					// The medal and gacha buttons start 1152 units off to the side and below, then
 					// slide back to their saved local positions over 1 second. The saved x and y
@@ -508,7 +508,7 @@ public class FTUEStep : MonoBehaviour
 					goMedal.transform.localPosition += Vector3.right * 1152;
 					LeanTween.moveLocalX(goMedal, x, 1f).setOnComplete(delegate () { });
 
-					GameObject goGachaButtons = SceneSingleton<LobbyStage>.Instance.goGachaButtons;
+					GameObject goGachaButtons = LobbyStage.Instance.goGachaButtons;
 					goGachaButtons.SetActive(true);
 					float y = goGachaButtons.transform.localPosition.y;
 					goGachaButtons.transform.localPosition += Vector3.down * 1152;
@@ -518,7 +518,7 @@ public class FTUEStep : MonoBehaviour
 
 				else if (stepNo == 3)
 				{
-					SceneSingleton<LobbyStage>.Instance.fxBattleUnlock.SetActive(false);
+					LobbyStage.Instance.fxBattleUnlock.SetActive(false);
 				}
 			}
 
@@ -546,14 +546,14 @@ public class FTUEStep : MonoBehaviour
 				{
 					// Board swaps stay locked during the scripted moves. Part 1 unlocks them only
 					// at step 5 in OnClose.
-					SceneSingleton<PlayStage>.Instance.lockSwap = true;
+					PlayStage.Instance.lockSwap = true;
 
 					// Loads the tutorial's local creature setup and shifts it 2 units left.
 					CreatureController.LoadFTUELocal();
 					CreatureController.Instance.transform.Translate(Vector3.left * 2f);
 
-					SceneSingleton<UIController>.Instance.goDamage.SetActive(false);
-					SceneSingleton<UIController>.Instance.goPause.SetActive(false);
+					UIController.Instance.goDamage.SetActive(false);
+					UIController.Instance.goPause.SetActive(false);
 
 				}
 				else if (stepNo == 3)
@@ -561,11 +561,11 @@ public class FTUEStep : MonoBehaviour
 					// The mask dims the board, and SetSortingOrder raises the listed cells to
 					// order 2 so only they show through. The first pair of numbers is the cell
 					// that OnClose swaps for the player.
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(1, 5, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(1, 7, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(1, 8, 2);
+                    PlayStage.Instance.SetSortingOrder(1, 5, 2);
+                    PlayStage.Instance.SetSortingOrder(1, 7, 2);
+                    PlayStage.Instance.SetSortingOrder(1, 8, 2);
 
 
                 }
@@ -578,26 +578,26 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = true;
+					PlayStage.Instance.lockSwap = true;
 
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(3, 4, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 3, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 5, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 6, 2);
+					PlayStage.Instance.SetSortingOrder(3, 4, 2);
+					PlayStage.Instance.SetSortingOrder(4, 3, 2);
+					PlayStage.Instance.SetSortingOrder(4, 5, 2);
+					PlayStage.Instance.SetSortingOrder(4, 6, 2);
                 }
 				else if (stepNo == 3)
 				{
 					// Swaps are unlocked here, yet OnClose still performs the highlighted swap
 					// itself.
-					SceneSingleton<PlayStage>.Instance.lockSwap = false;
+					PlayStage.Instance.lockSwap = false;
 
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(6, 3, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 4, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 4, 2);
+					PlayStage.Instance.SetSortingOrder(6, 3, 2);
+					PlayStage.Instance.SetSortingOrder(4, 4, 2);
+					PlayStage.Instance.SetSortingOrder(5, 4, 2);
 				}
 			}
 			else if (FTUEPopup.CURRENTPART == 3)
@@ -608,25 +608,25 @@ public class FTUEStep : MonoBehaviour
 				}
                 else if (stepNo == 2)
                 {
-                    SceneSingleton<PlayStage>.Instance.lockSwap = true;
+                    PlayStage.Instance.lockSwap = true;
 
-                    SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+                    PlayStage.Instance.goFTUEMask.SetActive(true);
 
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(2, 2, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(2, 3, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(2, 5, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(3, 4, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 4, 2);
+                    PlayStage.Instance.SetSortingOrder(2, 2, 2);
+                    PlayStage.Instance.SetSortingOrder(2, 3, 2);
+                    PlayStage.Instance.SetSortingOrder(2, 5, 2);
+                    PlayStage.Instance.SetSortingOrder(3, 4, 2);
+                    PlayStage.Instance.SetSortingOrder(4, 4, 2);
                 }
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = false;
+					PlayStage.Instance.lockSwap = false;
 
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(3, 6, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 4, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 5, 2);
+					PlayStage.Instance.SetSortingOrder(3, 6, 2);
+					PlayStage.Instance.SetSortingOrder(4, 4, 2);
+					PlayStage.Instance.SetSortingOrder(4, 5, 2);
                 }
             }
 			else if (FTUEPopup.CURRENTPART == 4)
@@ -637,24 +637,24 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = true;
+					PlayStage.Instance.lockSwap = true;
 
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(6, 4, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 2, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 3, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 5, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 6, 2);
+					PlayStage.Instance.SetSortingOrder(6, 4, 2);
+					PlayStage.Instance.SetSortingOrder(5, 2, 2);
+					PlayStage.Instance.SetSortingOrder(5, 3, 2);
+					PlayStage.Instance.SetSortingOrder(5, 5, 2);
+					PlayStage.Instance.SetSortingOrder(5, 6, 2);
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = false;
+					PlayStage.Instance.lockSwap = false;
 
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 4, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 5, 2);
+					PlayStage.Instance.SetSortingOrder(5, 4, 2);
+					PlayStage.Instance.SetSortingOrder(5, 5, 2);
 				}
 			}
 			else if (FTUEPopup.CURRENTPART == 5)
@@ -665,26 +665,26 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 5, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 6, 2);
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(6, 6, 2);
+					PlayStage.Instance.SetSortingOrder(4, 5, 2);
+					PlayStage.Instance.SetSortingOrder(5, 6, 2);
+					PlayStage.Instance.SetSortingOrder(6, 6, 2);
                 }
             }
 			else if (FTUEPopup.CURRENTPART == 6)
 			{
 				if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = true;
+					PlayStage.Instance.lockSwap = true;
 				}
 				else if (stepNo == 4)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
 					// The ability item is lifted to order 2 above the mask and set back to 0 when
 					// step 4 closes.
-					Item item1 = SceneSingleton<PlayStage>.Instance.GetAbility1();
+					Item item1 = PlayStage.Instance.GetAbility1();
 					if (item1 != null)
 					{
 						item1.SetSortingOrder(2);
@@ -703,26 +703,26 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(6, 1, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 2, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(7, 2, 2);
+					PlayStage.Instance.SetSortingOrder(6, 1, 2);
+                    PlayStage.Instance.SetSortingOrder(5, 2, 2);
+                    PlayStage.Instance.SetSortingOrder(7, 2, 2);
                 }
 			}
 			else if (FTUEPopup.CURRENTPART == 10)
 			{
 				if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-					SceneSingleton<PlayStage>.Instance.SetSortingOrder(2, 7, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(3, 6, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 6, 2);
+					PlayStage.Instance.SetSortingOrder(2, 7, 2);
+                    PlayStage.Instance.SetSortingOrder(3, 6, 2);
+                    PlayStage.Instance.SetSortingOrder(4, 6, 2);
                 }
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = true;
+					PlayStage.Instance.lockSwap = true;
 				}
 			}
 			else if (FTUEPopup.CURRENTPART == 14)
@@ -737,12 +737,12 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(true);
+					PlayStage.Instance.goFTUEMask.SetActive(true);
 
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(5, 0, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(4, 1, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(6, 1, 2);
-                    SceneSingleton<PlayStage>.Instance.SetSortingOrder(7, 1, 2);
+                    PlayStage.Instance.SetSortingOrder(5, 0, 2);
+                    PlayStage.Instance.SetSortingOrder(4, 1, 2);
+                    PlayStage.Instance.SetSortingOrder(6, 1, 2);
+                    PlayStage.Instance.SetSortingOrder(7, 1, 2);
                 }
 			}
 			else if (FTUEPopup.CURRENTPART == 24)
@@ -862,7 +862,7 @@ public class FTUEStep : MonoBehaviour
 				{
 					UnityEventManager.TriggerIntEvent("PageScroll", 2);
 
-					AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.stageButton;
+					AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 
 					var anim = stageButton.GetComponent<Animator>();
 					anim.enabled = true;
@@ -877,13 +877,13 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<UITeamScroll>.Instance.MoveCreatureSection(true);
+					UITeamScroll.Instance.MoveCreatureSection(true);
 				}
 				else if (stepNo == 5)
 				{
 					UnityEventManager.TriggerIntEvent("PageScroll", 2);
 
-					AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.stageButton;
+					AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 
 					var anim = stageButton.GetComponent<Animator>();
 					anim.enabled = true;
@@ -894,7 +894,7 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 1)
 				{
-					SceneSingleton<UITopStar>.Instance.OnGachaPressed();
+					UITopStar.Instance.OnGachaPressed();
 				}
 			}
 			else if (FTUEPopup.CURRENTPART == 15)
@@ -905,7 +905,7 @@ public class FTUEStep : MonoBehaviour
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<UITeamScroll>.Instance.MoveCreatureSection(true);
+					UITeamScroll.Instance.MoveCreatureSection(true);
 				}
 				else if (stepNo == 5)
 				{
@@ -916,14 +916,14 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 1)
 				{
-					BasePopup<AppReviewPopup>.Open();
+					AppReviewPopup.Open();
 				}
 			}
 			else if (FTUEPopup.CURRENTPART == 20)
 			{
 				if (stepNo == 6)
 				{
-					AnimatedButton stageButton = SceneSingleton<LobbyStage>.Instance.battleButton;
+					AnimatedButton stageButton = LobbyStage.Instance.battleButton;
 
 					var anim = stageButton.GetComponent<Animator>();
 					anim.enabled = true;
@@ -941,7 +941,7 @@ public class FTUEStep : MonoBehaviour
 		{
 			if (stepNo == 1)
 			{
-				SceneSingleton<LobbyStage>.Instance.gachaButtons[0].OnGachaPressed();
+				LobbyStage.Instance.gachaButtons[0].OnGachaPressed();
 			}
 			else if (stepNo == 2)
 			{
@@ -949,7 +949,7 @@ public class FTUEStep : MonoBehaviour
 			}
 			else if (stepNo == 4)
 			{
-				SceneSingleton<LobbyStage>.Instance.gachaButtons[0].OnGachaPressed();
+				LobbyStage.Instance.gachaButtons[0].OnGachaPressed();
 			}
 
 			SecurityPlayerPrefs.SetInt("SPROUTS_FTUE_LOBBY_GACHA", 1);
@@ -977,14 +977,14 @@ public class FTUEStep : MonoBehaviour
 			{
 				// Closes the upgrade popup only if it is open, so finishing this step twice or
 				// after a manual close does nothing extra.
-				if (BasePopup<UpgradePopup>.IsOpen)
+				if (UpgradePopup.IsOpen)
 				{
-					BasePopup<UpgradePopup>.Close();
+					UpgradePopup.Close();
 				}
 			}
 			else if (stepNo == 7)
 			{
-				BasePopup<CreaturePopup>.Close();
+				CreaturePopup.Close();
 				UnityEventManager.TriggerIntEvent("PageScroll", 2);
 			}
 
@@ -1007,16 +1007,16 @@ public class FTUEStep : MonoBehaviour
 					// The mask is hidden before the scripted swap so the board is not left dimmed.
 					// The swap uses the same cell raised in OnOpen, so the finger, the highlight
 					// and the move all agree.
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(1, 5, SWAP_DIRECTION.RIGHT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(1, 5, SWAP_DIRECTION.RIGHT);
 				}
                 else if (stepNo == 5)
                 {
-                    SceneSingleton<PlayStage>.Instance.lockSwap = false;
+                    PlayStage.Instance.lockSwap = false;
 
-                    SceneSingleton<UIController>.Instance.Show();
-                    SceneSingleton<PowerUpController>.Instance.Show();
-                    SceneSingleton<AIPowerUpController>.Instance.Show();
+                    UIController.Instance.Show();
+                    PowerUpController.Instance.Show();
+                    AIPowerUpController.Instance.Show();
                 }
 
                 // The completion event is sent whichever step is last, independent of the step
@@ -1031,13 +1031,13 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(3, 4, SWAP_DIRECTION.BOTTOM);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(3, 4, SWAP_DIRECTION.BOTTOM);
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(6, 3, SWAP_DIRECTION.RIGHT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(6, 3, SWAP_DIRECTION.RIGHT);
 				}
 
 				if (stepNo == maxStep)
@@ -1050,13 +1050,13 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(2, 5, SWAP_DIRECTION.LEFT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(2, 5, SWAP_DIRECTION.LEFT);
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(3, 6, SWAP_DIRECTION.BOTTOM);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(3, 6, SWAP_DIRECTION.BOTTOM);
 				}
 
 				if (stepNo == maxStep)
@@ -1069,13 +1069,13 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(6, 4, SWAP_DIRECTION.TOP);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(6, 4, SWAP_DIRECTION.TOP);
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(5, 4, SWAP_DIRECTION.RIGHT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(5, 4, SWAP_DIRECTION.RIGHT);
 				}
 
 				if (stepNo == maxStep)
@@ -1088,8 +1088,8 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(4, 5, SWAP_DIRECTION.RIGHT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(4, 5, SWAP_DIRECTION.RIGHT);
 				}
 
 				if (stepNo == maxStep)
@@ -1102,13 +1102,13 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = false;
+					PlayStage.Instance.lockSwap = false;
 				}
 				else if (stepNo == 4)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
 
-					Item item1 = SceneSingleton<PlayStage>.Instance.GetAbility1();
+					Item item1 = PlayStage.Instance.GetAbility1();
 					if (item1 != null)
 					{
 						item1.SetSortingOrder(0);
@@ -1119,28 +1119,28 @@ public class FTUEStep : MonoBehaviour
             {
                 if (stepNo == 3)
                 {
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(6, 1, SWAP_DIRECTION.RIGHT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(6, 1, SWAP_DIRECTION.RIGHT);
 				}
             }
 			else if (FTUEPopup.CURRENTPART == 10)
 			{
 				if (stepNo == 2)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(2, 7, SWAP_DIRECTION.LEFT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(2, 7, SWAP_DIRECTION.LEFT);
 				}
 				else if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.lockSwap = false;
+					PlayStage.Instance.lockSwap = false;
 				}
 			}
 			else if (FTUEPopup.CURRENTPART == 14)
             {
 				if (stepNo == 3)
 				{
-					SceneSingleton<PlayStage>.Instance.goFTUEMask.SetActive(false);
-					SceneSingleton<PlayStage>.Instance.OnDoSwapItem(5, 0, SWAP_DIRECTION.RIGHT);
+					PlayStage.Instance.goFTUEMask.SetActive(false);
+					PlayStage.Instance.OnDoSwapItem(5, 0, SWAP_DIRECTION.RIGHT);
 				}
 			}
 		}
@@ -1192,7 +1192,7 @@ public class FTUEStep : MonoBehaviour
 
 		if (!string.IsNullOrEmpty(_nameField.text))
         {
-            Singleton<ApiSender>.Instance.P_USER_CHANGE_NAME(_nameField.text, delegate (JSONObject recv)
+            ApiSender.Instance.P_USER_CHANGE_NAME(_nameField.text, delegate (JSONObject recv)
             {
                 // The top menu opens and user_creation is reported only when errno is 0. Close
                 // runs below on every reply.
@@ -1210,7 +1210,7 @@ public class FTUEStep : MonoBehaviour
         }
         else
         {
-            Singleton<ApiSender>.Instance.P_USER_CHANGE_NAME(_generatedName, delegate (JSONObject recv)
+            ApiSender.Instance.P_USER_CHANGE_NAME(_generatedName, delegate (JSONObject recv)
             {
                 if ((int)recv["errno"].n == 0)
                 {

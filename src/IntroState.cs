@@ -7,7 +7,7 @@ public class IntroState : StateMachineBehaviour
     /// </summary>
     override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (SceneSingleton<PlayStage>.Instance != null)
-            SceneSingleton<PlayStage>.Instance.fxOppCreatureApear.SetActive(true);
+        if (PlayStage.Instance != null)
+            PlayStage.Instance.fxOppCreatureApear.SetActive(true);
     }
 }

@@ -253,7 +253,7 @@ public class Item : MonoBehaviour
         ability = nPowerIndex;
         // Registers this item as the piece that uses the power-up at this index. The index must be
         // valid for powerUpItems.
-        PowerUpItem item = SceneSingleton<PowerUpController>.Instance.powerUpItems[ability];
+        PowerUpItem item = PowerUpController.Instance.powerUpItems[ability];
         item.useItem = this;
         _subRenderer.sprite = Configure.AbilitySprite(item.activeData);
         _subRenderer.enabled = true;
@@ -270,9 +270,9 @@ public class Item : MonoBehaviour
     {
         // The swap lock is taken and released within this same call, so it only covers the
         // synchronous work in between.
-        SceneSingleton<PlayStage>.Instance.lockSwap = true;
+        PlayStage.Instance.lockSwap = true;
 
-        PowerUpItem item = SceneSingleton<PowerUpController>.Instance.powerUpItems[ability];
+        PowerUpItem item = PowerUpController.Instance.powerUpItems[ability];
         _subRenderer.sprite = Configure.AbilitySprite(item.activeData);
         _subRenderer.enabled = true;
         _renderer.enabled = true;
@@ -286,7 +286,7 @@ public class Item : MonoBehaviour
         SetSortingOrder(3);
         transform.DOScale(1.3f, 0.5f);
 
-        SceneSingleton<PlayStage>.Instance.lockSwap = false;
+        PlayStage.Instance.lockSwap = false;
 
         // The callback runs after the lock is released. In DoClick it retypes the item into a
         // single power gem.
@@ -345,7 +345,7 @@ public class Item : MonoBehaviour
         _counter = counter.GetComponent<Counter>();
         // The counter is tagged with itemNo, which OnCounterZero uses to pick out this gem's own
         // event.
-        _counter.SetInfo(itemNo, Singleton<Configure>.Instance.timerGemCount, type);
+        _counter.SetInfo(itemNo, Configure.Instance.timerGemCount, type);
 
         // explosion
         GameObject goExplosion = UnityPooler.GameObjectPool.Get(Resources.Load<GameObject>("Effects/Explosion/fx_gem_zapped"));
@@ -365,14 +365,14 @@ public class Item : MonoBehaviour
             swaponce = true;
             SetSortingOrder(1);
             for ( int a = 0; a < fxParticles.Length; a++ ) {
-                fxParticles[a].startSize = particleSizes[a] * Singleton<Configure>.Instance.swapGrowScale;
+                fxParticles[a].startSize = particleSizes[a] * Configure.Instance.swapGrowScale;
             }
 
             // abilities no increase
             if ( type == ITEM_TYPE.GEM_ABILITY1 || type == ITEM_TYPE.GEM_ABILITY2 || type == ITEM_TYPE.GEM_ABILITY3 ) {
-                transform.DOScale(Vector3.one * 0.7f, Singleton<Configure>.Instance.swapTime).SetId(this);
+                transform.DOScale(Vector3.one * 0.7f, Configure.Instance.swapTime).SetId(this);
             } else {
-                transform.DOScale(Vector3.one * Singleton<Configure>.Instance.swapGrowScale, Singleton<Configure>.Instance.swapTime).SetId(this);
+                transform.DOScale(Vector3.one * Configure.Instance.swapGrowScale, Configure.Instance.swapTime).SetId(this);
             }
         }
     }
@@ -403,7 +403,7 @@ public class Item : MonoBehaviour
     {
         // While the tutorial mask is up, releasing the press leaves the item's scale and sorting
         // as they are.
-        if ( SceneSingleton<PlayStage>.Instance.goFTUEMask.activeInHierarchy ) {
+        if ( PlayStage.Instance.goFTUEMask.activeInHierarchy ) {
             return;
         }
         SetSortingOrder(0);
@@ -414,7 +414,7 @@ public class Item : MonoBehaviour
     public void OnClicked ()
     {
         // Clicks are handled only while the board reports IsMatchEnd as true.
-        if (!SceneSingleton<PlayStage>.Instance.IsMatchEnd) {
+        if (!PlayStage.Instance.IsMatchEnd) {
             return;
         }
         DoClick();
@@ -430,7 +430,7 @@ public class Item : MonoBehaviour
                 // The ability's data type decides which single power gem this item becomes. Types
                 // not listed keep the current type.
                 UseAbility(() => {
-                    PowerUpItem item = SceneSingleton<PowerUpController>.Instance.powerUpItems[ability];
+                    PowerUpItem item = PowerUpController.Instance.powerUpItems[ability];
                     item.OnUsePressed();
                     if (item.activeData.type == 114) {
                         int randomIndex = PlayStage.RandomRange(0, 2);
@@ -545,7 +545,7 @@ public class Item : MonoBehaviour
         // carries the callbacks, so OnStartSwap and OnCompleteSwap run once per swap rather than
         // once per moving item.
         if ( _swapDirection != Vector3.zero && swapTrx != null) {
-            _tweenSwapPos1 = LeanTween.move(gameObject, swapTrx.nodeTo.itemPosition, Singleton<Configure>.Instance.swapTime)
+            _tweenSwapPos1 = LeanTween.move(gameObject, swapTrx.nodeTo.itemPosition, Configure.Instance.swapTime)
                 .setOnStart(() => {
                     OnStartSwap();
                 })
@@ -553,7 +553,7 @@ public class Item : MonoBehaviour
                     OnCompleteSwap();
                 })
                 .id;
-            _tweenSwapPos2 = LeanTween.move(swapTrx.itemTo.gameObject, swapTrx.nodeFrom.itemPosition, Singleton<Configure>.Instance.swapTime)
+            _tweenSwapPos2 = LeanTween.move(swapTrx.itemTo.gameObject, swapTrx.nodeFrom.itemPosition, Configure.Instance.swapTime)
                 .id;
             ScaleNormal();
         }
@@ -586,8 +586,8 @@ public class Item : MonoBehaviour
                 btn.Cancel();
             }
         }
-        Singleton<AudioManager>.Instance.SwapAudio();
-        SceneSingleton<PlayStage>.Instance.LastCleanWeed = false;
+        AudioManager.Instance.SwapAudio();
+        PlayStage.Instance.LastCleanWeed = false;
         board.HideHint();
         board.dropTime = 1;
     }
@@ -624,13 +624,13 @@ public class Item : MonoBehaviour
         // With no match on either side and no rainbow, both items tween back and the transaction
         // is rolled back in OnCompleteSwapBack instead of being committed.
         if ( match1 <= 0 && match2 <= 0 && !rainbowOnly ) {
-            _tweenSwapPosBack1 = LeanTween.move(gameObject, swapTrx.nodeFrom.itemPosition, Singleton<Configure>.Instance.swapTime).setOnStart(() => {
+            _tweenSwapPosBack1 = LeanTween.move(gameObject, swapTrx.nodeFrom.itemPosition, Configure.Instance.swapTime).setOnStart(() => {
                 OnStartSwapBack();
             }).setOnComplete(() => {
                 OnCompleteSwapBack();
             })
                 .id;
-            _tweenSwapPosBack2 = LeanTween.move(swapTrx.itemTo.gameObject, swapTrx.nodeTo.itemPosition, Singleton<Configure>.Instance.swapTime).id;
+            _tweenSwapPosBack2 = LeanTween.move(swapTrx.itemTo.gameObject, swapTrx.nodeTo.itemPosition, Configure.Instance.swapTime).id;
         } else {
             SwapTransaction.Commit(swapTrx);
             // All four combo handlers run, and each one acts only on the item pairs it recognises.
@@ -642,7 +642,7 @@ public class Item : MonoBehaviour
                 ExplosiveSweepDestroy(this, target);
                 RainbowDestroy(this, target);
             } else {
-                if ( !Singleton<Configure>.Instance.noSpecialGem ) {
+                if ( !Configure.Instance.noSpecialGem ) {
                     // match2 belongs to this item at its new cell, so a four there marks this item
                     // to become a power gem. Fours are tested before fives, and this item's side
                     // before the target's.
@@ -667,7 +667,7 @@ public class Item : MonoBehaviour
     public void OnStartSwapBack ()
     {
         SetSortingOrder(1);
-        Singleton<AudioManager>.Instance.SwapBackAudio();
+        AudioManager.Instance.SwapBackAudio();
     }
 
     public void OnCompleteSwapBack ()
@@ -729,7 +729,7 @@ public class Item : MonoBehaviour
         for ( int a = 0; a < fxParticles.Length; a++ ) {
             fxParticles[a].startSize = particleSizes[a];
         }
-        transform.DOScale(Vector3.one, Singleton<Configure>.Instance.swapTime);
+        transform.DOScale(Vector3.one, Configure.Instance.swapTime);
     }
 
     public void SetSortingOrder (int order)
@@ -857,16 +857,16 @@ public class Item : MonoBehaviour
         // OnStartDestroy, while the scale tween takes the full time and ends in OnCompleteDestroy.
         // Side effects (HP, obstacles, objectives, power blasts) therefore start midway through
         // the animation and the node is freed only at its end.
-        itemRenderer.DOFade(0.5f, Singleton<Configure>.Instance.destroyTime / 2).OnComplete(() => {
+        itemRenderer.DOFade(0.5f, Configure.Instance.destroyTime / 2).OnComplete(() => {
             OnStartDestroy(checkAround, forceRemoveHP);
         });
         if ( destroyPos != Vector3.zero ) {
-            transform.DOMove(destroyPos, Singleton<Configure>.Instance.destroyTime / 2);
+            transform.DOMove(destroyPos, Configure.Instance.destroyTime / 2);
         }
         for ( int a = 0; a < fxParticles.Length; a++ ) {
-            fxParticles[a].startSize = particleSizes[a] * Singleton<Configure>.Instance.swapGrowScale;
+            fxParticles[a].startSize = particleSizes[a] * Configure.Instance.swapGrowScale;
         }
-        transform.DOScale(Vector3.one * Singleton<Configure>.Instance.swapGrowScale, Singleton<Configure>.Instance.destroyTime).SetEase(SceneSingleton<GemAnimCurves>.Instance.destroyCurve).OnComplete(() => {
+        transform.DOScale(Vector3.one * Configure.Instance.swapGrowScale, Configure.Instance.destroyTime).SetEase(GemAnimCurves.Instance.destroyCurve).OnComplete(() => {
             OnCompleteDestroy();
         });
 
@@ -881,16 +881,16 @@ public class Item : MonoBehaviour
             return;
 
         destroying = true;
-        SceneSingleton<PlayStage>.Instance.RemoveAbility(this);
+        PlayStage.Instance.RemoveAbility(this);
         board.destroyingItems++;
         SpriteRenderer itemRenderer = GetComponent<SpriteRenderer>();
-        itemRenderer.DOFade(0.5f, Singleton<Configure>.Instance.destroyTime / 2).OnComplete(() => {
+        itemRenderer.DOFade(0.5f, Configure.Instance.destroyTime / 2).OnComplete(() => {
             OnStartDestroy(false, false);
         });
         for (int a = 0; a < fxParticles.Length; a++) {
-            fxParticles[a].startSize = particleSizes[a] * Singleton<Configure>.Instance.swapGrowScale;
+            fxParticles[a].startSize = particleSizes[a] * Configure.Instance.swapGrowScale;
         }
-        transform.DOScale(Vector3.zero, Singleton<Configure>.Instance.destroyTime).SetEase(Ease.InBack).OnComplete(() => {
+        transform.DOScale(Vector3.zero, Configure.Instance.destroyTime).SetEase(Ease.InBack).OnComplete(() => {
             OnCompleteDestroy();
         });
         FindMatches(false);
@@ -933,18 +933,18 @@ public class Item : MonoBehaviour
         }
         
         // powerup charge
-        SceneSingleton<PlayStage>.Instance.CollectChargePowerup(this);
+        PlayStage.Instance.CollectChargePowerup(this);
         // objective count
         if(!ZenbeVik.IsSeeSawPlay)
-            SceneSingleton<PlayStage>.Instance.CollectObjective(this);
+            PlayStage.Instance.CollectObjective(this);
 
         // level objective for WildWeed and Stone
         if ( IsWildWeed() ) {
-            SceneSingleton<PlayStage>.Instance.RemoveWildWeed(this);
+            PlayStage.Instance.RemoveWildWeed(this);
         } else if ( IsStone() ) {
-            SceneSingleton<PlayStage>.Instance.RemoveStone(this);
+            PlayStage.Instance.RemoveStone(this);
         } else if ( IsRainbowPowerGem() ) {
-            SceneSingleton<PlayStage>.Instance.RemoveRainBow(this);
+            PlayStage.Instance.RemoveRainBow(this);
         }
         if ( obstacle != null ) {
             obstacle.Release();
@@ -954,7 +954,7 @@ public class Item : MonoBehaviour
         // checkAround lets matched items damage neighbouring obstacles. Power blasts pass false or
         // true explicitly to control chain damage.
         if ( checkAround ) {
-            SceneSingleton<PlayStage>.Instance.DestroyNeighborItems(this);
+            PlayStage.Instance.DestroyNeighborItems(this);
         }
 
         // power
@@ -993,24 +993,24 @@ public class Item : MonoBehaviour
     {
         // The score is scaled by the board's dropTime, which OnStartSwap resets to 1. For example,
         // scoreItem 10 with dropTime 3 adds 30 per item.
-        board.score += Singleton<Configure>.Instance.scoreItem * board.dropTime;
+        board.score += Configure.Instance.scoreItem * board.dropTime;
         if ( IsNormalGem() ) {
-            SceneSingleton<PlayStage>.Instance.AddColorScore(color);
+            PlayStage.Instance.AddColorScore(color);
         }
         // A pending next type replaces this item on the same node with a power gem. Without one
         // the node is emptied so items above can fall into it.
         if( next != ITEM_TYPE.NONE ) {
             if ( ItemDef.IsBombPower(next) ) {
                 if ( nextSound ) {
-                    Singleton<AudioManager>.Instance.BombAudio();
+                    AudioManager.Instance.BombAudio();
                 }
             } else if ( ItemDef.IsRowPower(next) || ItemDef.IsColPower(next) ) {
                 if ( nextSound ) {
-                    Singleton<AudioManager>.Instance.SweepAudio();
+                    AudioManager.Instance.SweepAudio();
                 }
             } else if ( ItemDef.IsRainbow(next) ) {
                 if ( nextSound ) {
-                    Singleton<AudioManager>.Instance.RainbowAudio();
+                    AudioManager.Instance.RainbowAudio();
                 }
             }
             node.GenerateItem(next);
@@ -1033,7 +1033,7 @@ public class Item : MonoBehaviour
     {
         // Clears the destroying flag after one destroy duration. The destroy counters are left
         // untouched.
-        yield return new WaitForSeconds(Singleton<Configure>.Instance.destroyTime);
+        yield return new WaitForSeconds(Configure.Instance.destroyTime);
         destroying = false;
     }
 
@@ -1070,7 +1070,7 @@ public class Item : MonoBehaviour
 
     void GemExplosion ()
     {
-        Singleton<AudioManager>.Instance.GemExplodeAudio();
+        AudioManager.Instance.GemExplodeAudio();
         GameObject gem = null;
         switch ( type ) {
             case ITEM_TYPE.GEM_WATER: {
@@ -1114,7 +1114,7 @@ public class Item : MonoBehaviour
 
     void BigBombExplosion ()
     {
-        Singleton<AudioManager>.Instance.BombMergeExplodeAudio();
+        AudioManager.Instance.BombMergeExplodeAudio();
         DoubleBombDestroy();
         GameObject goExplosion = UnityPooler.GameObjectPool.Get(Resources.Load<GameObject>("Effects/Explosion/fx_breaker_bomb"));
         if ( goExplosion != null ) {
@@ -1124,7 +1124,7 @@ public class Item : MonoBehaviour
 
     void BombBreakerExplosion ()
     {
-        Singleton<AudioManager>.Instance.BombExplodeAudio();
+        AudioManager.Instance.BombExplodeAudio();
         BombDestroy();
         GameObject goExplosion = UnityPooler.GameObjectPool.Get(Resources.Load<GameObject>("Effects/Explosion/fx_breaker_bomb"));
         if ( goExplosion != null ) {
@@ -1137,9 +1137,9 @@ public class Item : MonoBehaviour
         // Six colour ids each get a fixed tint. Any other id falls to white, keeping the prefab's
         // alpha.
         if ( isDoubleRainbow ) {
-            Singleton<AudioManager>.Instance.RainbowMergeExplodeAudio();
+            AudioManager.Instance.RainbowMergeExplodeAudio();
         } else {
-            Singleton<AudioManager>.Instance.RainbowExplodeAudio();
+            AudioManager.Instance.RainbowExplodeAudio();
         }
         GameObject goExplosion = UnityPooler.GameObjectPool.Get(Resources.Load<GameObject>("Effects/Explosion/fx_breaker_rainbow"));
         if ( goExplosion != null ) {
@@ -1183,14 +1183,14 @@ public class Item : MonoBehaviour
 
     void ColumnBreakerExplosion ()
     {
-        Singleton<AudioManager>.Instance.SweepExplodeAudio();
-        Singleton<QuestManager>.Instance.Complete(109);
+        AudioManager.Instance.SweepExplodeAudio();
+        QuestManager.Instance.Complete(109);
         ColSweepDestroy();
     }
 
     void BigColumnBreakerExplosion ()
     {
-        Singleton<AudioManager>.Instance.SweepExplodeAudio();
+        AudioManager.Instance.SweepExplodeAudio();
         // The blast covers three adjacent columns centred on this item. A column beyond the left
         // edge is skipped, since -1 would sweep this item's own column.
         if ( node.j > 0 )
@@ -1201,21 +1201,21 @@ public class Item : MonoBehaviour
 
     void CrossBreakerExplosion ()
     {
-        Singleton<AudioManager>.Instance.SweepMergeExplodeAudio();
+        AudioManager.Instance.SweepMergeExplodeAudio();
         ColSweepDestroy();
         RowSweepDestroy();
     }
 
     void RowBreakerExplosion ()
     {
-        Singleton<AudioManager>.Instance.SweepExplodeAudio();
-        Singleton<QuestManager>.Instance.Complete(109);
+        AudioManager.Instance.SweepExplodeAudio();
+        QuestManager.Instance.Complete(109);
         RowSweepDestroy();
     }
 
     void BigRowBreakerExplosion ()
     {
-        Singleton<AudioManager>.Instance.SweepExplodeAudio();
+        AudioManager.Instance.SweepExplodeAudio();
         // Likewise, the blast covers three adjacent rows centred on this item.
         if ( node.i > 0 )
             RowSweepDestroy(node.i - 1);
@@ -1225,11 +1225,11 @@ public class Item : MonoBehaviour
 
     void AbilityExplosion (int powerupColor)
     {
-        Singleton<AudioManager>.Instance.BombExplodeAudio();
+        AudioManager.Instance.BombExplodeAudio();
         GameObject goExplosion = UnityPooler.GameObjectPool.Get(Resources.Load<GameObject>("Effects/Explosion/fx_bloom"));
         if (goExplosion != null) {
             ParticleSystem[] particles = goExplosion.GetComponentsInChildren<ParticleSystem>();
-            if (Singleton<Configure>.Instance.isBloomColored) {
+            if (Configure.Instance.isBloomColored) {
                 foreach (ParticleSystem ps in particles) {
                     // Particles are recoloured only up to the first one named "glow". That
                     // particle and everything after it keep their prefab colours.
@@ -1274,15 +1274,15 @@ public class Item : MonoBehaviour
 
     void DoubleBombDestroy ()
     {
-        Singleton<QuestManager>.Instance.Complete(110);
-        List<Item> items = SceneSingleton<PlayStage>.Instance.ItemAround25(node);
+        QuestManager.Instance.Complete(110);
+        List<Item> items = PlayStage.Instance.ItemAround25(node);
         int count = 0;
         for (int a = 0; a < items.Count; a++) {
             // Boulders are skipped by bomb blasts. A rainbow caught in the blast clears a random
             // colour before it is destroyed itself.
             if ( items[a] != null && !items[a].IsObstacleBoulder() ) {
                 if ( items[a].IsRainbowPowerGem() ) {
-                    board.DestroyRainbow(ItemDef.GetColor( SceneSingleton<PowerUpController>.Instance.GetRandomGem() ));
+                    board.DestroyRainbow(ItemDef.GetColor( PowerUpController.Instance.GetRandomGem() ));
                 }
                 // forceRemoveHP is true, so blast damage strips node HP even when a normal match
                 // would not.
@@ -1295,17 +1295,17 @@ public class Item : MonoBehaviour
 
     void BombDestroy ()
     {
-        Singleton<QuestManager>.Instance.Complete(110);
+        QuestManager.Instance.Complete(110);
         List<Item> items = board.ItemAround(node);
         int count = 0;
         for (int a = 0; a < items.Count; a++) {
             if ( items[a] != null && !items[a].IsObstacleBoulder() ) {
                 if ( items[a].IsRainbowPowerGem() ) {
-                    SceneSingleton<PlayStage>.Instance.ComboCount++;
-                    board.DestroyRainbow(ItemDef.GetColor( SceneSingleton<PowerUpController>.Instance.GetRandomGem() ));
+                    PlayStage.Instance.ComboCount++;
+                    board.DestroyRainbow(ItemDef.GetColor( PowerUpController.Instance.GetRandomGem() ));
                 }
                 if ( items[a].IsColoredPowerGem() ) {
-                    SceneSingleton<PlayStage>.Instance.ComboCount++;
+                    PlayStage.Instance.ComboCount++;
                 }
                 items[a].DestroyItem(true, true);
                 count++;
@@ -1339,11 +1339,11 @@ public class Item : MonoBehaviour
 
             if ( items[a].item != null ) {
                 if ( items[a].item.IsRainbowPowerGem() ) {
-                    SceneSingleton<PlayStage>.Instance.ComboCount++;
-                    board.DestroyRainbow(ItemDef.GetColor( SceneSingleton<PowerUpController>.Instance.GetRandomGem() ));
+                    PlayStage.Instance.ComboCount++;
+                    board.DestroyRainbow(ItemDef.GetColor( PowerUpController.Instance.GetRandomGem() ));
                 }
                 if ( items[a].item.IsColoredPowerGem() ) {
-                    SceneSingleton<PlayStage>.Instance.ComboCount++;
+                    PlayStage.Instance.ComboCount++;
                 }
                 items[a].item.DestroyItem(true, true);
                 count++;
@@ -1392,11 +1392,11 @@ public class Item : MonoBehaviour
             }
             if ( items[a].item != null ) {
                 if ( items[a].item.IsRainbowPowerGem() ) {
-                    SceneSingleton<PlayStage>.Instance.ComboCount++;
-                    board.DestroyRainbow(ItemDef.GetColor( SceneSingleton<PowerUpController>.Instance.GetRandomGem() ));
+                    PlayStage.Instance.ComboCount++;
+                    board.DestroyRainbow(ItemDef.GetColor( PowerUpController.Instance.GetRandomGem() ));
                 }
                 if ( items[a].item.IsColoredPowerGem() ) {
-                    SceneSingleton<PlayStage>.Instance.ComboCount++;
+                    PlayStage.Instance.ComboCount++;
                 }
                 items[a].item.DestroyItem(true, true);
                 count++;
@@ -1524,7 +1524,7 @@ public class Item : MonoBehaviour
             }
             // The bomb is recast as a random normal gem and only the sweep gem grows and explodes.
             // Its effect then sweeps three rows or columns instead of one.
-            otherItem.type = SceneSingleton<PowerUpController>.Instance.GetRandomGem();
+            otherItem.type = PowerUpController.Instance.GetRandomGem();
             thisItem.ChangeToBig();
         } else if ( (otherItem.IsRowPowerGem() || otherItem.IsColPowerGem()) && thisItem.IsBombPowerGem() ) {
             if ( otherItem.IsRowPowerGem() ) {
@@ -1532,7 +1532,7 @@ public class Item : MonoBehaviour
             } else if ( otherItem.IsColPowerGem() ) {
                 otherItem.effect = BREAKER_EFFECT.EXPLOSIVE_SWEEP_COL;
             }
-            thisItem.type = SceneSingleton<PowerUpController>.Instance.GetRandomGem();
+            thisItem.type = PowerUpController.Instance.GetRandomGem();
             otherItem.ChangeToBig();
         }
     }
@@ -1542,9 +1542,9 @@ public class Item : MonoBehaviour
         // The single break is reported before any local state changes, so remote clients see it
         // even if this item is already destroying.
         NetworkSender.SendSingleBreak(node.i, node.j);
-        SceneSingleton<PlayStage>.Instance.HideHint();
+        PlayStage.Instance.HideHint();
         if( IsRainbowPowerGem() ) {
-            SceneSingleton<PlayStage>.Instance.DestroyRainbow(ItemDef.GetColor(SceneSingleton<PowerUpController>.Instance.GetRandomGem()));
+            PlayStage.Instance.DestroyRainbow(ItemDef.GetColor(PowerUpController.Instance.GetRandomGem()));
         }
         DestroyItem(false, true);
         FindMatches();
@@ -1562,7 +1562,7 @@ public class Item : MonoBehaviour
         for ( int a = 0; a < fxParticles.Length; a++ ) {
             fxParticles[a].startSize = particleSizes[a] * 2.5f;
         }
-        transform.DOScale(Vector3.one * 2.5f, Singleton<Configure>.Instance.changingTime).OnComplete(() => {
+        transform.DOScale(Vector3.one * 2.5f, Configure.Instance.changingTime).OnComplete(() => {
             DestroyItem();
             FindMatches();
         });
@@ -1600,7 +1600,7 @@ public class Item : MonoBehaviour
                 "onstart", "OnStartDrop",
                 "oncomplete", "OnCompleteDrop",
                 "easetype", iTween.EaseType.linear,
-                "time", Singleton<Configure>.Instance.dropTime * fullDistance));
+                "time", Configure.Instance.dropTime * fullDistance));
             }
         } else if ( Mathf.Abs(transform.position.x - node.itemPosition.x) > 0.1f ||
                     Mathf.Abs(transform.position.y - node.itemPosition.y) > 0.1f ) {
@@ -1611,20 +1611,20 @@ public class Item : MonoBehaviour
                 board.droppingItems--;
                 dropping = false;
             } else {
-                AnimationCurve curve = SceneSingleton<GemAnimCurves>.Instance.dropCurve;
+                AnimationCurve curve = GemAnimCurves.Instance.dropCurve;
                 // Short falls of up to 1.5 nodes and medium falls of up to 3.5 nodes get their own
                 // easing curves, and anything longer uses the default drop curve.
                 if ( fullDistance <= 1.5f ) {
-                    curve = SceneSingleton<GemAnimCurves>.Instance.dropCurve3;
+                    curve = GemAnimCurves.Instance.dropCurve3;
                 } else if ( fullDistance <= 3.5f ) {
-                    curve = SceneSingleton<GemAnimCurves>.Instance.dropCurve2;
+                    curve = GemAnimCurves.Instance.dropCurve2;
                 }
                 // A running drop tween is cancelled before a new one starts, so two tweens never
                 // move the item at once.
                 if ( LeanTween.isTweening(_tweenDropPos) ) {
                     LeanTween.cancel(_tweenDropPos);
                 }
-                _tweenDropPos = LeanTween.move(gameObject, node.itemPosition, Singleton<Configure>.Instance.dropTime * fullDistance)
+                _tweenDropPos = LeanTween.move(gameObject, node.itemPosition, Configure.Instance.dropTime * fullDistance)
                     .setEase(curve)
                     .setOnComplete(() => {
                         _tweenDropPos = 0;
@@ -1641,7 +1641,7 @@ public class Item : MonoBehaviour
     {
         if ( dropping ) {
             PlayDrop();
-            Singleton<AudioManager>.Instance.DropAudio();
+            AudioManager.Instance.DropAudio();
             // If the item ended more than about 0.32 units from its slot (squared distance 0.1),
             // it is snapped into place so later swaps and matches use the exact node position.
             if ( (transform.position - node.itemPosition).sqrMagnitude > 0.1f ) {

@@ -69,7 +69,7 @@ public class JoinPopup : BasePopup<JoinPopup>
 		// Backgrounding while matching drops the connection, as leaving would.
 		if (pause == true && NetworkManager.IsConnected == true)
 		{
-			Singleton<NetworkManager>.Instance.OnLocalDisconnected();
+			NetworkManager.Instance.OnLocalDisconnected();
 		}
 	}
 	#endregion
@@ -199,7 +199,7 @@ public class JoinPopup : BasePopup<JoinPopup>
 	/// </summary>
 	public void OnExitPressed()
 	{
-		Singleton<NetworkManager>.Instance.OnLocalDisconnected();
+		NetworkManager.Instance.OnLocalDisconnected();
 
 		ClosePopup();
 	}

@@ -93,7 +93,7 @@ public class LifeRefillPopup : BasePopup<LifeRefillPopup>
 	#region [ Callback ]
 	public void OnBuyPressed()
 	{
-		Singleton<ApiSender>.Instance.P_USER_BUY_ITEM("item_fill_max_heart", delegate(JSONObject recv) 
+		ApiSender.Instance.P_USER_BUY_ITEM("item_fill_max_heart", delegate(JSONObject recv) 
 	    {
 			int nErrorNo = (int)recv["errno"].n;
 			if (nErrorNo == 0)
@@ -125,7 +125,7 @@ public class LifeRefillPopup : BasePopup<LifeRefillPopup>
 	public void OnGoShopPressed()
 	{
 		UnityEventManager.TriggerIntEvent("PageScroll", (int)SCROLL_TYPE.SHOP);
-		SceneSingleton<UIShopScroll>.Instance.ScrollGem();
+		UIShopScroll.Instance.ScrollGem();
 		ClosePopup();
 	}
 

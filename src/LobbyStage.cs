@@ -164,7 +164,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
 
         SceneManager.sceneLoaded += OnSceneWasLoaded;
 
-        Singleton<AudioManager>.Instance.PlayBackgroundMusic(Singleton<AudioManager>.Instance.bgm_lobby);
+        AudioManager.Instance.PlayBackgroundMusic(AudioManager.Instance.bgm_lobby);
 
         // Reload is delayed slightly, not called directly, so the other scene singletons it reads
         // have a chance to initialise first.
@@ -459,7 +459,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
                     PvPResult result = uncommited.List[i];
                     // Results are resent one at a time, one second apart. Each callback adds its
                     // result to failList only when the server returns a non-zero errno.
-                    Singleton<ApiSender>.Instance.P_USER_FINISH_PVP_STAGE(result.win, true, result.getDiamond, result.getStar,
+                    ApiSender.Instance.P_USER_FINISH_PVP_STAGE(result.win, true, result.getDiamond, result.getStar,
                         result.getMedal, (JSONObject recv) =>
                         {
                             var err = (int)recv["errno"].n;
@@ -639,7 +639,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
             popupUI.SendMessage("OnBackPressed");
         }
 
-        SceneSingleton<Move3DCamera>.Instance.OnUpdate();
+        Move3DCamera.Instance.OnUpdate();
 
         updateTime += Time.deltaTime;
         // Everything in this block runs at most about twenty times a second. Counters, timers and
@@ -678,9 +678,9 @@ public class LobbyStage : SceneSingleton<LobbyStage>
                 LifeRefillPopup.OnUpdate();
 
             // pvp
-            for(int i = 0; i < SceneSingleton<UIPageTabs>.Instance.pageTabs.Length; ++i)
+            for(int i = 0; i < UIPageTabs.Instance.pageTabs.Length; ++i)
             {
-                SceneSingleton<UIPageTabs>.Instance.pageTabs[i].OnUpdate();
+                UIPageTabs.Instance.pageTabs[i].OnUpdate();
             }
             // end pvp
 
@@ -752,7 +752,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
         }
         else
         {
-            Singleton<AccountManager>.Instance.InitNetwork((recv) =>
+            AccountManager.Instance.InitNetwork((recv) =>
             {
                 if (QualifyRound.IsAvailable)
                 {

@@ -101,16 +101,16 @@ public class LoginStage : SceneSingleton<LoginStage>
         NPA.NPAccount.Instance.ReportMapCustomEvent("funnel", new Dictionary<string, object>() { { "funnel_step", "init" } });
 
         // Polls once per frame until the init manager is ready; there is no timeout.
-        while (Singleton<InitManager>.Initialized == false)
+        while (InitManager.Initialized == false)
         {
             yield return new WaitForEndOfFrame();
         }
 
         // With an unavailable version nothing further happens here, and the bar stays where it
         // stopped.
-        if (Singleton<InitManager>.Instance.IsAvailableVersion())
+        if (InitManager.Instance.IsAvailableVersion())
         {
-            Singleton<AccountManager>.Instance.RequestLogin((success) =>
+            AccountManager.Instance.RequestLogin((success) =>
             {
                 // A nonzero user id counts as logged in even when the request reports failure, so
                 // an account that is already known still proceeds.

@@ -50,7 +50,7 @@ public class Node : MonoBehaviour {
 	/// </summary>
 	public Item GenerateItem(ITEM_TYPE type) {
 		if (type == ITEM_TYPE.GEM_RANDOM)
-			type = SceneSingleton<PowerUpController>.Instance.GetRandomGem ();
+			type = PowerUpController.Instance.GetRandomGem ();
 		if (type == ITEM_TYPE.NONE || ItemDef.IsObstacle (type))
 			return null;
 

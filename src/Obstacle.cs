@@ -34,7 +34,7 @@ public class Obstacle : MonoBehaviour
         node = n;
         aiItem = null;
         aiNode = null;
-        SceneSingleton<PlayStage>.Instance.AddObstacle(this);
+        PlayStage.Instance.AddObstacle(this);
         goCloud.SetActive(false);
         goFire.SetActive(false);
         guard.enabled = false;
@@ -83,7 +83,7 @@ public class Obstacle : MonoBehaviour
         node = null;
         aiItem = i;
         aiNode = n;
-        SceneSingleton<OpponentStage>.Instance.AddObstacle(this);
+        OpponentStage.Instance.AddObstacle(this);
         goCloud.SetActive(false);
         goFire.SetActive(false);
         guard.enabled = false;
@@ -128,18 +128,18 @@ public class Obstacle : MonoBehaviour
         if (item == null && node == null)
         {
             ObstacleExplosionAI();
-            SceneSingleton<OpponentStage>.Instance.RemoveObstacle(this);
+            OpponentStage.Instance.RemoveObstacle(this);
         }
         else
         {
             ObstacleExplosion();
-            SceneSingleton<PlayStage>.Instance.RemoveObstacle(this);
+            PlayStage.Instance.RemoveObstacle(this);
         }
 
         // Objective collection goes through PlayStage even for opponent obstacles, so in non-duel
         // modes clearing an opponent obstacle still counts toward the level goal.
         if (!ZenbeVik.IsSeeSawDuel)
-            SceneSingleton<PlayStage>.Instance.CollectObjective(this);
+            PlayStage.Instance.CollectObjective(this);
     
         // Fire is returned to the pool at once with no grow animation; every other kind grows to
         // 1.5 over 0.3 seconds before being pooled.

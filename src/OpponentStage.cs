@@ -113,7 +113,7 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 	public void ToggleCamera() {
 		aiCam.enabled = !aiCam.enabled;
 		goBackground.SetActive (!aiCam.enabled);
-		SceneSingleton<UIController>.Instance.UpdateMinimap (aiCam.enabled);
+		UIController.Instance.UpdateMinimap (aiCam.enabled);
 	}
 
 	public void Moving(bool start) {
@@ -318,8 +318,8 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 		ITEM_TYPE special = power.type == 136 ? ItemDef.GetColGem (color) : power.type == 137 ? ItemDef.GetRowGem (color)
 			: power.type == 114 ? (Random.Range (0, 2) == 0 ? ItemDef.GetColGem (color) : ItemDef.GetRowGem (color)) : ItemDef.GetBombGem (color);
 		at.ChangeToSpecial (special, color);
-		SceneSingleton<UIController>.Instance.AddOppHistory (power.type);
-		PlayStage stage = SceneSingleton<PlayStage>.Instance;
+		UIController.Instance.AddOppHistory (power.type);
+		PlayStage stage = PlayStage.Instance;
 		for (int n = Random.Range (ai.block_min, ai.block_max + 1), tries = 0; n > 0 && tries < 1000; tries++) {
 			Node node = stage.GetNode (Random.Range (0, stage.rows), Random.Range (0, stage.cols));
 			if (node != null && node.hp == null && node.item != null && node.item.IsNormalGem ()) {
@@ -338,8 +338,8 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 		_cleared = _hpHits = 0;
 		if (hits == 0 || Ended || !ZenbeVik.IsSeeSawDuel)
 			return;
-		PlayStage stage = SceneSingleton<PlayStage>.Instance;
-		UIController ui = SceneSingleton<UIController>.Instance;
+		PlayStage stage = PlayStage.Instance;
+		UIController ui = UIController.Instance;
 		int damage = ui.AddOppDamage (hits * stage.oppChar.CurrentAttack, _cascade, true);
 		stage.oppChar.AddHp (damage);
 		bool knockedOut = stage.localChar.AddDamage (damage);
@@ -353,9 +353,9 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 		if (_nodes == null || Ended || _overtime || !_ai || !ZenbeVik.IsDuelOverTime)
 			return;
 		_overtime = true;
-		PlayStage stage = SceneSingleton<PlayStage>.Instance;
+		PlayStage stage = PlayStage.Instance;
 		stage.localChar.SetOverTimeHP ();
 		stage.oppChar.SetOverTimeHP ();
-		SceneSingleton<UIController>.Instance.RunOverTime ();
+		UIController.Instance.RunOverTime ();
 	}
 }

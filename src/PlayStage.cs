@@ -117,14 +117,14 @@ public class PlayStage : SceneSingleton<PlayStage> {
 
 		UIController ui = ShowSides ();
 		IntroPlayPopup.Open (localChar, oppChar, () => {
-			SceneSingleton<PowerUpController>.Instance.Show ();
-			SceneSingleton<AIPowerUpController>.Instance.Show ();
+			PowerUpController.Instance.Show ();
+			AIPowerUpController.Instance.Show ();
 			UIController.ActivateMinimap ();
 			ui.StartTimerUpdate ();
 			ZenbeVik.MatchStartSec = Time.realtimeSinceStartup;
 			_started = true;
 			lockSwap = false;
-			SceneSingleton<OpponentStage>.Instance.StartAI ();
+			OpponentStage.Instance.StartAI ();
 		});
 	}
 
@@ -132,8 +132,8 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	/// Both sides' creatures and the match UI (unless the tutorial shows it), swaps locked until the versus screen closes.
 	/// </summary>
 	UIController ShowSides(bool showUI = true) {
-		SceneSingleton<CreatureController>.Instance.Load (localChar, oppChar);
-		UIController ui = SceneSingleton<UIController>.Instance;
+		CreatureController.Instance.Load (localChar, oppChar);
+		UIController ui = UIController.Instance;
 		ui.SetToStartPosition ();
 		ui.Init (localChar, oppChar);
 		if (showUI)
@@ -170,12 +170,12 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	}
 
 	IEnumerator RunMatchStart(bool tutorialShowsUI) {
-		UIController ui = SceneSingleton<UIController>.Instance;
+		UIController ui = UIController.Instance;
 		// The objectives fly in one by one: the clock and the moves start once all are shown.
 		while (!tutorialShowsUI && ui.collections.Count < PvEData.Current.objectives.Count)
 			yield return null;
 		if (!tutorialShowsUI)
-			SceneSingleton<PowerUpController>.Instance.Show ();
+			PowerUpController.Instance.Show ();
 		if (ZenbeVik.LimitType == LIMIT_TYPE.TURN)
 			ui.RunMoves ();
 		else
@@ -198,12 +198,12 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		_clearedBefore = cleared;
 		if (_ended || gems == 0)
 			return;
-		Configure configure = Singleton<Configure>.Instance;
+		Configure configure = Configure.Instance;
 		int combo = dropTime - 1;
 		if (combo >= configure.encouragingPopup)
 			InspiringPopup.Open (Mathf.Min (combo - configure.encouragingPopup, 2));
 		if (ZenbeVik.IsSeeSawPlay) {
-			UIController ui = SceneSingleton<UIController>.Instance;
+			UIController ui = UIController.Instance;
 			int damage = ui.AddDamage (gems * localChar.CurrentAttack, combo, transform.position, true, false);
 			localChar.AddHp (damage);
 			bool knockedOut = oppChar.AddDamage (damage);
@@ -268,7 +268,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 			_idleSince = Time.time;
 		IsMatchEnd = idle;
 		UserSwapable = idle && !lockSwap && !ZenbeVik.MatchPaused;
-		Configure configure = Singleton<Configure>.Instance;
+		Configure configure = Configure.Instance;
 		if (idle && configure.showHint && _hint == null && Time.time - _idleSince > configure.hintDelay)
 			ShowHint ();
 	}
@@ -365,7 +365,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		}
 		if (!HasMove ())
 			yield return StartCoroutine (Reshuffle ());
-		foreach (PowerUpItem power in SceneSingleton<PowerUpController>.Instance.powerUpItems)
+		foreach (PowerUpItem power in PowerUpController.Instance.powerUpItems)
 			if (power.IsCharged && power.useItem == null)
 				SpawnAbility (power);
 		_running = false;
@@ -403,7 +403,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 				colRuns.Add (node.item);
 		}
 		foreach (List<Item> group in groups) {
-			if (!Singleton<Configure>.Instance.noSpecialGem && !group.Exists (x => x.next != ITEM_TYPE.NONE)) {
+			if (!Configure.Instance.noSpecialGem && !group.Exists (x => x.next != ITEM_TYPE.NONE)) {
 				Item at = group.Find (x => rowRuns.Contains (x) && colRuns.Contains (x));
 				int row = 0, col = 0;
 				foreach (Item item in group) {
@@ -581,7 +581,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	public void CollectChargePowerup(Item item) {
 		if (!item.IsNormalGem ())
 			return;
-		foreach (PowerUpItem power in SceneSingleton<PowerUpController>.Instance.powerUpItems)
+		foreach (PowerUpItem power in PowerUpController.Instance.powerUpItems)
 			if (power.activeData != null && power.itemColor == item.color)
 				power.charge++;
 	}
@@ -594,21 +594,21 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		foreach (Node node in _nodes)
 			if (node.item != null && node.item.IsNormalGem ())
 				gems.Add (node);
-		int index = SceneSingleton<PowerUpController>.Instance.powerUpItems.IndexOf (power);
+		int index = PowerUpController.Instance.powerUpItems.IndexOf (power);
 		if (gems.Count > 0 && index < 3)
 			gems[RandomRange (0, gems.Count)].ChangeItem (ITEM_TYPE.GEM_ABILITY1 + index);
 	}
 
 	public void CollectObjective(Item item) {
-		Collect (SceneSingleton<UIController>.Instance.GetObjective (item));
+		Collect (UIController.Instance.GetObjective (item));
 	}
 
 	public void CollectObjective(Obstacle obstacle) {
-		Collect (SceneSingleton<UIController>.Instance.GetObjective (obstacle));
+		Collect (UIController.Instance.GetObjective (obstacle));
 	}
 
 	public void CollectObjective(HPBlock block) {
-		Collect (SceneSingleton<UIController>.Instance.GetObjective (block));
+		Collect (UIController.Instance.GetObjective (block));
 	}
 
 	void Collect(UICollection collection) {
@@ -629,9 +629,9 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		lockSwap = true;
 		HideHint ();
 		ZenbeVik.MatchEndSec = Time.realtimeSinceStartup;
-		SceneSingleton<UIController>.Instance.CloseTimer ();
+		UIController.Instance.CloseTimer ();
 		if (localWin)
-			SceneSingleton<CreatureController>.Instance.OnLocalCelebrate ();
+			CreatureController.Instance.OnLocalCelebrate ();
 		if (ZenbeVik.IsPvE && !ZenbeVik.IsSeeSawDuel)
 			ResultPvEPopup.Open (localChar, oppChar, localWin);
 		else
@@ -639,7 +639,7 @@ public class PlayStage : SceneSingleton<PlayStage> {
 	}
 
 	public bool IsLevelCompleted() {
-		return SceneSingleton<UIController>.Instance.IsLevelCompleted ();
+		return UIController.Instance.IsLevelCompleted ();
 	}
 
 	public void AddObstacle(Obstacle obstacle) {

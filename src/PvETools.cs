@@ -25,7 +25,7 @@ public class PvETools : MonoBehaviour
     /// </summary>
     public void OnClearStage()
     {
-        Singleton<ApiSender>.Instance
+        ApiSender.Instance
             .P_USER_FINISH_PVE_STAGE(stage, win, 0, 0, 0, 0, 0, 0, (recv) => {
                 if (win == true)
                 {
@@ -33,10 +33,10 @@ public class PvETools : MonoBehaviour
 
                     AccountManager.CurrentUser.AddPvEStage();
 
-                    SceneSingleton<UICollectStar>.Instance.Reload();
+                    UICollectStar.Instance.Reload();
 
                     stage++;
-                    SceneSingleton<LobbyStage>.Instance.nextPvEStage.text = string.Format("Stage {0}", stage);
+                    LobbyStage.Instance.nextPvEStage.text = string.Format("Stage {0}", stage);
                 }
             });
     }

@@ -19,7 +19,7 @@ public class PvPTools : MonoBehaviour
     {
         if (QualifyRound.IsAvailable) QualifyRound.Complete();
 
-        Singleton<ApiSender>.Instance.P_USER_FINISH_PVP_STAGE(win, false, 0, getStars, getMeal, (recv) =>
+        ApiSender.Instance.P_USER_FINISH_PVP_STAGE(win, false, 0, getStars, getMeal, (recv) =>
         {
             if (win == true)
                 UICollectPvP.AddChests = 1;

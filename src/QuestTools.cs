@@ -12,9 +12,9 @@ public class QuestTools : MonoBehaviour
     /// </summary>
     public void OnClearQuest()
     {
-        Singleton<QuestManager>.Instance.Complete(questId);
+        QuestManager.Instance.Complete(questId);
 
-        SceneSingleton<UIQuests>.Instance.Reload();
+        UIQuests.Instance.Reload();
     }
 
     public void OnCollectGold()
@@ -22,13 +22,13 @@ public class QuestTools : MonoBehaviour
         // The statics are set before Reload, which is given an empty callback.
         UICollectQuest.QuestIndex = testCollectIndex;
         UICollectQuest.AddGolds = testCollectGold;
-        SceneSingleton<UICollectQuest>.Instance.Reload(() => { });
+        UICollectQuest.Instance.Reload(() => { });
     }
 
     public void OnCollectGem()
     {
         UICollectQuest.QuestIndex = testCollectIndex;
         UICollectQuest.AddGems = testCollectGem;
-        SceneSingleton<UICollectQuest>.Instance.Reload(() => { });
+        UICollectQuest.Instance.Reload(() => { });
     }
 }

@@ -39,12 +39,12 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 	{
 		// Open does nothing if the popup is already open or its instance does not exist yet, so a
 		// result is reported only once per opening.
-		if (BasePopup<ResultPvEPopup>.IsOpen)
+		if (IsOpen)
 			return;
-		if (BasePopup<ResultPvEPopup>._popup == null)
+		if (_popup == null)
 			return;
-		BasePopup<ResultPvEPopup>._popup.ReloadInfo(localChar, oppChar, localWin);
-		BasePopup<ResultPvEPopup>._popup.OpenPopup(null, null);
+		_popup.ReloadInfo(localChar, oppChar, localWin);
+		_popup.OpenPopup(null, null);
 	}
 
 	private void ReloadInfo(SproutCharacter localChar, SproutCharacter oppChar, bool localWin)
@@ -124,7 +124,7 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 			{
 				if(!ZenbeVik.IsSeeSawDuel)
 				{
-					var objective=SceneSingleton<UIController>.Instance.GetObjective(i);
+					var objective=UIController.Instance.GetObjective(i);
 					ui.icon.sprite = objective.icon.sprite;
 
 					if(ZenbeVik.IsSeeSawSingle)

@@ -50,7 +50,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
     
     public static void Open(SproutCharacter localChar, SproutCharacter oppChar, bool localWin)
     {
-        if (BasePopup<ResultWinPopup>.IsOpen == true)
+        if (IsOpen == true)
             return;
         
         if (_popup != null)
@@ -94,7 +94,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
         
         if (_bLocalWin == true)
         {
-            Singleton<AudioManager>.Instance.ShowTrophyAudio();
+            AudioManager.Instance.ShowTrophyAudio();
 
             if (goFxTrophyRays != null) 
                 goFxTrophyRays.SetActive(true);
@@ -181,9 +181,9 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
     {
         base.OpenPopup(close, confirm);
         if (_bLocalWin == true)
-            Singleton<AudioManager>.Instance.PopupWinAudio();
+            AudioManager.Instance.PopupWinAudio();
         else
-            Singleton<AudioManager>.Instance.PopupLoseAudio();
+            AudioManager.Instance.PopupLoseAudio();
 
         goMedal.SetActive(false);
         
@@ -228,7 +228,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
 
             int prevGold = AccountManager.CurrentUser.CurrentGold;
             
-            Singleton<ApiSender>.Instance.P_USER_FINISH_PVP_STAGE(_bLocalWin, false, 0, 0, medalCntDelta, new OnApiCallBack((JSONObject recv) =>
+            ApiSender.Instance.P_USER_FINISH_PVP_STAGE(_bLocalWin, false, 0, 0, medalCntDelta, new OnApiCallBack((JSONObject recv) =>
             {
                 int     addedGold = AccountManager.CurrentUser.CurrentGold - prevGold;
                 
@@ -236,7 +236,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
                 {
                     if(_bLocalWin)
                     {
-                        Singleton<QuestManager>.Instance.CompletePvPWin(_localPlayer);
+                        QuestManager.Instance.CompletePvPWin(_localPlayer);
 
                         if (AccountManager.CurrentUser.IsChestSlotAvailable() == true)
                         {
@@ -361,7 +361,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
                         {"c_my_squad", myLineup},
                         {"c_opp_squad", oppLineup},
                         {"c_opp_creature_damage", _oppPlayer.TotalDamages},
-                        {"c_swipe_match", SceneSingleton<PlayStage>.Instance.swapSuccessCnt},
+                        {"c_swipe_match", PlayStage.Instance.swapSuccessCnt},
                         {"c_match_duration", fTotalDuration},
                         {"c_arena_no", arenaNo},
                         {"c_ai_name", aiName}
@@ -379,7 +379,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
                         {"c_my_squad", myLineup},
                         {"c_opp_squad", oppLineup},
                         {"c_opp_creature_damage", _oppPlayer.TotalDamages},
-                        {"c_swipe_match", SceneSingleton<PlayStage>.Instance.swapSuccessCnt},
+                        {"c_swipe_match", PlayStage.Instance.swapSuccessCnt},
                         {"c_match_duration", fTotalDuration},
                         {"c_arena_no", arenaNo},
                         {"c_ai_name", aiName}
@@ -409,7 +409,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
         {
             if (ZenbeVik.IsTestMode == false)
             {
-                Singleton<ApiSender>.Instance.P_USER_FINISH_PVE_STAGE(PvEData.Current.stage_no, _bLocalWin, 0, 0, 0, 0, 0, 0, new OnApiCallBack((JSONObject recv) =>
+                ApiSender.Instance.P_USER_FINISH_PVE_STAGE(PvEData.Current.stage_no, _bLocalWin, 0, 0, 0, 0, 0, 0, new OnApiCallBack((JSONObject recv) =>
                 {
                     if ((int)recv["errno"].n == -1 && _bLocalWin)
                     {
@@ -439,7 +439,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
         goLobby.GetComponent<AnimatedButton>().interactable = false;
         
         if( NetworkManager.IsConnected == true )
-            Singleton<NetworkManager>.Instance.OnLocalDisconnected();
+            NetworkManager.Instance.OnLocalDisconnected();
 
         SceneLoading.MoveLobby();
     }

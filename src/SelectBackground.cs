@@ -159,7 +159,7 @@ public class SelectBackground : MonoBehaviour {
         }
 
         creatureOffset = endPositionX < 0 ? -6f : 6f;
-        float localHPBarAmount = SceneSingleton<UIController>.Instance.localHPBar.fillAmount;
+        float localHPBarAmount = UIController.Instance.localHPBar.fillAmount;
         // The camera sweeps to the barrier and fires "Grab" only when the local HP bar is exactly
         // empty or full. Otherwise the creature only plays its damage animation.
         if (localHPBarAmount == 0f || localHPBarAmount == 1f) {

@@ -298,7 +298,7 @@ public class SelectPvEPopup : BasePopup<SelectPvEPopup> {
         else
         {
             // GO TO THE SERVER!
-            Singleton<ApiSender>.Instance.P_USER_START_PVE_STAGE(recv => {
+            ApiSender.Instance.P_USER_START_PVE_STAGE(recv => {
                 // On errno -1 the stage starts only if a local life can be used up; otherwise the
                 // refill popup opens. Any other code apart from -2014 starts the stage anyway.
                 if ((int)recv["errno"].n == -1)

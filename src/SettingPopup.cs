@@ -33,9 +33,9 @@ public class SettingPopup : BasePopup<SettingPopup> {
             minimap.isOn = true;
         }
         // Any positive audio value counts as on.
-        musicToggle.isOn = (Singleton<AudioManager>.Instance.MusicOn <= 0 ? 0 : 1) != 0;
-        sfxToggle.isOn = (Singleton<AudioManager>.Instance.SFxOn <= 0 ? 0 : 1) != 0;
-        powerSwapToggle.isOn = Singleton<Configure>.Instance.powerGemSwapActive;
+        musicToggle.isOn = (AudioManager.Instance.MusicOn <= 0 ? 0 : 1) != 0;
+        sfxToggle.isOn = (AudioManager.Instance.SFxOn <= 0 ? 0 : 1) != 0;
+        powerSwapToggle.isOn = Configure.Instance.powerGemSwapActive;
 
         acctID.text = AccountManager.CurrentUser.AccountSN;
 
@@ -77,9 +77,9 @@ public class SettingPopup : BasePopup<SettingPopup> {
     {
         bool b = musicToggle.isOn;
         if (b == true) {
-            Singleton<AudioManager>.Instance.MusicOn = 1;
+            AudioManager.Instance.MusicOn = 1;
         } else {
-            Singleton<AudioManager>.Instance.MusicOn = 0;
+            AudioManager.Instance.MusicOn = 0;
         }
 
     }
@@ -88,9 +88,9 @@ public class SettingPopup : BasePopup<SettingPopup> {
     {
         bool b = sfxToggle.isOn;
         if (b == true) {
-            Singleton<AudioManager>.Instance.SFxOn = 1;
+            AudioManager.Instance.SFxOn = 1;
         } else {
-            Singleton<AudioManager>.Instance.SFxOn = 0;
+            AudioManager.Instance.SFxOn = 0;
         }
     }
 
@@ -98,9 +98,9 @@ public class SettingPopup : BasePopup<SettingPopup> {
     {
         bool b = powerSwapToggle.isOn;
         if (b == true) {
-            Singleton<Configure>.Instance.powerGemSwapActive = true;
+            Configure.Instance.powerGemSwapActive = true;
         } else {
-            Singleton<Configure>.Instance.powerGemSwapActive = false;
+            Configure.Instance.powerGemSwapActive = false;
         }
     }
 
@@ -112,7 +112,7 @@ public class SettingPopup : BasePopup<SettingPopup> {
 
     public void OnCSPressed()
     {
-        Singleton<ToyManager>.Instance.ShowHelpCenter();
+        ToyManager.Instance.ShowHelpCenter();
     }
 
     public void OnTestPvEPressed()
@@ -125,16 +125,16 @@ public class SettingPopup : BasePopup<SettingPopup> {
     {
         // Finishes stages 5, 8, 15 and 20 in order. Each call starts only from the previous
         // callback, and the callbacks run whatever errno comes back.
-        Singleton<ApiSender>.Instance.P_USER_FINISH_PVE_STAGE (5, true, 0, 0,
+        ApiSender.Instance.P_USER_FINISH_PVE_STAGE (5, true, 0, 0,
         0, 0, 0, 0, 
         new OnApiCallBack(delegate(JSONObject recv1) {
-            Singleton<ApiSender>.Instance.P_USER_FINISH_PVE_STAGE (8, true, 0, 0,
+            ApiSender.Instance.P_USER_FINISH_PVE_STAGE (8, true, 0, 0,
             0, 0, 0, 0, 
             new OnApiCallBack(delegate(JSONObject recv2) {
-                Singleton<ApiSender>.Instance.P_USER_FINISH_PVE_STAGE (15, true, 0, 0,
+                ApiSender.Instance.P_USER_FINISH_PVE_STAGE (15, true, 0, 0,
                 0, 0, 0, 0, 
                 new OnApiCallBack(delegate(JSONObject recv3) {
-                        Singleton<ApiSender>.Instance.P_USER_FINISH_PVE_STAGE (20, true, 0, 0,
+                        ApiSender.Instance.P_USER_FINISH_PVE_STAGE (20, true, 0, 0,
                         0, 0, 0, 0, 
                         new OnApiCallBack(delegate(JSONObject recv4) {
                             SceneLoading.MoveLogin();
@@ -150,7 +150,7 @@ public class SettingPopup : BasePopup<SettingPopup> {
 
     public void OnUlockAllCreatures()
     {
-        Singleton<ApiSender>.Instance.P_USER_UNLOCK_ALL_CREATURE(
+        ApiSender.Instance.P_USER_UNLOCK_ALL_CREATURE(
             new OnApiCallBack(delegate(JSONObject recv) {
             // Codes other than 0 and -1 are ignored without being logged.
             if ((int)recv["errno"].n == 0) {

@@ -25,28 +25,28 @@ public class SproutObjectPool : SceneSingleton<SproutObjectPool> {
     /// </summary>
     public static GameObject Get(int type)
     {
-        if (SceneSingleton<SproutObjectPool>._instance == null)
+        if (_instance == null)
             return null;
 
-        return SceneSingleton<SproutObjectPool>._instance.GetObj(type);
+        return _instance.GetObj(type);
     }
 
     public static GameObject Get(string resourcePath)
     {
-        if (SceneSingleton<SproutObjectPool>._instance == null)
+        if (_instance == null)
             return null;
 
-        return SceneSingleton<SproutObjectPool>._instance.GetObj( resourcePath);
+        return _instance.GetObj( resourcePath);
     }
 
     public static void Release(GameObject pooledObj)
     {
-        if (SceneSingleton<SproutObjectPool>._instance == null)
+        if (_instance == null)
             return;
 
         if (pooledObj != null)
         {
-            SceneSingleton<SproutObjectPool>._instance.ReleaseObj(pooledObj);
+            _instance.ReleaseObj(pooledObj);
         }
     }
 

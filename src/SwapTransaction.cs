@@ -146,7 +146,7 @@ public class SwapTransaction
             if (ZenbeVik.LimitType == LIMIT_TYPE.TURN && ZenbeVik.MovesLeft > 0)
             {
                 ZenbeVik.MovesLeft--;
-                SceneSingleton<UIController>.Instance.UpdateMoves();
+                UIController.Instance.UpdateMoves();
             }
         }
     }

@@ -45,12 +45,12 @@ public class UIArenaTierItem : MonoBehaviour
 
     public void setArenaInactive()
     {
-        arenaBacking.material = Singleton<Configure>.Instance.grayMaterial;
-        rankBacking.material = Singleton<Configure>.Instance.grayMaterial;
-        rewardBacking.material = Singleton<Configure>.Instance.grayMaterial;
-        chestIcon.material = Singleton<Configure>.Instance.grayMaterial;
-        arenaIcon.material = Singleton<Configure>.Instance.grayMaterial;
-        medalIcon.material = Singleton<Configure>.Instance.grayMaterial;
+        arenaBacking.material = Configure.Instance.grayMaterial;
+        rankBacking.material = Configure.Instance.grayMaterial;
+        rewardBacking.material = Configure.Instance.grayMaterial;
+        chestIcon.material = Configure.Instance.grayMaterial;
+        arenaIcon.material = Configure.Instance.grayMaterial;
+        medalIcon.material = Configure.Instance.grayMaterial;
         medal.color = Color.grey;
         reward.color = Color.grey;
         arenaRank.color = Color.grey;

@@ -23,7 +23,7 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
         if (UIShopItem.Current != null)
         {
             // The counter first shows the balance minus the reward, so the flight adds it back.
-            SceneSingleton<UITopGold>.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold - addGold);
+            UITopGold.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold - addGold);
 
             _AddGolds = addGold;
 
@@ -68,7 +68,7 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
                 // Staggered 0.02 to 0.18 seconds so icons pop in one after another.
                 collectItems[i].transform.DOScale(Vector3.one * 1.5f, 0.3f).SetDelay(0.02f * UnityRandom.Range(1, 10));
 
-                StartCoroutine(RunCollectGold(collectItems[i].gameObject, SceneSingleton<UITopGold>.Instance.tfIcon));
+                StartCoroutine(RunCollectGold(collectItems[i].gameObject, UITopGold.Instance.tfIcon));
             }
         }
     }
@@ -112,13 +112,13 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
         }
 
         flyingObj.SetActive(false);
-        SceneSingleton<UITopGold>.Instance.Collect();
+        UITopGold.Instance.Collect();
 
         // Only the first icon to land adds the whole amount; the field is zeroed so the rest add
         // nothing.
         if (_AddGolds > 0)
         {
-            SceneSingleton<UITopGold>.Instance.AddGold(_AddGolds);
+            UITopGold.Instance.AddGold(_AddGolds);
             _AddGolds = 0;
         }
     }
@@ -129,7 +129,7 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
         {
             // Same scheme as AddGold: show the old balance, then fly the gem reward in units of
             // 100.
-            SceneSingleton<UITopGem>.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem - addGem);
+            UITopGem.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem - addGem);
             _AddGems = addGem;
 
             int c = _AddGems;
@@ -167,7 +167,7 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
                 collectItems[i].gameObject.SetActive(true);
                 collectItems[i].transform.DOScale(Vector3.one * 1.5f, 0.3f).SetDelay(0.02f * UnityRandom.Range(1, 10));
 
-                StartCoroutine(RunCollectGem(collectItems[i].gameObject, SceneSingleton<UITopGem>.Instance.tfIcon));
+                StartCoroutine(RunCollectGem(collectItems[i].gameObject, UITopGem.Instance.tfIcon));
             }
         }
     }
@@ -207,12 +207,12 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
         }
 
         flyingObj.SetActive(false);
-        SceneSingleton<UITopGem>.Instance.Collect();
+        UITopGem.Instance.Collect();
 
 		// The full gem total is credited once, by whichever icon lands first.
 		if(_AddGems > 0)
 		{
-            SceneSingleton<UITopGem>.Instance.AddGem(_AddGems);
+            UITopGem.Instance.AddGem(_AddGems);
 			_AddGems = 0;
 		}
     }

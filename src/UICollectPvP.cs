@@ -15,16 +15,16 @@ public class UICollectPvP : SceneSingleton<UICollectPvP>
 
     public static void Collect()
     {
-        if (AddGolds > 0 && SceneSingleton<UITopGold>.Instance != null)
+        if (AddGolds > 0 && UITopGold.Instance != null)
         {
-            SceneSingleton<UITopGold>.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold - AddGolds);
-            SceneSingleton<UITopGold>.Instance.AddGold(AddGolds);
+            UITopGold.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold - AddGolds);
+            UITopGold.Instance.AddGold(AddGolds);
         }
 
-        if (AddMedals != 0 && SceneSingleton<UITopMedal>.Instance != null)
+        if (AddMedals != 0 && UITopMedal.Instance != null)
         {
-            SceneSingleton<UITopMedal>.Instance.ReloadMedal(AccountManager.CurrentUser.CurrentMedal - AddMedals);
-            SceneSingleton<UITopMedal>.Instance.AddMedal(AddMedals);
+            UITopMedal.Instance.ReloadMedal(AccountManager.CurrentUser.CurrentMedal - AddMedals);
+            UITopMedal.Instance.AddMedal(AddMedals);
         }
 
         // A won chest flies into the slots, landing after the lobby has opened its greeting (0.1 s after
@@ -32,7 +32,7 @@ public class UICollectPvP : SceneSingleton<UICollectPvP>
         if (AddChests > 0)
         {
             _instance.goChest.SetActive(true);
-            _instance.goChest.transform.DOMove(SceneSingleton<LobbyStage>.Instance.goGachaButtons.transform.position, 0.5f).OnComplete(() =>
+            _instance.goChest.transform.DOMove(LobbyStage.Instance.goGachaButtons.transform.position, 0.5f).OnComplete(() =>
             {
                 _instance.goChest.SetActive(false);
                 UnityEventManager.TriggerEvent("ReloadGacha");

@@ -31,16 +31,16 @@ public class UICollectQuest : SceneSingleton<UICollectQuest>
         Transform target;
         if (golds > 0)
         {
-            SceneSingleton<UITopGold>.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold - golds);
-            target = SceneSingleton<UITopGold>.Instance.tfIcon;
+            UITopGold.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold - golds);
+            target = UITopGold.Instance.tfIcon;
         }
         else
         {
-            SceneSingleton<UITopGem>.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem - gems);
-            target = SceneSingleton<UITopGem>.Instance.tfIcon;
+            UITopGem.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem - gems);
+            target = UITopGem.Instance.tfIcon;
         }
 
-        Vector3 from = SceneSingleton<UIQuests>.Instance.questItems[QuestIndex].reward.transform.position;
+        Vector3 from = UIQuests.Instance.questItems[QuestIndex].reward.transform.position;
         for (int i = 0; i < collectItems.Length; i++)
         {
             if (golds > 0)
@@ -65,13 +65,13 @@ public class UICollectQuest : SceneSingleton<UICollectQuest>
 
         if (golds > 0)
         {
-            SceneSingleton<UITopGold>.Instance.Collect();
-            SceneSingleton<UITopGold>.Instance.AddGold(golds);
+            UITopGold.Instance.Collect();
+            UITopGold.Instance.AddGold(golds);
         }
         else
         {
-            SceneSingleton<UITopGem>.Instance.Collect();
-            SceneSingleton<UITopGem>.Instance.AddGem(gems);
+            UITopGem.Instance.Collect();
+            UITopGem.Instance.AddGem(gems);
         }
 
         callback();

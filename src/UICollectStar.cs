@@ -27,11 +27,11 @@ public class UICollectStar : SceneSingleton<UICollectStar>
             int stars = AddStars;
             AddStars = 0;
             _instance.goStar.SetActive(true);
-            _instance.goStar.transform.DOMove(SceneSingleton<UITopStar>.Instance.tfCollect.position, 0.5f).OnComplete(() =>
+            _instance.goStar.transform.DOMove(UITopStar.Instance.tfCollect.position, 0.5f).OnComplete(() =>
             {
                 _instance.goStar.SetActive(false);
-                SceneSingleton<UITopStar>.Instance.Collect();
-                SceneSingleton<UITopStar>.Instance.AddStar(stars);
+                UITopStar.Instance.Collect();
+                UITopStar.Instance.AddStar(stars);
                 OpenProgress();
             });
         }
@@ -54,6 +54,6 @@ public class UICollectStar : SceneSingleton<UICollectStar>
     public override void Reload()
     {
         goStar.SetActive(false);
-        SceneSingleton<UITopStar>.Instance.ReloadStar(CurrentStars - AddStars);
+        UITopStar.Instance.ReloadStar(CurrentStars - AddStars);
     }
 }

@@ -130,8 +130,8 @@ public class UIController : SceneSingleton<UIController>
         if (ZenbeVik.IsSeeSawDuel == false)
             return;
 
-        SceneSingleton<OpponentStage>.Instance.aiCam.enabled = true;
-        SceneSingleton<OpponentStage>.Instance.goBackground.SetActive(false);
+        OpponentStage.Instance.aiCam.enabled = true;
+        OpponentStage.Instance.goBackground.SetActive(false);
         _instance.goMinimap.transform.localScale = Vector3.zero;
         _instance.goMinimap.SetActive(true);
         _instance.goMinimap.transform.DOScale(Vector3.one * 2.0f, 0.5f).SetEase(Ease.OutExpo);
@@ -145,7 +145,7 @@ public class UIController : SceneSingleton<UIController>
         if (ZenbeVik.IsSeeSawDuel == false)
             return;
 
-        SceneSingleton<OpponentStage>.Instance.aiCam.enabled = false;
+        OpponentStage.Instance.aiCam.enabled = false;
         _instance.goMinimap.SetActive(false);
     }
 
@@ -814,7 +814,7 @@ public class UIController : SceneSingleton<UIController>
         // holds. Nothing here stops a repeat send until the timer is cancelled.
         if (ZenbeVik.LimitType == LIMIT_TYPE.TIME)
         {
-            if (SceneSingleton<PlayStage>.Instance.IsLevelCompleted())
+            if (PlayStage.Instance.IsLevelCompleted())
             {
                 NetworkSender.SendPlayerWin();
             }
@@ -955,7 +955,7 @@ public class UIController : SceneSingleton<UIController>
                 // Display value is the running total times (1 + (combo − 1) × bonus). For example,
                 // with a total of 100, combo 3 and a bonus of 0.1, it shows 120. The stored total
                 // stays unmultiplied.
-                localDamageText.text = string.Format("{0}", (int)(_accumDamage * (1f + ((comboCount - 1) * Singleton<Configure>.Instance.comboBunus))));
+                localDamageText.text = string.Format("{0}", (int)(_accumDamage * (1f + ((comboCount - 1) * Configure.Instance.comboBunus))));
                 localDamageText.transform.DOScale(Vector3.one * 1.3f, 0.2f);
                 localDamageText.color = Color.white;
             }
@@ -969,7 +969,7 @@ public class UIController : SceneSingleton<UIController>
             // The final hit replaces the running total with this damage times the combo
             // multiplier, and this is the value returned.
             _accumDamage = (int)(damage);
-            _accumDamage = (int)(_accumDamage * (1f + ((comboCount - 1) * Singleton<Configure>.Instance.comboBunus)));
+            _accumDamage = (int)(_accumDamage * (1f + ((comboCount - 1) * Configure.Instance.comboBunus)));
             localDamageText.text = string.Format("{0}", _accumDamage);
             localDamageText.transform.DOScale(Vector3.one * 1.5f, 0.2f);
             localDamageText.color = Color.yellow;
@@ -1019,14 +1019,14 @@ public class UIController : SceneSingleton<UIController>
         {
             _accumOppDamage = _accumOppDamage + damage;
 
-            oppDamageText.text = string.Format("{0}", (int)(_accumOppDamage * (1f + ((comboCount - 1) * Singleton<Configure>.Instance.comboBunus))));
+            oppDamageText.text = string.Format("{0}", (int)(_accumOppDamage * (1f + ((comboCount - 1) * Configure.Instance.comboBunus))));
             oppDamageText.transform.DOScale(Vector3.one * 1.3f, 0.2f);
             oppDamageText.color = Color.white;
         }
         else
         {
             _accumOppDamage = (int)(damage);
-            _accumOppDamage = (int)(_accumOppDamage * (1f + ((comboCount - 1) * Singleton<Configure>.Instance.comboBunus)));
+            _accumOppDamage = (int)(_accumOppDamage * (1f + ((comboCount - 1) * Configure.Instance.comboBunus)));
             oppDamageText.text = string.Format("{0}", _accumOppDamage);
             oppDamageText.transform.DOScale(Vector3.one * 1.5f, 0.2f);
             oppDamageText.color = Color.yellow;
@@ -1137,7 +1137,7 @@ public class UIController : SceneSingleton<UIController>
 
         if (ZenbeVik.IsSeeSawSingle)
         {
-            UICollection collection = SceneSingleton<UIController>.Instance.GetObjectiveDamage();
+            UICollection collection = Instance.GetObjectiveDamage();
             if ( collection != null)
             {
                 // Objective damage is the change in the bar scaled by the bar's own total, both
@@ -1236,12 +1236,12 @@ public class UIController : SceneSingleton<UIController>
             return;
         }
 
-        SceneSingleton<OpponentStage>.Instance.ToggleCamera();
+        OpponentStage.Instance.ToggleCamera();
     }
 
     public void OnChatPressed()
     {
-        BasePopup<ChatPopup>.Open();
+        ChatPopup.Open();
     }
 
     public void OnPausePressed()
@@ -1256,7 +1256,7 @@ public class UIController : SceneSingleton<UIController>
     {
         if (NetworkManager.IsConnected == true)
         {
-            Singleton<NetworkManager>.Instance.OnLocalDisconnected();
+            NetworkManager.Instance.OnLocalDisconnected();
         }
         SceneLoading.MoveLobby();
     }
@@ -1268,6 +1268,6 @@ public class UIController : SceneSingleton<UIController>
 
     public void OnTestAttack2Pressed()
     {
-        SceneSingleton<PlayStage>.Instance.GenerateRainbow(0, 1);
+        PlayStage.Instance.GenerateRainbow(0, 1);
     }
 }

@@ -66,7 +66,7 @@ public class UICreatureItem : MonoBehaviour
             UIMyTeam.Instance.Reload();
             UICreatures.Instance.Reload();
             LobbyStage.Instance.Reload();
-            SceneSingleton<UITeamScroll>.Instance.MoveTeamSection();
+            UITeamScroll.Instance.MoveTeamSection();
             return;
         }
 
@@ -107,7 +107,7 @@ public class UICreatureItem : MonoBehaviour
                 }
                 else
                 {
-                    SceneSingleton<UITeamScroll>.Instance.MoveTeamSection();
+                    UITeamScroll.Instance.MoveTeamSection();
                 }
             }
             else

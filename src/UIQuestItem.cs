@@ -131,7 +131,7 @@ public class UIQuestItem : MonoBehaviour
 			// (5) 일일 퀘스트 조회
 			ApiSender.Instance.P_USER_GET_DAILY_QUEST(recv =>
 			{
-				SceneSingleton<UIQuests>.Instance.Reload();
+				UIQuests.Instance.Reload();
 			});
 		}
 	}
@@ -156,7 +156,7 @@ public class UIQuestItem : MonoBehaviour
 			if (errno == 0)
 			{
 				// 애니메이션 실행            
-				SceneSingleton<UICollectQuest>.Instance.Reload(() =>
+				UICollectQuest.Instance.Reload(() =>
 				{
 					// The quest is cleared and saved only after the collect animation's callback,
 					// then the item shrinks before the list is refetched.
@@ -171,7 +171,7 @@ public class UIQuestItem : MonoBehaviour
 						// (5) 일일 퀘스트 조회
 						ApiSender.Instance.P_USER_GET_DAILY_QUEST(recv2 =>
 						{
-							SceneSingleton<UIQuests>.Instance.Reload();
+							UIQuests.Instance.Reload();
 						});
 					});
 				});

@@ -34,7 +34,7 @@ public class UIQuests : SceneSingleton<UIQuests>
 
     public override void Reload()
     {
-        var quests = new List<UserQuest>(Singleton<QuestManager>.Instance.CurrentQuests);
+        var quests = new List<UserQuest>(QuestManager.Instance.CurrentQuests);
         quests.Sort(new UserQuestComparer());
 
         BadgeCount = 0;

@@ -309,19 +309,19 @@ public class UITeamSlot : MonoBehaviour
 		{
 			AccountManager.CurrentUser.EquipCreature(UICreatureItem.Selected.creatureName);
 
-			if (SceneSingleton<UIMyTeam>.Instance != null)
+			if (UIMyTeam.Instance != null)
 			{
-				SceneSingleton<UIMyTeam>.Instance.Reload();
+				UIMyTeam.Instance.Reload();
 			}
 
-			if (SceneSingleton<UICreatures>.Instance != null)
+			if (UICreatures.Instance != null)
 			{
-				SceneSingleton<UICreatures>.Instance.Reload();
+				UICreatures.Instance.Reload();
 			}
 
-			if (SceneSingleton<LobbyStage>.Instance != null)
+			if (LobbyStage.Instance != null)
 			{
-				SceneSingleton<LobbyStage>.Instance.Reload();
+				LobbyStage.Instance.Reload();
 			}
 
 			SwapModePopup.Close();
@@ -331,7 +331,7 @@ public class UITeamSlot : MonoBehaviour
 			// Otherwise this slot is remembered as the equip target and the view scrolls to the
 			// creature section.
 			SelectedEquip = this;
-			SceneSingleton<UITeamScroll>.Instance.MoveCreatureSection(true);
+			UITeamScroll.Instance.MoveCreatureSection(true);
 		}
 	}
 }

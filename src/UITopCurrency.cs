@@ -5,10 +5,10 @@ public static class UITopCurrency
 {
     public static void Reload()
     {
-        if (SceneSingleton<UITopGold>.Instance != null)
-            SceneSingleton<UITopGold>.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold);
+        if (UITopGold.Instance != null)
+            UITopGold.Instance.ReloadGold(AccountManager.CurrentUser.CurrentGold);
 
-        if (SceneSingleton<UITopGem>.Instance != null)
-            SceneSingleton<UITopGem>.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem);
+        if (UITopGem.Instance != null)
+            UITopGem.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem);
     }
 }

@@ -493,7 +493,7 @@ public class User
 
         teamCreatures.Add(creature);
         SaveTeam();
-        Singleton<ApiSender>.Instance.P_USER_EQUIP_CREATURE(creature.cData.id);
+        ApiSender.Instance.P_USER_EQUIP_CREATURE(creature.cData.id);
     }
 
     public bool SwapCreature(string fromName, string toName)
@@ -507,7 +507,7 @@ public class User
 
         teamCreatures[teamCreatures.IndexOf(from)] = to;
         SaveTeam();
-        Singleton<ApiSender>.Instance.P_USER_SWAP_CREATURE(from.cData.id, to.cData.id);
+        ApiSender.Instance.P_USER_SWAP_CREATURE(from.cData.id, to.cData.id);
         return true;
     }
 
@@ -522,7 +522,7 @@ public class User
         teamCreatures[from] = teamCreatures[to];
         teamCreatures[to] = creature;
         SaveTeam();
-        Singleton<ApiSender>.Instance.P_USER_SWAP_CREATURE(creature.cData.id, teamCreatures[from].cData.id);
+        ApiSender.Instance.P_USER_SWAP_CREATURE(creature.cData.id, teamCreatures[from].cData.id);
     }
 
     #endregion
@@ -565,7 +565,7 @@ public class User
     /// </summary>
     public void UnlockChest(int slot)
     {
-        Singleton<ApiSender>.Instance.P_USER_UNLOCK_CHEST(slot, recv =>
+        ApiSender.Instance.P_USER_UNLOCK_CHEST(slot, recv =>
         {
             int errno = (int)recv["errno"].n;
             UserChest chest = GetChest(slot);
@@ -597,7 +597,7 @@ public class User
     /// </summary>
     public void OpenSlotChest(string chestName, int slot, int gemCost, Action<bool> callback)
     {
-        Singleton<ApiSender>.Instance.P_USER_GACHA_OPEN_IN_SLOT(slot, gemCost, recv =>
+        ApiSender.Instance.P_USER_GACHA_OPEN_IN_SLOT(slot, gemCost, recv =>
         {
             int errno = (int)recv["errno"].n;
             if (errno == 0)
@@ -605,7 +605,7 @@ public class User
                 HasChestList.Remove(slot);
                 SaveChests();
                 GachaStage.Show(chestName);
-                Singleton<QuestManager>.Instance.Complete(102);
+                QuestManager.Instance.Complete(102);
             }
             else if (errno == -2005)
                 WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_NOT_ENOUGH_GEM");
@@ -625,7 +625,7 @@ public class User
     /// </summary>
     public void OpenPvEStarChest(string chestName, Action<bool> callback)
     {
-        Singleton<ApiSender>.Instance.P_USER_ADD_CHEST_WITH_STAR(recv =>
+        ApiSender.Instance.P_USER_ADD_CHEST_WITH_STAR(recv =>
         {
             int errno = (int)recv["errno"].n;
             if (errno != 0)
@@ -646,8 +646,8 @@ public class User
             HasChestList[AccountManager.NewChestSlotNumber] = chest;
             OpenSlotChest(AccountManager.NewChestName, AccountManager.NewChestSlotNumber, 0, success =>
             {
-                if (SceneSingleton<UICollectStar>.Instance != null)
-                    SceneSingleton<UICollectStar>.Instance.Reload();
+                if (UICollectStar.Instance != null)
+                    UICollectStar.Instance.Reload();
                 if (callback != null) callback(success);
             });
         });

@@ -93,8 +93,8 @@ public class ZenbeVik
 
         // These are reloaded from Configure on every SetMode, so they hold the regular and
         // overtime lengths, not a live countdown. PvETimeLeft is not reset here.
-        DuelPlayTimeLeft = Singleton<Configure>.Instance.overtimeStart;
-        DuelOverTimeLeft = Singleton<Configure>.Instance.overtimeEnd;
+        DuelPlayTimeLeft = Configure.Instance.overtimeStart;
+        DuelOverTimeLeft = Configure.Instance.overtimeEnd;
 
         MovesLeft = 0;
     }

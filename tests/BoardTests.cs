@@ -16,8 +16,8 @@ public class BoardTests
         EngineLoop.Reset();
         System.Environment.SetEnvironmentVariable("GAME_PREFS_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "board-tests"));
         Time.timeScale = 10f;
-        _ = Singleton<AccountManager>.Instance; // a new player: quests (sweep, bomb) not unlocked yet
-        var c = Singleton<Configure>.Instance;
+        _ = AccountManager.Instance; // a new player: quests (sweep, bomb) not unlocked yet
+        var c = Configure.Instance;
         c.swapTime = 0.2f; c.destroyTime = 0.2f; c.dropTime = 0.1f; c.changingTime = 0.2f; c.scoreItem = 10; c.hintDelay = 5f;
         ZenbeVik.SetMode(PLAY_TYPE.PVP);
         Player.Scenes.Build("3.Play");

@@ -55,7 +55,7 @@ public class ChestShopTests
         UnityEventManager.TriggerEvent("ReloadGacha");
         Assert.True(boot.RunUntil(() => Me.GetChest(0).available));
         int gems = Me.CurrentGem;
-        SceneSingleton<LobbyStage>.Instance.gachaButtons[0].OnGachaPressed();
+        LobbyStage.Instance.gachaButtons[0].OnGachaPressed();
         Assert.True(boot.RunUntil(() => GachaStage.IsOpen));
         Assert.Null(Me.GetChest(0));
         Assert.Equal(gems + Me.openGachaGem, Me.CurrentGem);
@@ -93,14 +93,14 @@ public class ChestShopTests
     public void StarChestOpensAtTenStars()
     {
         using var boot = Lobby(a => a.PveStage = 10);
-        Assert.Equal("10/10", SceneSingleton<UITopStar>.Instance.gachaRemain.text);
+        Assert.Equal("10/10", UITopStar.Instance.gachaRemain.text);
         boot.Run(1f);
-        SceneSingleton<UITopStar>.Instance.OnGachaPressed();
+        UITopStar.Instance.OnGachaPressed();
         Assert.True(boot.RunUntil(() => GachaStage.IsOpen));
         Assert.Equal(1, boot.Account.PveRewardCnt);
-        Assert.Equal("0/10", SceneSingleton<UITopStar>.Instance.gachaRemain.text);
+        Assert.Equal("0/10", UITopStar.Instance.gachaRemain.text);
         OpenAll(boot);
-        SceneSingleton<UITopStar>.Instance.OnGachaPressed();
+        UITopStar.Instance.OnGachaPressed();
         Assert.True(PVEProgressPopup.IsOpen);
     }
 
@@ -125,7 +125,7 @@ public class ChestShopTests
         Assert.Equal(70, Me.CurrentGem - Me.openGachaGem);
         Assert.Equal(gold + Me.openGachaGold, Me.CurrentGold);
         OpenAll(boot);
-        Assert.True(SceneSingleton<LobbyStage>.Instance.goContent.activeSelf);
+        Assert.True(LobbyStage.Instance.goContent.activeSelf);
     }
 
     [Fact]
@@ -221,7 +221,7 @@ public class ChestShopTests
         boot.StopServer();
         Store.Billing.SetPaid("receipt-3");
         ShopItem("com.sprouts.game.gems1").OnPressed();
-        var icon = SceneSingleton<UICheckInternet>.Instance.icon;
+        var icon = UICheckInternet.Instance.icon;
         Assert.True(boot.RunUntil(() => icon.enabled, 10f));
         Assert.True(DG.Tweening.DOTween.IsTweening(icon));
         Assert.Equal(10, Me.CurrentGem);

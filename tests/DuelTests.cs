@@ -15,7 +15,7 @@ public class DuelTests
     {
         return boot.RunUntil(() =>
         {
-            var stage = SceneSingleton<PlayStage>.Instance;
+            var stage = PlayStage.Instance;
             if (play && stage.IsMatchEnd && PlayStage.UserSwapable)
             {
                 stage.SetRow(7, "RRGRR");
@@ -38,11 +38,11 @@ public class DuelTests
     public void AnIdlePlayerLosesTheAIDuel()
     {
         using var boot = Lobby(5, 0);
-        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        LobbyStage.Instance.OnBattlePressed();
         Assert.True(boot.RunUntilScene("3.Play", 60f));
         Assert.Equal(PLAY_TYPE.PVP, ZenbeVik.CurrentMode);
         Assert.True(PlayUntilResult(boot, false));
-        Assert.Equal(0, SceneSingleton<PlayStage>.Instance.localChar.CurrentTotalHp);
+        Assert.Equal(0, PlayStage.Instance.localChar.CurrentTotalHp);
         Assert.True(boot.RunUntil(() => boot.Account.PvpLoss == 1, 10f));
     }
 
@@ -52,7 +52,7 @@ public class DuelTests
         using var boot = Lobby(5, 0);
         UnityEngine.Application.internetReachability = UnityEngine.NetworkReachability.NotReachable;
         CheckInternet.SetOffLine();
-        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        LobbyStage.Instance.OnBattlePressed();
         Assert.True(boot.RunUntilScene("3.Play", 60f));
         Assert.True(PlayUntilResult(boot, false));
         boot.Run(2f);
@@ -83,7 +83,7 @@ public class DuelTests
         using var boot = Lobby(5, 290);
         int gold = boot.Account.Gold;
         SecurityPlayerPrefs.SetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, 20), 1);
-        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        LobbyStage.Instance.OnBattlePressed();
         Assert.True(boot.RunUntilScene("3.Play", 60f));
         Assert.True(PlayUntilResult(boot, true));
         Assert.True(boot.RunUntil(() => boot.Account.PvpWin == 6, 10f));
@@ -95,12 +95,12 @@ public class DuelTests
         PvPPopup.Close();
         Assert.Equal(boot.Account.Medals, AccountManager.CurrentUser.CurrentMedal);
         Assert.True(UICollectPvP.AddChests == 0 && UICollectPvP.AddGolds == 0);
-        Assert.True(boot.RunUntil(() => SceneSingleton<UITopGold>.Instance.userGold.text == boot.Account.Gold.ToString("#,0"), 10f));
-        Assert.True(boot.RunUntil(() => SceneSingleton<UITopMedal>.Instance.userMedal.text == boot.Account.Medals.ToString("#,0"), 10f));
+        Assert.True(boot.RunUntil(() => UITopGold.Instance.userGold.text == boot.Account.Gold.ToString("#,0"), 10f));
+        Assert.True(boot.RunUntil(() => UITopMedal.Instance.userMedal.text == boot.Account.Medals.ToString("#,0"), 10f));
         Assert.NotNull(AccountManager.CurrentUser.GetChest(System.Array.FindIndex(boot.Account.Chests, c => c != null)));
 
         // Two medal gains within one roll add up.
-        var top = SceneSingleton<UITopMedal>.Instance;
+        var top = UITopMedal.Instance;
         top.AddMedal(5);
         boot.Run(0.5f);
         top.AddMedal(3);
@@ -114,14 +114,14 @@ public class DuelTests
         using var boot = Lobby(0, 0);
         Assert.Equal(0, QualifyRound.Current.partIndex);
         SecurityPlayerPrefs.SetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, 20), 1);
-        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        LobbyStage.Instance.OnBattlePressed();
         Assert.True(boot.RunUntilScene("3.Play", 60f));
         Assert.Equal(PLAY_TYPE.PVP_QUALIFY, ZenbeVik.CurrentMode);
         Assert.True(PlayUntilResult(boot, true));
         Assert.True(boot.RunUntil(() => boot.Account.PvpWin == 1, 10f));
         BackToLobby(boot);
         Assert.Equal(1, QualifyRound.Current.partIndex);
-        Assert.Equal("1/5", SceneSingleton<LobbyStage>.Instance.qrStatus.text);
+        Assert.Equal("1/5", LobbyStage.Instance.qrStatus.text);
         // The won chest leads into the gacha tutorial, which replaces the lobby's greeting.
         Assert.Equal(FTUEStepGroup.Gacha, UnityEngine.Object.FindObjectOfType<FTUEStep>().group);
         Assert.False(GreetingPopup.IsOpen);
@@ -139,7 +139,7 @@ public class DuelTests
         }
         boot.Boot();
         Assert.True(boot.RunUntilScene("2.Lobby"));
-        var lobby = SceneSingleton<LobbyStage>.Instance;
+        var lobby = LobbyStage.Instance;
         Assert.True(boot.RunUntil(() => lobby.qrStatus.text == "5/5" && !lobby.goQualifyRound.activeSelf, 10f));
         Assert.False(lobby.qrStatus.gameObject.activeInHierarchy);
     }

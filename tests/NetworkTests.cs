@@ -20,7 +20,7 @@ public class NetworkTests
         try
         {
             using var boot = Lobby(battle.Port);
-            SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+            LobbyStage.Instance.OnBattlePressed();
             Assert.True(boot.RunUntil(() => JoinPopup.IsOpen, 10f));
             Assert.True(NetworkManager.IsConnected);
             Assert.True(boot.RunUntilScene("3.Play"));
@@ -33,7 +33,7 @@ public class NetworkTests
     public void WithTheBattleServerDownTheAIDuelStartsAfterTheThreshold()
     {
         using var boot = Lobby(GameBoot.FreePort());
-        SceneSingleton<LobbyStage>.Instance.OnBattlePressed();
+        LobbyStage.Instance.OnBattlePressed();
         Assert.False(NetworkManager.IsConnected);
         Assert.True(JoinPopup.IsOpen);
         boot.Run(PvPData.Current.ai_threshold - 1);

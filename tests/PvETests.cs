@@ -73,7 +73,7 @@ public class PvETests
         using var boot = GameBoot.Lobby(14);
         var stage = Battle(boot);
         Assert.True(ZenbeVik.IsSeeSawSingle);
-        var goal = SceneSingleton<UIController>.Instance.GetObjectiveDamage();
+        var goal = UIController.Instance.GetObjectiveDamage();
         int left = int.Parse(goal.count.text);
         SwapRow(boot, stage, 'R');                       // the goal counts down by the damage dealt
         Assert.InRange(left - int.Parse(goal.count.text), stage.localChar.TotalDamages - 1, stage.localChar.TotalDamages);
@@ -102,7 +102,7 @@ public class PvETests
     {
         using var boot = GameBoot.Lobby(6);
         var stage = Battle(boot);
-        PowerUpItem power = SceneSingleton<PowerUpController>.Instance.powerUpItems[0];
+        PowerUpItem power = PowerUpController.Instance.powerUpItems[0];
         power.charge = power.activeData.charge - 9;          // the row of nine gems of its colour makes up the rest
         SwapRow(boot, stage, ".PGRYBO"[power.itemColor]);
         Assert.NotNull(power.useItem);
@@ -140,7 +140,7 @@ public class PvETests
         using var boot = GameBoot.Lobby(6);
         var stage = Battle(boot);
         SwapRow(boot, stage, 'R');
-        SceneSingleton<UIController>.Instance.OnPausePressed();
+        UIController.Instance.OnPausePressed();
         Assert.True(ZenbeVik.MatchPaused);
         int moves = ZenbeVik.MovesLeft, score = stage.score;
         Swipe(stage, 'G');                                   // paused: the board takes no swap
@@ -157,7 +157,7 @@ public class PvETests
         using var boot = GameBoot.Lobby(6);
         Battle(boot);
         Assert.Equal(4, boot.Account.Hearts);
-        SceneSingleton<UIController>.Instance.OnPausePressed();
+        UIController.Instance.OnPausePressed();
         Popup<PausePopup>().OnQuitPressed();
         Assert.True(boot.RunUntilScene("2.Lobby"));
         Assert.True(boot.RunUntil(() => boot.Account.Hearts == 5));

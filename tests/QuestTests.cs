@@ -26,7 +26,7 @@ public class QuestTests
         return boot;
     }
 
-    static UIQuestItem[] Rows => SceneSingleton<UIQuests>.Instance.questItems;
+    static UIQuestItem[] Rows => UIQuests.Instance.questItems;
 
     [Fact]
     public void OfflineAnExpiredEmptySlotAsksOnceAndStops()
@@ -52,7 +52,7 @@ public class QuestTests
         Assert.True(Rows[2].goEmpty.activeSelf);
         Assert.Equal("5Hr 59Min", Rows[2].remainTime.text);
         Assert.Equal(2, UIQuests.BadgeCount);
-        Assert.Equal("2", SceneSingleton<UIPageTabs>.Instance.pageTabs.First(t => t.tabIndex == 3).badgeCount.text);
+        Assert.Equal("2", UIPageTabs.Instance.pageTabs.First(t => t.tabIndex == 3).badgeCount.text);
     }
 
     [Fact]
@@ -93,7 +93,7 @@ public class QuestTests
     {
         using var boot = Lobby(103, 100);
         for (int i = 0; i < 3; i++) QuestManager.Instance.Complete(103);
-        SceneSingleton<UIQuests>.Instance.Reload();
+        UIQuests.Instance.Reload();
         Assert.Equal("Collect!", Rows[0].status.text);
         boot.Account.QuestIssue -= TimeSpan.FromHours(6);
         int gems = Me.CurrentGem;
@@ -114,7 +114,7 @@ public class QuestTests
         Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("[server] cmd 2502 "));
         Assert.Equal(gems + 5, Me.CurrentGem);
         Assert.Equal(boot.Account.Gems, Me.CurrentGem);
-        Assert.Equal(Me.CurrentGem.ToString(), SceneSingleton<UITopGem>.Instance.userGem.text);
+        Assert.Equal(Me.CurrentGem.ToString(), UITopGem.Instance.userGem.text);
         Assert.DoesNotContain(QuestManager.Instance.CurrentQuests, q => q.mapId == 50);
         Assert.Equal(3, boot.Account.Quests.Count);
     }
