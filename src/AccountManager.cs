@@ -150,7 +150,7 @@ public class AccountManager : Singleton<AccountManager>
 
         ApiSender.Instance.P_ACCOUNT_GET_LOGIN_NPSN(accountSN, platform, _currentUser.PvEStageNo, (JSONObject recv) =>
         {
-            if ((int)recv["errno"].n == 0)
+            if ((int)recv["errno"].n == ReturnCode.OK)
             {
                 LoginStage.Instance.RunProgress(0.7f, 1.5f, "Replenishing lives...");
 
@@ -181,7 +181,7 @@ public class AccountManager : Singleton<AccountManager>
                 }
                 ApiSender.Instance.P_USER_CHARGE_HEART(heart, _currentUser.HeartSeqStr, (JSONObject recv2) =>
                 {
-                    if ((int)recv2["errno"].n == 0)
+                    if ((int)recv2["errno"].n == ReturnCode.OK)
                     {
                         NPA.NPAccount.Instance.ReportMapCustomEvent("funnel", new Dictionary<string, object>() { { "funnel_step", "login" } });
                         Fabric.Answers.Answers.LogLogin("TOY", true, null);
@@ -190,7 +190,7 @@ public class AccountManager : Singleton<AccountManager>
 
                         callback(true);
                     }
-                    else if ((int)recv2["errno"].n == -1)
+                    else if ((int)recv2["errno"].n == ReturnCode.ERR_NETWORK)
                     {
                         Fabric.Answers.Answers.LogLogin("TOY", false, new Dictionary<string, object>() { { "error", "err_network" } });
                         Debug.Log("Login ERR_NETWORK : " + recv);
@@ -204,7 +204,7 @@ public class AccountManager : Singleton<AccountManager>
                 {
                 });
             }
-            else if ((int)recv["errno"].n == -1)
+            else if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK)
             {
                 Fabric.Answers.Answers.LogLogin("TOY", false, new Dictionary<string, object>() { { "error", "err_network" } });
                 Debug.Log("Login ERR_NETWORK : " + recv);

@@ -72,7 +72,7 @@ public class ApiSender : Singleton<ApiSender>
                 if (AuthConfig.OFFLINE || !CheckInternet.InternetAvailable)
                 {
                     JSONObject err = new JSONObject();
-                    err.AddField("errno", -1);
+                    err.AddField("errno", ReturnCode.ERR_NETWORK);
                     if (callback != null)
                         callback(err);
                     CheckInternet.SetOffLine();
@@ -91,7 +91,7 @@ public class ApiSender : Singleton<ApiSender>
                     if (AuthConfig.OFFLINE || !CheckInternet.InternetAvailable)
                     {
                         JSONObject err = new JSONObject();
-                        err.AddField("errno", -1);
+                        err.AddField("errno", ReturnCode.ERR_NETWORK);
                         if (callback != null)
                             callback(err);
                         CheckInternet.SetOffLine();
@@ -144,7 +144,7 @@ public class ApiSender : Singleton<ApiSender>
 		{
 			Debug.Log("www error : " + www.error);
 			JSONObject err = new JSONObject();
-			err.AddField("errno", -1);
+			err.AddField("errno", ReturnCode.ERR_NETWORK);
 			if (callback != null)
 				callback( err );
             CheckInternet.SetOffLine();
@@ -158,7 +158,7 @@ public class ApiSender : Singleton<ApiSender>
         {
             Debug.Log("Network Err");
             JSONObject err = new JSONObject();
-            err.AddField("errno", -1);
+            err.AddField("errno", ReturnCode.ERR_NETWORK);
             if (callback != null)
                 callback(err);
             CheckInternet.SetOffLine();

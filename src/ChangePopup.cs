@@ -25,13 +25,13 @@ public class ChangePopup : BasePopup<ChangePopup>
         ApiSender.Instance.P_USER_CHANGE_NAME(name, delegate (JSONObject recv)
         {
             int errno = (int)recv["errno"].n;
-            if (errno == 0)
+            if (errno == ReturnCode.OK)
             {
                 if (LobbyStage.Instance != null)
                     LobbyStage.Instance.Reload();
                 ClosePopup();
             }
-            else if (errno == -1)
+            else if (errno == ReturnCode.ERR_NETWORK)
             {
                 WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_UNKOWN");
             }

@@ -360,7 +360,7 @@ public class CreaturePopup : BasePopup<CreaturePopup>
             {
                 // errno 0 means success and -1 means a connection failure; any other value is
                 // shown as a general error.
-                if ((int)recv["errno"].n == 0)
+                if ((int)recv["errno"].n == ReturnCode.OK)
                 {
                     LobbyStage.Instance.EndRunExp();
                     UpgradePopup.Open(srcCreature, _upgradeChanges, () =>
@@ -374,7 +374,7 @@ public class CreaturePopup : BasePopup<CreaturePopup>
                         UIGettingExpStars.Instance.GetStar();
                     });
                 }
-                else if ((int)recv["errno"].n == -1)
+                else if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK)
                 {
                     _CanUpgrade = true;
                     WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_UPGRADE");
@@ -408,7 +408,7 @@ public class CreaturePopup : BasePopup<CreaturePopup>
 						var srcCreature = _userCreature.Copy();
 						ApiSender.Instance.P_USER_UPGRADE_CREATURE(_userCreature.cData.id, (recv) =>
 						{
-							if ((int)recv["errno"].n == 0)
+							if ((int)recv["errno"].n == ReturnCode.OK)
 							{
 								UpgradePopup.Open(srcCreature, _upgradeChanges, () =>
 								{
@@ -419,7 +419,7 @@ public class CreaturePopup : BasePopup<CreaturePopup>
 									UIGettingExpStars.Instance.GetStar();
 								});
 							}
-							else if ((int)recv["errno"].n == -1)
+							else if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK)
 							{
 								WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_UPGRADE");
 							}

@@ -1196,7 +1196,7 @@ public class FTUEStep : MonoBehaviour
             {
                 // The top menu opens and user_creation is reported only when errno is 0. Close
                 // runs below on every reply.
-                if ((int)recv["errno"].n == 0)
+                if ((int)recv["errno"].n == ReturnCode.OK)
                 {
 					LobbyStage.OpenTopMenu();
 
@@ -1212,7 +1212,7 @@ public class FTUEStep : MonoBehaviour
         {
             ApiSender.Instance.P_USER_CHANGE_NAME(_generatedName, delegate (JSONObject recv)
             {
-                if ((int)recv["errno"].n == 0)
+                if ((int)recv["errno"].n == ReturnCode.OK)
                 {
 					LobbyStage.OpenTopMenu();
                 }

@@ -463,7 +463,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
                         result.getMedal, (JSONObject recv) =>
                         {
                             var err = (int)recv["errno"].n;
-                            if (err != 0)
+                            if (err != ReturnCode.OK)
                                 failList.Add(result);
                         });
 

@@ -66,7 +66,7 @@ public class PausePopup : BasePopup<PausePopup>
             {
                 ApiSender.Instance.P_USER_RESTORE_PVE_STAGE((JSONObject recv) =>
                 {
-                    if ((int)recv["errno"].n == -1)
+                    if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK)
                         AccountManager.CurrentUser.RestoreHeart();
                 });
             }

@@ -276,14 +276,14 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 			// gives the heart back.
 			ApiSender.Instance.P_USER_FINISH_PVE_STAGE(PvEData.Current.stage_no, _bLocalWin, 0, 0, 0, 0, 0, 0, delegate (JSONObject recv)
 			{
-				if ((int)recv["errno"].n == 0)
+				if ((int)recv["errno"].n == ReturnCode.OK)
 				{
 					if (_bLocalWin)
 					{
 						QuestManager.Instance.CompletePvEWin(_localPlayer);
 					}
 				}
-				else if ((int)recv["errno"].n == -1)
+				else if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK)
 				{
 					if (_bLocalWin)
 					{
@@ -379,7 +379,7 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 			// errno -1 spends a heart locally and starts the stage only if a heart was available;
 			// otherwise the player goes to the lobby with the life refill shown. errno -2014 also
 			// goes to the refill. Every other code starts the stage.
-			if ((int)recv["errno"].n == -1)
+			if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK)
 			{
 				if (AccountManager.CurrentUser.ConsumeHeart())
 				{
@@ -391,7 +391,7 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 					SceneLoading.MoveLobby(2);
 				}
 			}
-			else if((int)recv["errno"].n == -2014)
+			else if((int)recv["errno"].n == ReturnCode.ERR_USER_NOT_ENOUGH_HEART)
 			{
 				LobbyStage.ShowLifeRefill = true;
 				SceneLoading.MoveLobby(2);

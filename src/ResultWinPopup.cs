@@ -232,7 +232,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
             {
                 int     addedGold = AccountManager.CurrentUser.CurrentGold - prevGold;
                 
-                if( (int)recv["errno"].n == 0) 
+                if( (int)recv["errno"].n == ReturnCode.OK) 
                 {
                     if(_bLocalWin)
                     {
@@ -411,7 +411,7 @@ public class ResultWinPopup : BasePopup<ResultWinPopup>
             {
                 ApiSender.Instance.P_USER_FINISH_PVE_STAGE(PvEData.Current.stage_no, _bLocalWin, 0, 0, 0, 0, 0, 0, new OnApiCallBack((JSONObject recv) =>
                 {
-                    if ((int)recv["errno"].n == -1 && _bLocalWin)
+                    if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK && _bLocalWin)
                     {
                         AccountManager.CurrentUser.RestoreHeart();
                         UICollectStar.AddStars = 1;

@@ -301,7 +301,7 @@ public class SelectPvEPopup : BasePopup<SelectPvEPopup> {
             ApiSender.Instance.P_USER_START_PVE_STAGE(recv => {
                 // On errno -1 the stage starts only if a local life can be used up; otherwise the
                 // refill popup opens. Any other code apart from -2014 starts the stage anyway.
-                if ((int)recv["errno"].n == -1)
+                if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK)
                 {
                     if (AccountManager.CurrentUser.ConsumeHeart())
                     {
@@ -313,7 +313,7 @@ public class SelectPvEPopup : BasePopup<SelectPvEPopup> {
                         LifeRefillPopup.Open();
                     }
                 }
-                else if ((int)recv["errno"].n == -2014)
+                else if ((int)recv["errno"].n == ReturnCode.ERR_USER_NOT_ENOUGH_HEART)
                 {
                     ClosePopup();
                     LifeRefillPopup.Open();

@@ -153,9 +153,9 @@ public class SettingPopup : BasePopup<SettingPopup> {
         ApiSender.Instance.P_USER_UNLOCK_ALL_CREATURE(
             new OnApiCallBack(delegate(JSONObject recv) {
             // Codes other than 0 and -1 are ignored without being logged.
-            if ((int)recv["errno"].n == 0) {
+            if ((int)recv["errno"].n == ReturnCode.OK) {
                 Debug.Log("Unlocked all creatures successfully");
-            } else if ((int)recv["errno"].n == -1) {
+            } else if ((int)recv["errno"].n == ReturnCode.ERR_NETWORK) {
                 Debug.Log("Login ERR_NETWORK : " + recv.ToString());
             }
             })

@@ -153,7 +153,7 @@ public class UIQuestItem : MonoBehaviour
 		{
 			int errno = (int)recv["errno"].n;
 
-			if (errno == 0)
+			if (errno == ReturnCode.OK)
 			{
 				// 애니메이션 실행            
 				UICollectQuest.Instance.Reload(() =>

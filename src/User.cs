@@ -569,15 +569,15 @@ public class User
         {
             int errno = (int)recv["errno"].n;
             UserChest chest = GetChest(slot);
-            if (errno == 0 && chest != null)
+            if (errno == ReturnCode.OK && chest != null)
             {
                 DateTime requested = DateTime.Parse(recv["info"]["open_request_datetime2"].str).ToUniversalTime();
                 chest.From(chest.cData.name, chest.tierBonus, TimeManager.ToServerDate(requested));
                 SaveChests();
             }
-            else if (errno == -1)
+            else if (errno == ReturnCode.ERR_NETWORK)
                 WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_CHEST");
-            else if (errno != 0)
+            else if (errno != ReturnCode.OK)
                 WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_INVALID_CHEST");
             UnityEventManager.TriggerEvent("ReloadGacha");
         });
@@ -628,9 +628,9 @@ public class User
         ApiSender.Instance.P_USER_ADD_CHEST_WITH_STAR(recv =>
         {
             int errno = (int)recv["errno"].n;
-            if (errno != 0)
+            if (errno != ReturnCode.OK)
             {
-                if (errno == -1)
+                if (errno == ReturnCode.ERR_NETWORK)
                     WarningPopup.Open("ERROR_TITLE_CONNECTION", "ERROR_CONNECTION_CHEST");
                 else
                     WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_INVALID_CHEST");
