@@ -25,7 +25,7 @@ public class FTUEPopup : BasePopup<FTUEPopup>
 		get
 		{
 			if (Current == null)
-				return 0;
+				return FTUEPart.NONE;
 
 			return Current.stage;
 		}
@@ -213,7 +213,7 @@ public class FTUEPopup : BasePopup<FTUEPopup>
 					continue;
 
 			// 스테이지 튜토리얼 패스
-			if (part.stage == 0)
+			if (part.stage == FTUEPart.NONE)
 				continue;
 
 			if (part != null)

@@ -154,7 +154,7 @@ public class FTUEStep : MonoBehaviour
 		if (group == FTUEStepGroup.Lobby)
 		{
 			Debug.Log("PART1 - before if CURRENTPART STAGE 1");
-			if (FTUEPopup.CURRENTPART == 1)
+			if (FTUEPopup.CURRENTPART == FTUEPart.STAGE1)
 			{
 				Debug.Log("PART1 - before if stepNo");
 				if (stepNo == 2)
@@ -167,7 +167,7 @@ public class FTUEStep : MonoBehaviour
 					}
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 5)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE5)
 			{
 				if (stepNo == 3)
 				{
@@ -186,7 +186,7 @@ public class FTUEStep : MonoBehaviour
 					}
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 8)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE8)
 			{
 				if (stepNo == 2)
 				{
@@ -212,7 +212,7 @@ public class FTUEStep : MonoBehaviour
 					}
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 10)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE10)
 			{
 				if (stepNo == 1)
 				{
@@ -222,7 +222,7 @@ public class FTUEStep : MonoBehaviour
 					}
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 15)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE15)
 			{
 				if (stepNo == 2)
 				{
@@ -320,7 +320,7 @@ public class FTUEStep : MonoBehaviour
 	{
 		if (group == FTUEStepGroup.Lobby)
 		{
-			if (FTUEPopup.CURRENTPART == 1)
+			if (FTUEPopup.CURRENTPART == FTUEPart.STAGE1)
 			{
 				if (stepNo == 1)
 				{
@@ -359,7 +359,7 @@ public class FTUEStep : MonoBehaviour
 					FTUEPopup.Front();
 				}
 			}
-			else if (FTUEPopup.CURRENTPART < 5)
+			else if (FTUEPopup.CURRENTPART < FTUEPart.STAGE5)
 			{
 				AnimatedButton stageButton = LobbyStage.Instance.stageButton;
 				stageButton.transform.SetParent(transform);
@@ -370,7 +370,7 @@ public class FTUEStep : MonoBehaviour
 
 				LobbyStage.Instance.goSetting.transform.SetParent(transform);
 			}
-			else if (FTUEPopup.CURRENTPART == 5)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE5)
 			{
 				if (stepNo == 1)
 				{
@@ -392,7 +392,7 @@ public class FTUEStep : MonoBehaviour
 					anim.SetTrigger("Pulse");
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 8)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE8)
 			{
 				if (stepNo == 1)
 				{
@@ -441,7 +441,7 @@ public class FTUEStep : MonoBehaviour
 					anim.SetTrigger("Pulse");
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 15)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE15)
 			{
 				if (stepNo == 1)
 				{
@@ -485,7 +485,7 @@ public class FTUEStep : MonoBehaviour
 					anim.SetTrigger("Pulse");
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 20)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE20)
 			{
 				if (stepNo == 1)
 				{
@@ -540,7 +540,7 @@ public class FTUEStep : MonoBehaviour
 		}
 		else
 		{
-			if (FTUEPopup.CURRENTPART == 1)
+			if (FTUEPopup.CURRENTPART == FTUEPart.STAGE1)
 			{
 				if (stepNo == 1)
 				{
@@ -570,7 +570,7 @@ public class FTUEStep : MonoBehaviour
 
                 }
             }
-			else if (FTUEPopup.CURRENTPART == 2)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE2)
 			{
 				if (stepNo == 1)
 				{
@@ -600,7 +600,7 @@ public class FTUEStep : MonoBehaviour
 					PlayStage.Instance.SetSortingOrder(5, 4, 2);
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 3)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE3)
 			{
 				if (stepNo == 1)
 				{
@@ -629,7 +629,7 @@ public class FTUEStep : MonoBehaviour
 					PlayStage.Instance.SetSortingOrder(4, 5, 2);
                 }
             }
-			else if (FTUEPopup.CURRENTPART == 4)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE4)
 			{
 				if (stepNo == 1)
 				{
@@ -657,7 +657,7 @@ public class FTUEStep : MonoBehaviour
 					PlayStage.Instance.SetSortingOrder(5, 5, 2);
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 5)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE5)
 			{
 				if (stepNo == 1)
 				{
@@ -672,7 +672,7 @@ public class FTUEStep : MonoBehaviour
 					PlayStage.Instance.SetSortingOrder(6, 6, 2);
                 }
             }
-			else if (FTUEPopup.CURRENTPART == 6)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE6)
 			{
 				if (stepNo == 3)
 				{
@@ -691,7 +691,7 @@ public class FTUEStep : MonoBehaviour
 					}
 				}
 			}
-            else if (FTUEPopup.CURRENTPART == 8)
+            else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE8)
             {
 				if (stepNo == 2)
 				{
@@ -710,7 +710,7 @@ public class FTUEStep : MonoBehaviour
                     PlayStage.Instance.SetSortingOrder(7, 2, 2);
                 }
 			}
-			else if (FTUEPopup.CURRENTPART == 10)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE10)
 			{
 				if (stepNo == 2)
 				{
@@ -725,7 +725,7 @@ public class FTUEStep : MonoBehaviour
 					PlayStage.Instance.lockSwap = true;
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 14)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE14)
 			{
 				if (stepNo == 2)
 				{
@@ -745,7 +745,7 @@ public class FTUEStep : MonoBehaviour
                     PlayStage.Instance.SetSortingOrder(7, 1, 2);
                 }
 			}
-			else if (FTUEPopup.CURRENTPART == 24)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE24)
 			{
 				if (stepNo == 1)
 				{
@@ -756,7 +756,7 @@ public class FTUEStep : MonoBehaviour
 					}));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 44)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE44)
 			{
 				if (stepNo == 1)
 				{
@@ -766,7 +766,7 @@ public class FTUEStep : MonoBehaviour
 					}));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 54)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE54)
 			{
 				if (stepNo == 1)
 				{
@@ -777,7 +777,7 @@ public class FTUEStep : MonoBehaviour
 					}));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 57)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE57)
 			{
 				if (stepNo == 1)
 				{
@@ -787,7 +787,7 @@ public class FTUEStep : MonoBehaviour
 					}));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 73)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE73)
 			{
 				if (stepNo == 1)
 				{
@@ -798,7 +798,7 @@ public class FTUEStep : MonoBehaviour
 					}));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 83)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE83)
 			{
 				if (stepNo == 1)
 				{
@@ -809,7 +809,7 @@ public class FTUEStep : MonoBehaviour
 					}));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 94)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE94)
 			{
 				if (stepNo == 1)
 				{
@@ -820,7 +820,7 @@ public class FTUEStep : MonoBehaviour
 					}));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 104)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE104)
 			{
 				if (stepNo == 1)
 				{
@@ -843,7 +843,7 @@ public class FTUEStep : MonoBehaviour
 	{
 		if (group == FTUEStepGroup.Lobby)
 		{
-			if (FTUEPopup.CURRENTPART == 1)
+			if (FTUEPopup.CURRENTPART == FTUEPart.STAGE1)
 			{
 				if (stepNo == 3)
 				{
@@ -852,7 +852,7 @@ public class FTUEStep : MonoBehaviour
 					SelectPvEPopup.FTUEBattlePressed();
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 5)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE5)
 			{
 				if (stepNo == 3)
 				{
@@ -869,7 +869,7 @@ public class FTUEStep : MonoBehaviour
 					anim.SetTrigger("Pulse");
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 8)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE8)
 			{
 				if (stepNo == 2)
 				{
@@ -890,14 +890,14 @@ public class FTUEStep : MonoBehaviour
 					anim.SetTrigger("Pulse");
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 10)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE10)
 			{
 				if (stepNo == 1)
 				{
 					UITopStar.Instance.OnGachaPressed();
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 15)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE15)
 			{
 				if (stepNo == 2)
 				{
@@ -912,14 +912,14 @@ public class FTUEStep : MonoBehaviour
 					UnityEventManager.TriggerIntEvent("PageScroll", 2);
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 16)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE16)
 			{
 				if (stepNo == 1)
 				{
 					AppReviewPopup.Open();
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 20)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE20)
 			{
 				if (stepNo == 6)
 				{
@@ -1000,7 +1000,7 @@ public class FTUEStep : MonoBehaviour
 			// the completion event.
 			int maxStep = FTUEPopup.Current.maxStep;
 
-			if (FTUEPopup.CURRENTPART == 1)
+			if (FTUEPopup.CURRENTPART == FTUEPart.STAGE1)
 			{
 				if (stepNo == 3)
 				{
@@ -1027,7 +1027,7 @@ public class FTUEStep : MonoBehaviour
                     com.adjust.sdk.Adjust.trackEvent(new com.adjust.sdk.AdjustEvent("<ADJUST_EVENT_TOKEN_PART_1>"));
                 }
             }
-			else if (FTUEPopup.CURRENTPART == 2)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE2)
 			{
 				if (stepNo == 2)
 				{
@@ -1046,7 +1046,7 @@ public class FTUEStep : MonoBehaviour
 					com.adjust.sdk.Adjust.trackEvent(new com.adjust.sdk.AdjustEvent("<ADJUST_EVENT_TOKEN_PART_2>"));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 3)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE3)
 			{
 				if (stepNo == 2)
 				{
@@ -1065,7 +1065,7 @@ public class FTUEStep : MonoBehaviour
 					com.adjust.sdk.Adjust.trackEvent(new com.adjust.sdk.AdjustEvent("<ADJUST_EVENT_TOKEN_PART_3>"));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 4)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE4)
 			{
 				if (stepNo == 2)
 				{
@@ -1084,7 +1084,7 @@ public class FTUEStep : MonoBehaviour
 					com.adjust.sdk.Adjust.trackEvent(new com.adjust.sdk.AdjustEvent("<ADJUST_EVENT_TOKEN_PART_4>"));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 5)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE5)
 			{
 				if (stepNo == 2)
 				{
@@ -1098,7 +1098,7 @@ public class FTUEStep : MonoBehaviour
 					com.adjust.sdk.Adjust.trackEvent(new com.adjust.sdk.AdjustEvent("<ADJUST_EVENT_TOKEN_PART_5>"));
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 6)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE6)
 			{
 				if (stepNo == 3)
 				{
@@ -1115,7 +1115,7 @@ public class FTUEStep : MonoBehaviour
 					}
 				}
 			}
-            else if (FTUEPopup.CURRENTPART == 8)
+            else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE8)
             {
                 if (stepNo == 3)
                 {
@@ -1123,7 +1123,7 @@ public class FTUEStep : MonoBehaviour
 					PlayStage.Instance.OnDoSwapItem(6, 1, SWAP_DIRECTION.RIGHT);
 				}
             }
-			else if (FTUEPopup.CURRENTPART == 10)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE10)
 			{
 				if (stepNo == 2)
 				{
@@ -1135,7 +1135,7 @@ public class FTUEStep : MonoBehaviour
 					PlayStage.Instance.lockSwap = false;
 				}
 			}
-			else if (FTUEPopup.CURRENTPART == 14)
+			else if (FTUEPopup.CURRENTPART == FTUEPart.STAGE14)
             {
 				if (stepNo == 3)
 				{

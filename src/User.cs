@@ -81,7 +81,7 @@ public class User
     public bool HasFTUEUnlockDuel
     {
         // The duel tutorial is lobby part 20.
-        get { return SecurityPlayerPrefs.GetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, 20), 0) != 0; }
+        get { return SecurityPlayerPrefs.GetInt(string.Format(UserPrefs.PREFS_FTUE_LOBBY_STAGE, FTUEPart.STAGE20), 0) != 0; }
     }
 
     public bool HasFTUEGacha
