@@ -137,7 +137,7 @@ public class ShopItemInfoPopup : BasePopup<ShopItemInfoPopup> {
                 if(errno == 0)
                 {
                     GachaStage.Show(_shopData.name);
-                    QuestManager.Instance.Complete(102);// Gacha Open
+                    QuestManager.Instance.Complete(QuestDef.QUEST_OPEN_GACHA);// Gacha Open
                 }
                 else if(errno == -2013)
                 {

@@ -1184,7 +1184,7 @@ public class Item : MonoBehaviour
     void ColumnBreakerExplosion ()
     {
         AudioManager.Instance.SweepExplodeAudio();
-        QuestManager.Instance.Complete(109);
+        QuestManager.Instance.Complete(QuestDef.QUEST_USE_SWEEP_POWERUPS);
         ColSweepDestroy();
     }
 
@@ -1209,7 +1209,7 @@ public class Item : MonoBehaviour
     void RowBreakerExplosion ()
     {
         AudioManager.Instance.SweepExplodeAudio();
-        QuestManager.Instance.Complete(109);
+        QuestManager.Instance.Complete(QuestDef.QUEST_USE_SWEEP_POWERUPS);
         RowSweepDestroy();
     }
 
@@ -1274,7 +1274,7 @@ public class Item : MonoBehaviour
 
     void DoubleBombDestroy ()
     {
-        QuestManager.Instance.Complete(110);
+        QuestManager.Instance.Complete(QuestDef.QUEST_USE_BOMB_POWERUPS);
         List<Item> items = PlayStage.Instance.ItemAround25(node);
         int count = 0;
         for (int a = 0; a < items.Count; a++) {
@@ -1295,7 +1295,7 @@ public class Item : MonoBehaviour
 
     void BombDestroy ()
     {
-        QuestManager.Instance.Complete(110);
+        QuestManager.Instance.Complete(QuestDef.QUEST_USE_BOMB_POWERUPS);
         List<Item> items = board.ItemAround(node);
         int count = 0;
         for (int a = 0; a < items.Count; a++) {

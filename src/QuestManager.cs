@@ -27,63 +27,63 @@ public class QuestManager : Singleton<QuestManager> {
         }
 
         // PvP 게임에 승리
-        Complete(100);
+        Complete(QuestDef.QUEST_WIN_PVP_MATCHES);
 
         // warmth 타입의 크리쳐가 포함된 상태로 PvP 게임에서 한번 승리
         if (localChar.HasColor("warmth"))
         {
-            Complete(103);
+            Complete(QuestDef.QUEST_WIN_RED_CREATURE);
         }
         // water 타입의 크리쳐가 포함된 상태로 PvP 게임에서 한번 승리
         if (localChar.HasColor("water"))
         {
-            Complete(104);
+            Complete(QuestDef.QUEST_WIN_BLUE_CREATURE);
         }
         // solar 타입의 크리쳐가 포함된 상태로 PvP 게임에서 한번 승리
         if (localChar.HasColor("solar"))
         {
-            Complete(105);
+            Complete(QuestDef.QUEST_WIN_YELLOW_CREATURE);
         }
         // life 타입의 크리쳐가 포함된 상태로 PvP 게임에서 한번 승리
         if (localChar.HasColor("life"))
         {
-            Complete(106);
+            Complete(QuestDef.QUEST_WIN_GREEN_CREATURE);
         }
         // earth 타입의 크리쳐가 포함된 상태로 PvP 게임에서 한번 승리
         if (localChar.HasColor("earth"))
         {
-            Complete(107);
+            Complete(QuestDef.QUEST_WIN_ORANGE_CREATURE);
         }
         // wind 타입의 크리쳐가 포함된 상태로 PvP 게임에서 한번 승리
         if (localChar.HasColor("wind"))
         {
-            Complete(108);
+            Complete(QuestDef.QUEST_WIN_PURPLE_CREATURE);
         }
 
         // 서로 다른 타입의 크리쳐만 사용하여 PvP 게임에서 승리
         if (localChar.IsAllDifferentType())
         {
-            Complete(112);
+            Complete(QuestDef.QUEST_MIX_UP_CREATURES);
         }
         // support 크리쳐가 포함된 상태로 PvP 게임에서 승리
         if (localChar.HasType("support"))
         {
-            Complete(113);
+            Complete(QuestDef.QUEST_WIN_SUPPORT_TYPES);
         }
         // guardian 크리쳐가 포함된 상태로 PvP 게임에서 승리
         if (localChar.HasType("guardian"))
         {
-            Complete(114);
+            Complete(QuestDef.QUEST_WIN_GUARDIAN_TYPES);
         }
         // striker 크리쳐가 포함된 상태로 PvP 게임에서 승리
         if (localChar.HasType("striker"))
         {
-            Complete(115);
+            Complete(QuestDef.QUEST_WIN_STRIKER_TYPES);
         }
         // trickster 크리쳐가 포함된 상태로 PvP 게임에서 승리
         if (localChar.HasType("trickster"))
         {
-            Complete(116);
+            Complete(QuestDef.QUEST_WIN_TRICKY_TYPES);
         }
     }
 
@@ -98,63 +98,63 @@ public class QuestManager : Singleton<QuestManager> {
         }
 
         // PvE 게임에 승리
-        Complete(101);
+        Complete(QuestDef.QUEST_WIN_PVE_MATCHES);
 
         // warmth 타입의 크리쳐가 포함된 상태로 PvE 게임에서 한번 승리
         if (localChar.HasColor("warmth"))
         {
-            Complete(103);
+            Complete(QuestDef.QUEST_WIN_RED_CREATURE);
         }
         // water 타입의 크리쳐가 포함된 상태로 PvE 게임에서 한번 승리
         if (localChar.HasColor("water"))
         {
-            Complete(104);
+            Complete(QuestDef.QUEST_WIN_BLUE_CREATURE);
         }
         // solar 타입의 크리쳐가 포함된 상태로 PvE 게임에서 한번 승리
         if (localChar.HasColor("solar"))
         {
-            Complete(105);
+            Complete(QuestDef.QUEST_WIN_YELLOW_CREATURE);
         }
         // life 타입의 크리쳐가 포함된 상태로 PvE 게임에서 한번 승리
         if (localChar.HasColor("life"))
         {
-            Complete(106);
+            Complete(QuestDef.QUEST_WIN_GREEN_CREATURE);
         }
         // earth 타입의 크리쳐가 포함된 상태로 PvE 게임에서 한번 승리
         if (localChar.HasColor("earth"))
         {
-            Complete(107);
+            Complete(QuestDef.QUEST_WIN_ORANGE_CREATURE);
         }
         // wind 타입의 크리쳐가 포함된 상태로 PvE 게임에서 한번 승리
         if (localChar.HasColor("wind"))
         {
-            Complete(108);
+            Complete(QuestDef.QUEST_WIN_PURPLE_CREATURE);
         }
 
         // 서로 다른 타입의 크리쳐만 사용하여 PvE 게임에서 승리
         if (localChar.IsAllDifferentType())
         {
-            Complete(112);
+            Complete(QuestDef.QUEST_MIX_UP_CREATURES);
         }
         // support 크리쳐가 포함된 상태로 PvE 게임에서 승리
         if (localChar.HasType("support"))
         {
-            Complete(113);
+            Complete(QuestDef.QUEST_WIN_SUPPORT_TYPES);
         }
         // guardian 크리쳐가 포함된 상태로 PvE 게임에서 승리
         if (localChar.HasType("guardian"))
         {
-            Complete(114);
+            Complete(QuestDef.QUEST_WIN_GUARDIAN_TYPES);
         }
         // striker 크리쳐가 포함된 상태로 PvE 게임에서 승리
         if (localChar.HasType("striker"))
         {
-            Complete(115);
+            Complete(QuestDef.QUEST_WIN_STRIKER_TYPES);
         }
         // trickster 크리쳐가 포함된 상태로 PvE 게임에서 승리
         if (localChar.HasType("trickster"))
         {
-            Complete(116);
+            Complete(QuestDef.QUEST_WIN_TRICKY_TYPES);
         }
     }
 

@@ -605,7 +605,7 @@ public class User
                 HasChestList.Remove(slot);
                 SaveChests();
                 GachaStage.Show(chestName);
-                QuestManager.Instance.Complete(102);
+                QuestManager.Instance.Complete(QuestDef.QUEST_OPEN_GACHA);
             }
             else if (errno == -2005)
                 WarningPopup.Open("ERROR_TITLE_GENERAL", "ERROR_NOT_ENOUGH_GEM");
