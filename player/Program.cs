@@ -180,7 +180,7 @@ namespace Player
                     Node node = stage.GetNode(i, j);
                     Item item = node.item;
                     char letter = item == null ? '.' : item.IsRainbowPowerGem() ? '@' : ItemDef.IsAbility(item.type) ? 'A' : ".PGRYBO"[item.color];
-                    if (item != null && item.color == 0 && letter == '.') letter = 'S';
+                    if (item != null && item.color == ItemDef.COLOR_NONE && letter == '.') letter = 'S';
                     char mark = item == null ? ' ' : item.IsSwapping ? '~' : item.IsRowPowerGem() ? '-' : item.IsColPowerGem() ? '|' : item.IsBombPowerGem() ? '*'
                         : item.IsZappedGem() ? 'z' : item.IsObstacleFreeze() ? 'f' : item.IsObstableGem() ? 'x' : ' ';
                     char layer = node.obstacle != null ? 'o' : node.hp != null ? (char)('1' + (int)node.hp.type) : ' ';

@@ -111,7 +111,7 @@ public class AItem : MonoBehaviour {
 	public void SetAbility(ITEM_TYPE t, int nPowerIndex) {
 		type = t;
 		ability = nPowerIndex;
-		color = 0;
+		color = ItemDef.COLOR_NONE;
 		_renderer.color = Color.white;
 	}
 

@@ -458,36 +458,36 @@ public class Configure : Singleton<Configure>
         switch (type)
         {
             case "wind":
-                return 1;
+                return ItemDef.COLOR_WIND;
             case "life":
-                return 2;
+                return ItemDef.COLOR_LIFE;
             case "warmth":
-                return 3;
+                return ItemDef.COLOR_WARMTH;
             case "solar":
-                return 4;
+                return ItemDef.COLOR_SOLAR;
             case "water":
-                return 5;
+                return ItemDef.COLOR_WATER;
             case "earth":
-                return 6;
+                return ItemDef.COLOR_EARTH;
         }
-        return 0;
+        return ItemDef.COLOR_NONE;
     }
 
     public static Color ItemToTimerColor(int itemColor)
     {
         switch (itemColor)
         {
-            case 1:
+            case ItemDef.COLOR_WIND:
                 return PowerUpItem.COLOR_WIND;
-            case 2:
+            case ItemDef.COLOR_LIFE:
                 return PowerUpItem.COLOR_LIFE;
-            case 3:
+            case ItemDef.COLOR_WARMTH:
                 return PowerUpItem.COLOR_WARMTH;
-            case 4:
+            case ItemDef.COLOR_SOLAR:
                 return PowerUpItem.COLOR_SOLAR;
-            case 5:
+            case ItemDef.COLOR_WATER:
                 return PowerUpItem.COLOR_WATER;
-            case 6:
+            case ItemDef.COLOR_EARTH:
                 return PowerUpItem.COLOR_EARTH;
         }
         return Color.white;
@@ -500,17 +500,17 @@ public class Configure : Singleton<Configure>
     {
         switch (itemColor)
         {
-            case 1:
+            case ItemDef.COLOR_WIND:
                 return "wind";
-            case 2:
+            case ItemDef.COLOR_LIFE:
                 return "life";
-            case 3:
+            case ItemDef.COLOR_WARMTH:
                 return "warmth";
-            case 4:
+            case ItemDef.COLOR_SOLAR:
                 return "solar";
-            case 5:
+            case ItemDef.COLOR_WATER:
                 return "water";
-            case 6:
+            case ItemDef.COLOR_EARTH:
                 return "earth";
         }
         return string.Empty;

@@ -1147,27 +1147,27 @@ public class Item : MonoBehaviour
             foreach ( ParticleSystem ps in particles ) {
                 Color32 c = ps.startColor;
                 switch ( color ) {
-                    case 5: {
+                    case ItemDef.COLOR_WATER: {
                         ps.startColor = new Color32(0, 171, 255, c.a);
                     }
                     break;
-                    case 2: {
+                    case ItemDef.COLOR_LIFE: {
                         ps.startColor = new Color32(83, 255, 0, c.a);
                     }
                     break;
-                    case 6: {
+                    case ItemDef.COLOR_EARTH: {
                         ps.startColor = new Color32(255, 142, 0, c.a);
                     }
                     break;
-                    case 1: {
+                    case ItemDef.COLOR_WIND: {
                         ps.startColor = new Color32(203, 44, 238, c.a);
                     }
                     break;
-                    case 3: {
+                    case ItemDef.COLOR_WARMTH: {
                         ps.startColor = new Color32(255, 0, 0, c.a);
                     }
                     break;
-                    case 4: {
+                    case ItemDef.COLOR_SOLAR: {
                         ps.startColor = new Color32(255, 216, 0, c.a);
                     }
                     break;
@@ -1237,27 +1237,27 @@ public class Item : MonoBehaviour
                         break;
                     Color32 c = ps.startColor;
                     switch (powerupColor) {
-                        case 5: {
+                        case ItemDef.COLOR_WATER: {
                                 ps.startColor = new Color32(0, 171, 255, c.a);
                             }
                             break;
-                        case 2: {
+                        case ItemDef.COLOR_LIFE: {
                                 ps.startColor = new Color32(83, 255, 0, c.a);
                             }
                             break;
-                        case 6: {
+                        case ItemDef.COLOR_EARTH: {
                                 ps.startColor = new Color32(255, 142, 0, c.a);
                             }
                             break;
-                        case 1: {
+                        case ItemDef.COLOR_WIND: {
                                 ps.startColor = new Color32(203, 44, 238, c.a);
                             }
                             break;
-                        case 3: {
+                        case ItemDef.COLOR_WARMTH: {
                                 ps.startColor = new Color32(255, 0, 0, c.a);
                             }
                             break;
-                        case 4: {
+                        case ItemDef.COLOR_SOLAR: {
                                 ps.startColor = new Color32(255, 216, 0, c.a);
                             }
                             break;

@@ -67,27 +67,27 @@ public class ObjectiveData
             switch (variable_str) {
                 case "green":
                     variable = ITEM_TYPE.GEM_LIFE;
-                    color = 2;
+                    color = ItemDef.COLOR_LIFE;
                     break;
                 case "blue":
                     variable = ITEM_TYPE.GEM_WATER;
-                    color = 5;
+                    color = ItemDef.COLOR_WATER;
                     break;
                 case "purple":
                     variable = ITEM_TYPE.GEM_WIND;
-                    color = 1;
+                    color = ItemDef.COLOR_WIND;
                     break;
                 case "red":
                     variable = ITEM_TYPE.GEM_WARMTH;
-                    color = 3;
+                    color = ItemDef.COLOR_WARMTH;
                     break;
                 case "orange":
                     variable = ITEM_TYPE.GEM_EARTH;
-                    color = 6;
+                    color = ItemDef.COLOR_EARTH;
                     break;
                 case "yellow":
                     variable = ITEM_TYPE.GEM_SOLAR;
-                    color = 4;
+                    color = ItemDef.COLOR_SOLAR;
                     break;
             }
         } else if(type_str.Equals("block")) {

@@ -25,7 +25,7 @@ public class PowerUpController : SceneSingleton<PowerUpController> {
 			PowerUpItem item = powerUpItems[i];
 			bool used = i < team.Count;
 			item.activeData = used ? PowerUpData.Get (team[i].cData.active) : null;
-			item.itemColor = used ? Configure.DataToChargeItemColor (team[i].cData.type) : 0;
+			item.itemColor = used ? Configure.DataToChargeItemColor (team[i].cData.type) : ItemDef.COLOR_NONE;
 			item.charge = 0;
 			item.gameObject.SetActive (used);
 		}
