@@ -243,7 +243,7 @@ public class ANode : MonoBehaviour {
 			item.ReleaseItem ();
 		}
 		item = GenerateItem (abilityType);
-		item.SetAbility (abilityType, (int)abilityType - 38);
+		item.SetAbility (abilityType, abilityType - ITEM_TYPE.GEM_ABILITY1);
 	}
 
 	public void ChangeNormalGemColor(int itemColor, int nPowerColor, bool showEffect = false) {

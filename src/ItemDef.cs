@@ -33,7 +33,7 @@ public class ItemDef
     /// </summary>
     static public ITEM_TYPE Get(int order)
     {
-        return (ITEM_TYPE)(3 + order);
+        return ITEM_TYPE.GEM_WIND + order;
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ public class ItemDef
     /// </summary>
     static public int GetIndex(ITEM_TYPE type)
 	{
-        return (int)type - 3;
+        return type - ITEM_TYPE.GEM_WIND;
 	}
 
     static public bool IsNormal(ITEM_TYPE t)

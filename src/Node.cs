@@ -78,7 +78,7 @@ public class Node : MonoBehaviour {
 		if (ItemDef.IsZapped (type))
 			item.SetZapGem (type);
 		else if (ItemDef.IsAbility (type))
-			item.SetAbility (type, (int)type - 38);
+			item.SetAbility (type, type - ITEM_TYPE.GEM_ABILITY1);
 		else
 			item.SetGeneral (type);
 
