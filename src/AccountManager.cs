@@ -159,7 +159,7 @@ public class AccountManager : Singleton<AccountManager>
                 // Each full 1500 seconds since the last charge restores one life, and the total is
                 // capped at 5. Example: 4 lives after 4000 seconds give 4 + 2 = 6, which is
                 // clamped to 5. After 1000 seconds nothing is added.
-                heart = Math.Min(heart + (int)(diff / 1500), 5);
+                heart = Math.Min(heart + (int)(diff / UserDef.HEART_RECOVERY_TIME), UserDef.MAX_HEART);
 
                 // The charge time moves to now whether or not a life was gained, so a partly
                 // elapsed period is not carried over. Example: 4000 seconds yield two lives and
@@ -562,7 +562,7 @@ public class AccountManager : Singleton<AccountManager>
                     if (active_idx > 0) teams.Add(active_idx, creature_level_id);
                 }
 
-                for (int i = 1; i <= 3; i++)
+                for (int i = 1; i <= Configure.MAX_TEAM; i++)
                 {
                     if (teams.ContainsKey(i))
                         _currentUser.AddTeam(teams[i]);
@@ -968,7 +968,7 @@ public class AccountManager : Singleton<AccountManager>
                 if (active_idx > 0) teams.Add(active_idx, creature_level_id);
             }
 
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= Configure.MAX_TEAM; i++)
             {
                 if (teams.ContainsKey(i))
                     _currentUser.AddTeam(teams[i]);
@@ -1033,7 +1033,7 @@ public class AccountManager : Singleton<AccountManager>
                 if (active_idx > 0) teams.Add(active_idx, creature_level_id);
             }
 
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= Configure.MAX_TEAM; i++)
             {
                 if (teams.ContainsKey(i))
                     _currentUser.AddTeam(teams[i]);

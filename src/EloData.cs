@@ -57,9 +57,9 @@ public class EloData
             // the same. Example win at a gap of 100 as the weaker player: (1 - 0.36) * 40 = 25.6,
             // rounded to 26.
             if( localRanking > oppRanking ) {
-                changed = Mathf.RoundToInt( ( 1 - elo.stronger ) * 40 );
+                changed = Mathf.RoundToInt( ( OUTCOME_WIN - elo.stronger ) * 40 );
             } else {
-                changed = Mathf.RoundToInt( ( 1 - elo.weaker ) * 40 );
+                changed = Mathf.RoundToInt( ( OUTCOME_WIN - elo.weaker ) * 40 );
 
             }
             Debug.Log( "Changed=" + changed );
@@ -71,9 +71,9 @@ public class EloData
             // Losses come out negative. Example: the stronger player losing at a gap of 100 gets
             // (0 - 0.64) * 40 = -25.6, rounded to -26.
             if( localRanking > oppRanking ) {
-                changed = Mathf.RoundToInt( ( 0 - elo.stronger ) * 40 );
+                changed = Mathf.RoundToInt( ( OUTCOME_LOSE - elo.stronger ) * 40 );
             } else {
-                changed = Mathf.RoundToInt( ( 0 - elo.weaker ) * 40 );
+                changed = Mathf.RoundToInt( ( OUTCOME_LOSE - elo.weaker ) * 40 );
             }
             Debug.Log( "Changed=" + changed );
 

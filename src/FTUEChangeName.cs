@@ -9,11 +9,11 @@ public class FTUEChangeName  : MonoBehaviour {
 
   private void Start() {
     // The limit 16 must match the total shown here and in OnNameChanged.
-    inputAccount.characterLimit = 16;
-    nameLength.text = string.Format("({0}/{1})", 0, 16);
+    inputAccount.characterLimit = UserDef.MAX_NAME_TEXT;
+    nameLength.text = string.Format("({0}/{1})", 0, UserDef.MAX_NAME_TEXT);
   }
 
   public void OnNameChanged() {
-    nameLength.text = string.Format("({0}/{1})", inputAccount.text.Length, 16);
+    nameLength.text = string.Format("({0}/{1})", inputAccount.text.Length, UserDef.MAX_NAME_TEXT);
   }
 }

@@ -1184,7 +1184,7 @@ public class FTUEStep : MonoBehaviour
 
 		// The 16-character check runs after the placeholder fallback, so it also applies to the
 		// generated name. On failure the step stays open for another try.
-		if (_nameField.text.Length > 16)
+		if (_nameField.text.Length > UserDef.MAX_NAME_TEXT)
 		{
 			WarningPopup.Open("ERROR_TITLE_GENERAL", "Up to 16 characters.");
 			return;

@@ -61,7 +61,7 @@ public class LifeRefillPopup : BasePopup<LifeRefillPopup>
 	private void UpdatePopup()
 	{
 		// Five hearts counts as full, showing the complete view instead of buy.
-		if (AccountManager.CurrentUser.Heart == 5)
+		if (AccountManager.CurrentUser.Heart == UserDef.MAX_HEART)
 		{
 			goComplete.SetActive(true);
 			goBuy.SetActive(false);
@@ -85,7 +85,7 @@ public class LifeRefillPopup : BasePopup<LifeRefillPopup>
 			}
 
 			// 활동 시간 갱신
-			int restSeconds		= (int)(1500 - System.DateTime.UtcNow.Subtract(AccountManager.CurrentUser.LastHeartChargeTime).TotalSeconds);
+			int restSeconds		= (int)(UserDef.HEART_RECOVERY_TIME - System.DateTime.UtcNow.Subtract(AccountManager.CurrentUser.LastHeartChargeTime).TotalSeconds);
 			lifeStatus.text = string.Format("{0}m {1:D2}s", restSeconds / 60, restSeconds % 60); 
 		}
 	}

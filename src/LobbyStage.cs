@@ -44,7 +44,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
     // Team Creatures
     [Header("[ Team Creatures ]")]
     public GameObject[] goCreaturePoses;
-    LobbyCreature[] _goTeamCreatures = new LobbyCreature[3];
+    LobbyCreature[] _goTeamCreatures = new LobbyCreature[Configure.MAX_TEAM];
 
     // PvE Info
     [Header("[ PvE ]")]
@@ -155,7 +155,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
         PvEData.Current = null;
         Configure.IsGreyScale = false;
 
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < Configure.MAX_TEAM; ++i)
             _goTeamCreatures[i] = null;
 
         UnityEventManager.StartListeningPacketEvent("OnPacket", OnPacket);
@@ -281,7 +281,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
                         // Progress is out of five parts, so part 2 fills 0.4 of the bar and reads
                         // "2/5".
                         qrProgress.fillAmount = QualifyRound.Current.partIndex / 5f;
-                        qrStatus.text = string.Format("{0}/{1}", QualifyRound.Current.partIndex, 5);
+                        qrStatus.text = string.Format("{0}/{1}", QualifyRound.Current.partIndex, QualifyRound.PART_MAX);
                     });
                 }
                 else if (QualifyRound.Current.partIndex == 0)
@@ -291,7 +291,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
                 else
                 {
                     qrProgress.fillAmount = QualifyRound.Current.partIndex / 5f;
-                    qrStatus.text = string.Format("{0}/{1}", QualifyRound.Current.partIndex, 5);
+                    qrStatus.text = string.Format("{0}/{1}", QualifyRound.Current.partIndex, QualifyRound.PART_MAX);
                 }
 
                 if (QualifyRound.Current.partIndex == 0)
@@ -323,7 +323,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
 
             goQualifyRound.SetActive(true);
             qrProgress.fillAmount = 1;
-            qrStatus.text = string.Format("{0}/{1}", 5, 5);
+            qrStatus.text = string.Format("{0}/{1}", QualifyRound.PART_MAX, QualifyRound.PART_MAX);
 
             // The PvP reload is started from the tween's completion, so tier and reward popups
             // wait until the bar has left the screen.
@@ -557,7 +557,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
     private void ReloadTeam()
     {
         var teamList = AccountManager.CurrentUser.GetTeams();
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < Configure.MAX_TEAM; ++i)
         {
             if(i >= teamList.Count)
             {
@@ -649,7 +649,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
             AccountManager.CurrentUser.UpdateHeart();
 
             // Five lives is treated as full, so no countdown is shown.
-            if (AccountManager.CurrentUser.Heart == 5)
+            if (AccountManager.CurrentUser.Heart == UserDef.MAX_HEART)
             {
                 lifeStatus.text = string.Format("{0}", AccountManager.CurrentUser.Heart);
                 remainingTime.text = string.Format("{0}", "MAX");
@@ -660,7 +660,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
                 // example, 100 seconds after a charge this gives 1400, shown as "23m 20s". The
                 // value is not clamped, so this line relies on UpdateHeart having just moved
                 // LastHeartChargeTime forward.
-                int leftSecond = (int)(1500d - System.DateTime.UtcNow.Subtract(AccountManager.CurrentUser.LastHeartChargeTime).TotalSeconds);
+                int leftSecond = (int)(UserDef.HEART_RECOVERY_TIME - System.DateTime.UtcNow.Subtract(AccountManager.CurrentUser.LastHeartChargeTime).TotalSeconds);
 
                 lifeStatus.text = string.Format("{0}", AccountManager.CurrentUser.Heart);
                 remainingTime.text = string.Format("{0}m {1:d2}s", (leftSecond / 60), leftSecond % 60);

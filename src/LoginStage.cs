@@ -87,7 +87,7 @@ public class LoginStage : SceneSingleton<LoginStage>
         GreetingPopup.IsLoggedIn = true;
         yield return new WaitForSeconds(0.5f);
 
-        SceneLoading.MoveLobby(2);
+        SceneLoading.MoveLobby((int)SCROLL_TYPE.MAIN);
     }
 
     private IEnumerator RunStart()

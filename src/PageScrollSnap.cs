@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PageScrollSnap : MonoBehaviour
 {
-    public static int StartPage = 2;
+    public static int StartPage = (int)SCROLL_TYPE.MAIN;
 
     public int pageCount = 4;
     public float duration = 0.3f;

@@ -78,6 +78,6 @@ public class PausePopup : BasePopup<PausePopup>
         }
 
         PlayStage.Instance.ForceClearBoard();
-        SceneLoading.MoveLobby(2);
+        SceneLoading.MoveLobby((int)SCROLL_TYPE.MAIN);
 	}
 }

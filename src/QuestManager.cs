@@ -275,7 +275,7 @@ public class QuestManager : Singleton<QuestManager> {
         else
         {
             // 3개 슬롯 보장
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < UserDef.MAX_QUESTS; ++i)
             {
                 UserQuest quest = new UserQuest();
                 CurrentQuests.Add(quest);

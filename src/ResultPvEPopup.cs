@@ -363,7 +363,7 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 			UICollectStar.ShowPvEProgress = true;
 		}
 
-		SceneLoading.MoveLobby(2);
+		SceneLoading.MoveLobby((int)SCROLL_TYPE.MAIN);
 	}
 
 	public void OnTryAgainPressed()
@@ -388,13 +388,13 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 				else
 				{
 					LobbyStage.ShowLifeRefill = true;
-					SceneLoading.MoveLobby(2);
+					SceneLoading.MoveLobby((int)SCROLL_TYPE.MAIN);
 				}
 			}
 			else if((int)recv["errno"].n == ReturnCode.ERR_USER_NOT_ENOUGH_HEART)
 			{
 				LobbyStage.ShowLifeRefill = true;
-				SceneLoading.MoveLobby(2);
+				SceneLoading.MoveLobby((int)SCROLL_TYPE.MAIN);
 			}
 			else
 			{
@@ -413,6 +413,6 @@ public class ResultPvEPopup : BasePopup<ResultPvEPopup>
 
 		UICollectStar.ShowPvEProgress = true;
 
-		SceneLoading.MoveLobby(2);
+		SceneLoading.MoveLobby((int)SCROLL_TYPE.MAIN);
 	}
 }

@@ -30,7 +30,7 @@ public class SceneLoading : Singleton<SceneLoading> {
     /// <summary>
     /// Releases pooled objects before the scene changes, so none from the old scene carry over.
     /// </summary>
-    public static void MoveLobby(int screen = 2) {
+    public static void MoveLobby(int screen = (int)SCROLL_TYPE.MAIN) {
         if (_instance != null) {
             PoolableGameObject.ReleaseSceneAll();
 

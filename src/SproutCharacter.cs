@@ -131,7 +131,7 @@ public class SproutCharacter
     /// <returns>true if all three creatures have different attack types, otherwise false</returns>
     public bool IsAllDifferentType()
     {
-        if (userCreatures.Count != 3)
+        if (userCreatures.Count != Configure.MAX_TEAM)
             return false;
 
         List<string> types = new List<string>();

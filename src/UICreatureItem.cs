@@ -97,7 +97,7 @@ public class UICreatureItem : MonoBehaviour
             else if (result == ContextMenuResult.SWAP)
             {
                 // Equip: straight into a free slot, otherwise the player picks the slot to swap.
-                if (AccountManager.CurrentUser.GetTeams().Count < 3)
+                if (AccountManager.CurrentUser.GetTeams().Count < Configure.MAX_TEAM)
                 {
                     Selected = null;
                     AccountManager.CurrentUser.EquipCreature(creatureName);

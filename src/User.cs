@@ -488,7 +488,7 @@ public class User
     public void EquipCreature(string name)
     {
         UserCreature creature = GetCreature(name);
-        if (creature == null || teamCreatures.Contains(creature) || teamCreatures.Count >= 3)
+        if (creature == null || teamCreatures.Contains(creature) || teamCreatures.Count >= Configure.MAX_TEAM)
             return;
 
         teamCreatures.Add(creature);
