@@ -218,7 +218,7 @@ public class ANode : MonoBehaviour {
 	}
 
 	public void AddHP(int nPowerColor, HP_TYPE hpType) {
-		GameObject objHP = (GameObject)Instantiate (Resources.Load<GameObject> (HPData.GetAIPrefab ()));
+		GameObject objHP = Instantiate (Resources.Load<GameObject> (HPData.GetAIPrefab ()));
 		if (objHP) {
 			objHP.transform.SetParent (transform);
 			objHP.name = "HP";

@@ -235,7 +235,7 @@ public class GachaStage : SceneSingleton<GachaStage>
 	// Coroutines
 	void CountCreatureRewards(GachaCreature gCreature, int costCard, int costGold)
 	{
-		int nOpenCount = (int)gCreature.getCount;
+		int nOpenCount = gCreature.getCount;
 		float animDuration = 1;
 		// Each count step lasts at most 0.1s and the whole count at most 1s. For example, 5 cards
 		// give 0.1s per step and 20 cards give 0.05s.
@@ -245,10 +245,10 @@ public class GachaStage : SceneSingleton<GachaStage>
 		// cost of 10, the targets are 0.5, 0.6 and 0.7.
 		float fillCount = (float)gCreature.totalCount / (float)costCard;
 
-		float fillStep = (float)1 / costCard;
+		float fillStep = 1f / costCard;
 
 		float delay = 0;
-		int displayCount = (int)gCreature.totalCount;
+		int displayCount = gCreature.totalCount;
 		for(int i=0; i<nOpenCount; i++)
 		{
 			fillCount += fillStep;
@@ -302,13 +302,13 @@ public class GachaStage : SceneSingleton<GachaStage>
 
 		for(int i=0; i<nOpenCount; i++)
 		{
-			LeanTween.scaleX(goProgress, 1.1f, animIncrement/4).setDelay(delay).setOnComplete((System.Action)(()=>
+			LeanTween.scaleX(goProgress, 1.1f, animIncrement/4).setDelay(delay).setOnComplete(()=>
 			{
 				 displayCount = displayCount + displayIncrement;
-				upgradeCount.text = string.Format("{0:#,0}",  (int)displayCount);
+				upgradeCount.text = string.Format("{0:#,0}",  displayCount);
 				
 				LeanTween.scaleX(goProgress, 1f, animIncrement/4);
-			}));
+			});
 
 			delay += animIncrement;
 		}

@@ -114,7 +114,7 @@ public class HPBlock : MonoBehaviour {
 		{
 			//next hp
 			if(type<HP_TYPE.HP_4)
-				type = (HP_TYPE)(type+1);
+				type = type+1;
 		}
 	}
 

@@ -77,7 +77,7 @@ public class SwapModePopup : BasePopup<SwapModePopup> {
 	private void ReloadInfo(string creature) {
 		UserCreature uCreature = AccountManager.CurrentUser.GetCreature(creature);
 		if (uCreature != null) {
-			SpriteRenderer src = Resources.Load<SpriteRenderer>(uCreature.cData.icon) as SpriteRenderer;
+			SpriteRenderer src = Resources.Load<SpriteRenderer>(uCreature.cData.icon);
 			fromCreature.overrideSprite = src.sprite;			
 			
 			Sprite newSprite = Configure.DataToSprite(uCreature.cData.type);

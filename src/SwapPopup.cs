@@ -36,7 +36,7 @@ public class SwapPopup : BasePopup<SwapPopup> {
 				
 		UserCreature fromCreature = AccountManager.CurrentUser.GetCreature(_fromCreatureName);
 		if (fromCreature != null) {
-			SpriteRenderer src = Resources.Load<SpriteRenderer>(fromCreature.cData.icon) as SpriteRenderer;
+			SpriteRenderer src = Resources.Load<SpriteRenderer>(fromCreature.cData.icon);
 			this.fromCreature.overrideSprite = src.sprite;			
 			
 			Sprite newSprite = Configure.DataToSprite(fromCreature.cData.type);
@@ -49,7 +49,7 @@ public class SwapPopup : BasePopup<SwapPopup> {
 		
 		UserCreature toCreature = AccountManager.CurrentUser.GetCreature(_toCreatureName);
 		if (toCreature != null) {
-			SpriteRenderer src = Resources.Load<SpriteRenderer>(toCreature.cData.icon) as SpriteRenderer;
+			SpriteRenderer src = Resources.Load<SpriteRenderer>(toCreature.cData.icon);
 			this.toCreature.overrideSprite = src.sprite;			
 			
 			Sprite newSprite = Configure.DataToSprite(toCreature.cData.type);

@@ -968,7 +968,7 @@ public class UIController : SceneSingleton<UIController>
         {
             // The final hit replaces the running total with this damage times the combo
             // multiplier, and this is the value returned.
-            _accumDamage = (int)(damage);
+            _accumDamage = damage;
             _accumDamage = (int)(_accumDamage * (1f + ((comboCount - 1) * Configure.Instance.comboBunus)));
             localDamageText.text = string.Format("{0}", _accumDamage);
             localDamageText.transform.DOScale(Vector3.one * 1.5f, 0.2f);
@@ -1025,7 +1025,7 @@ public class UIController : SceneSingleton<UIController>
         }
         else
         {
-            _accumOppDamage = (int)(damage);
+            _accumOppDamage = damage;
             _accumOppDamage = (int)(_accumOppDamage * (1f + ((comboCount - 1) * Configure.Instance.comboBunus)));
             oppDamageText.text = string.Format("{0}", _accumOppDamage);
             oppDamageText.transform.DOScale(Vector3.one * 1.5f, 0.2f);

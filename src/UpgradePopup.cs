@@ -123,7 +123,7 @@ public class UpgradePopup : BasePopup<UpgradePopup> {
             // Lower dock position for the upgrade layout; the browse layout below uses -400.
             goCreature.transform.localPosition = new Vector3(0f, -777, goCreature.transform.localPosition.z);			
             
-			SpriteRenderer src = Resources.Load<SpriteRenderer>(cData.icon) as SpriteRenderer;
+			SpriteRenderer src = Resources.Load<SpriteRenderer>(cData.icon);
 			creature.sprite = src.sprite;
             goProgressBase.SetActive(true);
 
