@@ -154,8 +154,7 @@ public class AccountManager : Singleton<AccountManager>
             {
                 LoginStage.Instance.RunProgress(0.7f, 1.5f, "Replenishing lives...");
 
-                double diff;
-                diff = DateTime.UtcNow.Subtract(lastHeartChargeTime).TotalSeconds;
+                double diff = DateTime.UtcNow.Subtract(lastHeartChargeTime).TotalSeconds;
                 // Each full 1500 seconds since the last charge restores one life, and the total is
                 // capped at 5. Example: 4 lives after 4000 seconds give 4 + 2 = 6, which is
                 // clamped to 5. After 1000 seconds nothing is added.
@@ -577,8 +576,6 @@ public class AccountManager : Singleton<AccountManager>
                 if (info["chests"].IsArray)
                 {
                     JSONObject _chests = info["chests"];
-
-                    Dictionary<int, int> teams = new Dictionary<int, int>();
 
                     for (int i = 0; i < _chests.list.Count; i++)
                     {

@@ -46,28 +46,17 @@ public class CreatureUnlockPopup : BasePopup<CreatureUnlockPopup>
 
         _tierCreatures.Clear();
 
-        var list1 = new List<UICreatureSlot>(stage1_creatures);
-        _tierCreatures.Add(list1);
-        var list2 = new List<UICreatureSlot>(stage2_creatures);
-        _tierCreatures.Add(list2);
-        var list3 = new List<UICreatureSlot>(stage3_creatures);
-        _tierCreatures.Add(list3);
-        var list4 = new List<UICreatureSlot>(stage4_creatures);
-        _tierCreatures.Add(list4);
-        var list5 = new List<UICreatureSlot>(stage5_creatures);
-        _tierCreatures.Add(list5);
-        var list6 = new List<UICreatureSlot>(stage6_creatures);
-        _tierCreatures.Add(list6);
-        var list7 = new List<UICreatureSlot>(stage7_creatures);
-        _tierCreatures.Add(list7);
-        var list8 = new List<UICreatureSlot>(stage8_creatures);
-        _tierCreatures.Add(list8);
-        var list9 = new List<UICreatureSlot>(stage9_creatures);
-        _tierCreatures.Add(list9);
-        var list10 = new List<UICreatureSlot>(stage10_creatures);
-        _tierCreatures.Add(list10);
-        var list11 = new List<UICreatureSlot>(stage11_creatures);
-        _tierCreatures.Add(list11);
+        _tierCreatures.Add(new List<UICreatureSlot>(stage1_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage2_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage3_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage4_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage5_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage6_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage7_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage8_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage9_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage10_creatures));
+        _tierCreatures.Add(new List<UICreatureSlot>(stage11_creatures));
 
         // Tier i maps to CreatureUnlockData row i and to index i of every tier array. All of these
         // must hold at least 11 entries.

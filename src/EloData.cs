@@ -29,8 +29,7 @@ public class EloData
     {
         int diff = Mathf.Abs(localRanking - oppRanking);
         EloData elo = null;
-        int index = 0;
-        for (index = 0; index < _eloProbList.Count; index++) {
+        for (int index = 0; index < _eloProbList.Count; index++) {
             if (_eloProbList[index].diff >= diff) {
                 if (index != 0) {
                     if( Mathf.Abs( _eloProbList[index].diff - diff) < Mathf.Abs( diff - _eloProbList[index-1].diff ) ) {

@@ -1276,7 +1276,6 @@ public class Item : MonoBehaviour
     {
         QuestManager.Instance.Complete(QuestDef.QUEST_USE_BOMB_POWERUPS);
         List<Item> items = PlayStage.Instance.ItemAround25(node);
-        int count = 0;
         for (int a = 0; a < items.Count; a++) {
             // Boulders are skipped by bomb blasts. A rainbow caught in the blast clears a random
             // colour before it is destroyed itself.
@@ -1287,7 +1286,6 @@ public class Item : MonoBehaviour
                 // forceRemoveHP is true, so blast damage strips node HP even when a normal match
                 // would not.
                 items[a].DestroyItem(true, true);
-                count++;
             }
         }
         FindMatches();
@@ -1297,7 +1295,6 @@ public class Item : MonoBehaviour
     {
         QuestManager.Instance.Complete(QuestDef.QUEST_USE_BOMB_POWERUPS);
         List<Item> items = board.ItemAround(node);
-        int count = 0;
         for (int a = 0; a < items.Count; a++) {
             if ( items[a] != null && !items[a].IsObstacleBoulder() ) {
                 if ( items[a].IsRainbowPowerGem() ) {
@@ -1308,7 +1305,6 @@ public class Item : MonoBehaviour
                     PlayStage.Instance.ComboCount++;
                 }
                 items[a].DestroyItem(true, true);
-                count++;
             }
         }
         // During the final board clear no new match pass is started after each blast.
@@ -1325,7 +1321,6 @@ public class Item : MonoBehaviour
         } else {
             items = board.ColumnItems(node.i, col);
         }
-        int count = 0;
         // The bounds start at 0, so each stripe's target always includes 0 on that axis, even if
         // every node lies on one side of it.
         float minY = 0, maxY = 0;
@@ -1346,7 +1341,6 @@ public class Item : MonoBehaviour
                     PlayStage.Instance.ComboCount++;
                 }
                 items[a].item.DestroyItem(true, true);
-                count++;
             }
         }
         GameObject goExplosion = UnityPooler.GameObjectPool.Get(Resources.Load<GameObject>("Effects/Explosion/fx_sweep_center"));
@@ -1381,7 +1375,6 @@ public class Item : MonoBehaviour
         } else {
             items = board.RowItems(row, node.j);
         }
-        int count = 0;
         float minX = 0, maxX = 0;
         for (int a = 0; a < items.Count; a++) {
             if ( minX > items[a].itemPosition.x ) {
@@ -1399,7 +1392,6 @@ public class Item : MonoBehaviour
                     PlayStage.Instance.ComboCount++;
                 }
                 items[a].item.DestroyItem(true, true);
-                count++;
             }
         }
         GameObject goExplosion = UnityPooler.GameObjectPool.Get(Resources.Load<GameObject>("Effects/Explosion/fx_sweep_center"));

@@ -111,8 +111,6 @@ public class JoinPopup : BasePopup<JoinPopup>
 	/// <param name="pkt">Package.</param>
 	private void _GC_JOIN_GAME_RES(SCPacket pkt)
 	{
-		GC_JoinGameRes join_packet = pkt as GC_JoinGameRes;
-
 		// Waits ai_threshold plus 0 to 4 seconds (integer Range excludes 5) before asking the
 		// server to force a start.
 		int waitTime = PvPData.Current.ai_threshold;

@@ -515,8 +515,7 @@ public class LobbyStage : SceneSingleton<LobbyStage>
 
         gaugeExp.DOFillAmount(progress, 0.5f).OnComplete(() =>
         {
-            float progress2 = ExpData.GetProgress(AccountManager.CurrentUser.CurrentLv, AccountManager.CurrentUser.CurrentExp);
-            gaugeExp.fillAmount = progress2;
+            gaugeExp.fillAmount = ExpData.GetProgress(AccountManager.CurrentUser.CurrentLv, AccountManager.CurrentUser.CurrentExp);
             expText.text = string.Format("{0}/{1}", ExpData.LastCurrent, ExpData.LastTotalCurrent);
 
             if (bLevUp)

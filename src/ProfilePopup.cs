@@ -27,8 +27,7 @@ public class ProfilePopup : BasePopup<ProfilePopup>
 
 		// The experience text below reads ExpData's last values after GetProgress runs, so keep
 		// this order.
-		float progress1 = ExpData.GetProgress(currentLv, currentExp);
-		levelProgress1.fillAmount = progress1;
+		levelProgress1.fillAmount = ExpData.GetProgress(currentLv, currentExp);
 
 		// Shows progress within the level, e.g. "40/100".
 		exp.text = string.Format("{0}/{1}", ExpData.LastCurrent, ExpData.LastTotalCurrent);

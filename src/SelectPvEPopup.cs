@@ -155,18 +155,16 @@ public class SelectPvEPopup : BasePopup<SelectPvEPopup> {
                     RectTransform RT = cCollection.icon.gameObject.GetComponent<RectTransform>();
                     RT.sizeDelta = Vector2.one * 350;
 
-                    RectTransform bg = RT;
                     // Flipping the x scale mirrors the boss image. Because it negates the current
                     // value, an icon that is reused would flip back and forth.
-                    bg.localScale = new Vector3(-bg.localScale.x, bg.localScale.y, bg.localScale.z);
+                    RT.localScale = new Vector3(-RT.localScale.x, RT.localScale.y, RT.localScale.z);
 
                     goal.text = string.Empty;
                     goBoss.SetActive(true);
                     goObjectiveBacking.SetActive(false);
                     goObjectives.transform.localPosition = new Vector3(213, 256);
                 }
-                int cnt = cObj.count;
-                cCollection.SetInfo(cObj.objective.type, cObj.objective.variable, cObj.objective.color, cnt);
+                cCollection.SetInfo(cObj.objective.type, cObj.objective.variable, cObj.objective.color, cObj.count);
                 cCollection.transform.localScale = Vector3.zero;
                 _objectives.Add(cCollection);
                 // Staggers the rows by 0.3s each: row 0 starts at 0.3s, row 1 at 0.6s, row 2 at

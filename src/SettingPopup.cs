@@ -60,8 +60,7 @@ public class SettingPopup : BasePopup<SettingPopup> {
     
     public void OnMinimapChanged()
     {
-        bool b = minimap.isOn;
-        if(b ==true)
+        if(minimap.isOn)
         {
             IsMinimapOn = true;
             PlayerPrefs.SetInt("ShowMinimap", 1);
@@ -75,8 +74,7 @@ public class SettingPopup : BasePopup<SettingPopup> {
 
     public void OnMusicChanged()
     {
-        bool b = musicToggle.isOn;
-        if (b == true) {
+        if (musicToggle.isOn) {
             AudioManager.Instance.MusicOn = 1;
         } else {
             AudioManager.Instance.MusicOn = 0;
@@ -86,8 +84,7 @@ public class SettingPopup : BasePopup<SettingPopup> {
 
     public void OnFxChanged()
     {
-        bool b = sfxToggle.isOn;
-        if (b == true) {
+        if (sfxToggle.isOn) {
             AudioManager.Instance.SFxOn = 1;
         } else {
             AudioManager.Instance.SFxOn = 0;
@@ -96,8 +93,7 @@ public class SettingPopup : BasePopup<SettingPopup> {
 
     public void OnPowerSwapChanged()
     {
-        bool b = powerSwapToggle.isOn;
-        if (b == true) {
+        if (powerSwapToggle.isOn) {
             Configure.Instance.powerGemSwapActive = true;
         } else {
             Configure.Instance.powerGemSwapActive = false;

@@ -169,9 +169,8 @@ public class UIChest : MonoBehaviour
         // Matches the 0.5 second shake before the result is opened.
         yield return new WaitForSeconds(0.5f);
         
-		bool bNextOpen = GachaStage.Instance.OpenGacha();
 		// Only when OpenGacha reports another chest does the chest accept taps again.
-		if(bNextOpen)
+		if(GachaStage.Instance.OpenGacha())
 		{
 			_opened = false;
 		}

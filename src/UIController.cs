@@ -262,7 +262,6 @@ public class UIController : SceneSingleton<UIController>
         // The objectives panel's resting position is captured before it is moved off-screen, so
         // the second stage of the tween can return it there.
         Vector3 toPosition = new Vector3(goObjectives.transform.localPosition.x, goObjectives.transform.localPosition.y, 0.0f);
-        RectTransform rect = goPuzzle.GetComponent<RectTransform>();
         goObjectives.SetActive(true);
         goObjectives.transform.localPosition = new Vector3(-1500, -500, 0.0f);
         goObjectives.transform.localScale = Vector3.one * 2.0f;
@@ -608,8 +607,7 @@ public class UIController : SceneSingleton<UIController>
     {
         if (ZenbeVik.IsSeeSawDuel == false)
         {
-            GameObject goTeamSlot = rectHPBar.gameObject;
-            Image imgComp = goTeamSlot.GetComponent<Image>();
+            Image imgComp = rectHPBar.gameObject.GetComponent<Image>();
             imgComp.color = new Color(0.35f, 0.32f, 0.6f);
 
             goLocalBarrier.SetActive(false);
@@ -998,12 +996,8 @@ public class UIController : SceneSingleton<UIController>
             }
         }
 
-        {
-            float localHPRate = Mathf.Min(1f, (1f * (_localChar.CurrentTotalHp + _accumDamage)) / (_localChar.TotalHp + _oppChar.TotalHp));
-
-            UpdateExpectedBar();
-            return _accumDamage;
-        }
+        UpdateExpectedBar();
+        return _accumDamage;
     }
 
     public int AddOppDamage(int damage, int comboCount, bool isFinal = false)

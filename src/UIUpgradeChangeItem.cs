@@ -50,8 +50,7 @@ public class UIUpgradeChangeItem : MonoBehaviour
 		}
 		if (item.gemType != null)
 		{
-			Sprite sprite = Configure.DataToSprite(item.gemType);
-			chargeGemType.overrideSprite = sprite;
+			chargeGemType.overrideSprite = Configure.DataToSprite(item.gemType);
 			goCharge.SetActive(value: true);
 			// The gem badge replaces the upgrade icon, so the icon is hidden while the badge
 			// shows.
