@@ -12,10 +12,10 @@ public class CheckInternet {
 				_checkCount = 0;
 				// This live check does not update _internetstate, so later cached reads still
 				// return the old state.
-				return Application.internetReachability == NetworkReachability.NotReachable ? false : true;
+				return Application.internetReachability != NetworkReachability.NotReachable;
 			} else {
 				_checkCount++;
-				return _internetstate == NetworkReachability.NotReachable ? false : true;
+				return _internetstate != NetworkReachability.NotReachable;
 			}
 	    }
 	}

@@ -64,7 +64,7 @@ public class UserQuest
         get
         {
             // Only mapId decides emptiness; questId and complete are not checked.
-            return (mapId == 0) ? true : false;
+            return mapId == 0;
         }
     }
 
@@ -74,7 +74,7 @@ public class UserQuest
         {
             // Completed once complete reaches Quest.variable, e.g. 5 of 5; without loaded quest
             // data it always reads false.
-            return (Quest == null) ? false : (complete < Quest.variable) ? false : true;
+            return Quest != null && complete >= Quest.variable;
         }
     }
 

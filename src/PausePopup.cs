@@ -23,7 +23,7 @@ public class PausePopup : BasePopup<PausePopup>
 	/// </summary>
 	private void ReloadPopup(bool bStarted)
 	{
-		_popup._bStarted = bStarted;
+		_bStarted = bStarted;
 
 		if(ZenbeVik.IsTestMode == false && _bStarted)
 		{

@@ -43,7 +43,7 @@ public class QualifyRound
             QualifyRound qr = new QualifyRound();
             qr.partIndex = i;
             qr.pve = string.Format("pve_qualifier_stage_{0}", i + 1);
-            qr.cleared = SecurityPlayerPrefs.GetInt(string.Format(UserPrefs.PREFS_QUALIFY_PARTS, i),0) == 0 ? false : true;
+            qr.cleared = SecurityPlayerPrefs.GetInt(string.Format(UserPrefs.PREFS_QUALIFY_PARTS, i),0) != 0;
 
             _qualifiers.Add(qr);
         }

@@ -33,8 +33,8 @@ public class SettingPopup : BasePopup<SettingPopup> {
             minimap.isOn = true;
         }
         // Any positive audio value counts as on.
-        musicToggle.isOn = (AudioManager.Instance.MusicOn <= 0 ? 0 : 1) != 0;
-        sfxToggle.isOn = (AudioManager.Instance.SFxOn <= 0 ? 0 : 1) != 0;
+        musicToggle.isOn = AudioManager.Instance.MusicOn > 0;
+        sfxToggle.isOn = AudioManager.Instance.SFxOn > 0;
         powerSwapToggle.isOn = Configure.Instance.powerGemSwapActive;
 
         acctID.text = AccountManager.CurrentUser.AccountSN;

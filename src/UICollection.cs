@@ -22,7 +22,7 @@ public class UICollection : MonoBehaviour
     {
         // This uses the real count, so a goal can be complete while its visual count is still
         // catching up.
-        get { return _nRealCount > 0 ? false : true; }
+        get { return _nRealCount <= 0; }
     }
 
     public void SetInfo(OBJECTIVE_TYPE type, ITEM_TYPE item, int nColor, int nCount)

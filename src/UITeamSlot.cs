@@ -81,7 +81,7 @@ public class UITeamSlot : MonoBehaviour
 	{
 		// Reset first so IsUpgradableNow is true only when both flags are set.
 		_upgradeNow = false;
-		if (isUpgradable && upgradeNow != false)
+		if (isUpgradable && upgradeNow)
 		{
 			// "Jump" plays when there are enough cards and gold; cards alone play "Idle".
 			goLevelUp.SetActive(true);

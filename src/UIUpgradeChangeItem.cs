@@ -23,11 +23,11 @@ public class UIUpgradeChangeItem : MonoBehaviour
 	{
 		if (chargeGemType == null)
 		{
-			goCharge.SetActive(value: false);
+			goCharge.SetActive(false);
 		}
 		else
 		{
-			goCharge.SetActive(value: true);
+			goCharge.SetActive(true);
 		}
 	}
 
@@ -41,24 +41,24 @@ public class UIUpgradeChangeItem : MonoBehaviour
 		{
 			Debug.Log(item.iconBg);
 			iconBg.overrideSprite = CachedResources.Load<Image>(item.iconBg).sprite;
-			goIconBg.SetActive(value: true);
+			goIconBg.SetActive(true);
 		}
 		else
 		{
 			// Hide the background object so a sprite left from an earlier item is not shown.
-			goIconBg.SetActive(value: false);
+			goIconBg.SetActive(false);
 		}
 		if (item.gemType != null)
 		{
 			chargeGemType.overrideSprite = Configure.DataToSprite(item.gemType);
-			goCharge.SetActive(value: true);
+			goCharge.SetActive(true);
 			// The gem badge replaces the upgrade icon, so the icon is hidden while the badge
 			// shows.
 			upgradeType.enabled = false;
 		}
 		else
 		{
-			goCharge.SetActive(value: false);
+			goCharge.SetActive(false);
 			// Both branches set visibility so a reused row never keeps the previous item's badge
 			// or hidden icon.
 			upgradeType.enabled = true;

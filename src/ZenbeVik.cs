@@ -154,12 +154,12 @@ public class ZenbeVik
         }
     }
 
-    static public bool IsPvE { get { return CurrentMode == PLAY_TYPE.PVE ? true : false; } }
+    static public bool IsPvE { get { return CurrentMode == PLAY_TYPE.PVE; } }
     /// <summary>
     /// PVP_QUALIFY also counts as single.
     /// </summary>
-    static public bool IsSingle { get { return (CurrentMode == PLAY_TYPE.PVE || 
-        CurrentMode == PLAY_TYPE.PVP_QUALIFY) ? true : false; } }
+    static public bool IsSingle { get { return CurrentMode == PLAY_TYPE.PVE || 
+        CurrentMode == PLAY_TYPE.PVP_QUALIFY; } }
 
     static public bool IsSeeSawPlay { get { return IsSeeSawDuel || IsSeeSawSingle; } }
 }
