@@ -189,14 +189,14 @@ public class ANode : MonoBehaviour {
 		return null;
 	}
 
-	public void ChangeToObstacle(ITEM_TYPE obstacle, int nPowerColor) {
+	public void ChangeToObstacle(ITEM_TYPE obstacleType, int nPowerColor) {
 		// The item is swapped at once. The coroutine only plays the flying visual, which needs
 		// this node's GameObject to stay active.
-		ChangeItem (obstacle);
-		StartCoroutine (RunChangeToObstacle (obstacle, nPowerColor));
+		ChangeItem (obstacleType);
+		StartCoroutine (RunChangeToObstacle (obstacleType, nPowerColor));
 	}
 
-	IEnumerator RunChangeToObstacle(ITEM_TYPE obstacle, int nPowerColor) {
+	IEnumerator RunChangeToObstacle(ITEM_TYPE obstacleType, int nPowerColor) {
 		GameObject goObstacle = SproutObjectPool.Get ("Prefabs/FlyingItems/AI/ai_flying_obstacle");
 		if (goObstacle != null) {
 			// The obstacle starts 2 units toward the camera at 3x scale. It tweens to z 0 and 1x
@@ -205,7 +205,7 @@ public class ANode : MonoBehaviour {
 			goObstacle.transform.localScale = Vector3.one * 3;
 			FlyingObstacle flying = goObstacle.GetComponent<FlyingObstacle> ();
 			if (flying != null) {
-				flying.SetType (obstacle);
+				flying.SetType (obstacleType);
 			}
 			_ShowSpawnEffect (itemPosition, nPowerColor);
 

@@ -219,9 +219,9 @@ public class AccountManager : Singleton<AccountManager>
     public void InitNetwork(OnServerAuthed callback = null)
     {
         _authCallback = callback;
-        NetworkManager.Instance.InitTCPSocket((bool recv) =>
+        NetworkManager.Instance.InitTCPSocket((bool connected) =>
         {
-            if (!recv)
+            if (!connected)
             {
                 if (_authCallback != null)
                 {

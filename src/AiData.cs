@@ -60,11 +60,11 @@ public class AiData
         int minRange = 16;
         int maxRange = 20;
 
-        int tryCount = AccountManager.CurrentUser.consecutiveLoss;
+        int lossCount = AccountManager.CurrentUser.consecutiveLoss;
         int winCount = AccountManager.CurrentUser.consecutiveWin;
 
         minRange += winCount >= 5 ? 4 : winCount;
-        maxRange -= tryCount >= 5 ? 4 : tryCount;
+        maxRange -= lossCount >= 5 ? 4 : lossCount;
 
         Debug.Log("AI RANGE = " + minRange + " ~ " + maxRange);
         return _aiList[Random.Range(minRange, maxRange)];

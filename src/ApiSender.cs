@@ -174,13 +174,13 @@ public class ApiSender : Singleton<ApiSender>
     {
         lock (this)
         {
-			JSONObject info = new JSONObject(recieveData, -2, false, false);
+			JSONObject response = new JSONObject(recieveData, -2, false, false);
 
-			if (info != null && (info["cmd"] != null || info["errno"].n != 0f))
+			if (response != null && (response["cmd"] != null || response["errno"].n != 0f))
 			{
 				if (_netReceiver != null)
 				{
-					_netReceiver(info, callback);
+					_netReceiver(response, callback);
 				}
 			}
 			else

@@ -83,8 +83,8 @@ public class ChestInfoPopup : BasePopup<ChestInfoPopup>
 			}
 			{
 				// PvP rows are keyed by tier bonus plus 100, so tier bonus 2 reads row 102.
-				var asset = PvPData.Get(_copiedUserChest.tierBonus + 100);
-				arena.text = asset.ArenaTitle;
+				var pvpData = PvPData.Get(_copiedUserChest.tierBonus + 100);
+				arena.text = pvpData.ArenaTitle;
 			}
 			title.text = LocalizationData.Get(_copiedUserChest.cData.title);
 			gold.text = string.Format("{0}-{1}", _copiedUserChest.cData.gold_min, _copiedUserChest.cData.gold_max);
@@ -96,21 +96,21 @@ public class ChestInfoPopup : BasePopup<ChestInfoPopup>
 			{
 				if (AccountManager.CurrentUser.HasCurrentUnlocking == false)
 				{
-					var tempTime = _copiedUserChest.cData.cooltime;
+					var cooltime = _copiedUserChest.cData.cooltime;
 					Debug.LogFormat("OEPN with TIME");
 					// Shows whole units, truncated: 7200 gives "2H", 5400 gives "1H", 90 gives
 					// "1MIN" and exactly 60 gives "60s".
-					if (tempTime > 3600)
+					if (cooltime > 3600)
 					{
-						unlockTime.text = string.Format("{0}H", tempTime / 3600);
+						unlockTime.text = string.Format("{0}H", cooltime / 3600);
 					}
-					else if (tempTime > 60)
+					else if (cooltime > 60)
 					{
-						unlockTime.text = string.Format("{0}MIN", tempTime / 60);
+						unlockTime.text = string.Format("{0}MIN", cooltime / 60);
 					}
 					else
 					{
-						unlockTime.text = string.Format("{0}s", tempTime);
+						unlockTime.text = string.Format("{0}s", cooltime);
 					}
 					goUnlockButton.SetActive(true);
 					goOpenButton.SetActive(false);

@@ -391,30 +391,30 @@ public class Configure : Singleton<Configure>
     /// </summary>
     public static Sprite ZappedSprite(ITEM_TYPE type)
     {
-        SpriteRenderer newImage = null;
+        SpriteRenderer sprite = null;
         switch (type)
         {
             case ITEM_TYPE.GEM_ZAPPED_WATER:
-                newImage = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_blue");
+                sprite = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_blue");
                 break;
             case ITEM_TYPE.GEM_ZAPPED_LIFE:
-                newImage = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_green");
+                sprite = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_green");
                 break;
             case ITEM_TYPE.GEM_ZAPPED_EARTH:
-                newImage = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_orange");
+                sprite = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_orange");
                 break;
             case ITEM_TYPE.GEM_ZAPPED_WIND:
-                newImage = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_purple");
+                sprite = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_purple");
                 break;
             case ITEM_TYPE.GEM_ZAPPED_WARMTH:
-                newImage = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_red");
+                sprite = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_red");
                 break;
             case ITEM_TYPE.GEM_ZAPPED_SOLAR:
-                newImage = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_yellow");
+                sprite = CachedResources.Load<SpriteRenderer>("Prefabs/Sprites/gem_yellow");
                 break;
         }
-        if (newImage != null)
-            return newImage.sprite;
+        if (sprite != null)
+            return sprite.sprite;
         return null;
     }
 

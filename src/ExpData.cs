@@ -13,7 +13,7 @@ public class ExpData
     /// <summary>
     /// Largest single-level xp; used as the per-level cost beyond the table.
     /// </summary>
-    static int LastBlipCount = 0;
+    static int MaxLevelXp = 0;
 
     public static int LastTotalCurrent = 0;
     public static int LastCurrent = 0;
@@ -35,7 +35,7 @@ public class ExpData
         if(level - 1 < _DemandExpList.Count) {
             startCurrent = _DemandExpList[level - 1];
         } else {
-            startCurrent = _DemandExpList[_DemandExpList.Count - 1] + (LastBlipCount * (level - _DemandExpList.Count));
+            startCurrent = _DemandExpList[_DemandExpList.Count - 1] + (MaxLevelXp * (level - _DemandExpList.Count));
         }
 
         LastCurrent = exp - startCurrent;
@@ -43,7 +43,7 @@ public class ExpData
         if(level <= _ExpList.Count) {
             LastTotalCurrent = _ExpList[level-1].xp;
         } else {
-            LastTotalCurrent = LastBlipCount;
+            LastTotalCurrent = MaxLevelXp;
         }
 
         return ((float)LastCurrent / LastTotalCurrent);
@@ -82,8 +82,8 @@ public class ExpData
             _ExpList.Add( data );
             _DemandExpList.Add(xpCount);
 
-            if( LastBlipCount < data.xp ) {
-                LastBlipCount = data.xp;
+            if( MaxLevelXp < data.xp ) {
+                MaxLevelXp = data.xp;
             }
         }
     }

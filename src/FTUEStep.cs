@@ -922,9 +922,9 @@ public class FTUEStep : MonoBehaviour
 			{
 				if (stepNo == 6)
 				{
-					AnimatedButton stageButton = LobbyStage.Instance.battleButton;
+					AnimatedButton battleButton = LobbyStage.Instance.battleButton;
 
-					var anim = stageButton.GetComponent<Animator>();
+					var anim = battleButton.GetComponent<Animator>();
 					anim.enabled = true;
 					anim.SetTrigger("Pulse");
 

@@ -401,10 +401,10 @@ public class GachaStage : SceneSingleton<GachaStage>
 		});
 	}
 
-	void RunCreatureFlying(GachaCreature gCreature, MeshRenderer mshRamdomCoin, int costCard, int costGold, float fillStart)
+	void RunCreatureFlying(GachaCreature gCreature, MeshRenderer mshRewardCoin, int costCard, int costGold, float fillStart)
 	{
 		// Replaces the random coin's materials with those of the coin passed in.
-		mshRewardCoins[0].materials = mshRamdomCoin.sharedMaterials;
+		mshRewardCoins[0].materials = mshRewardCoin.sharedMaterials;
 
 		getCount.text = string.Format("x{0}",gCreature.getCount);
 

@@ -1071,35 +1071,35 @@ public class Item : MonoBehaviour
     void GemExplosion ()
     {
         AudioManager.Instance.GemExplodeAudio();
-        GameObject gem = null;
+        GameObject fxPrefab = null;
         switch ( type ) {
             case ITEM_TYPE.GEM_WATER: {
-                gem = Resources.Load<GameObject>("Effects/Explosion/fx_gem_blue");
+                fxPrefab = Resources.Load<GameObject>("Effects/Explosion/fx_gem_blue");
             }
             break;
             case ITEM_TYPE.GEM_LIFE: {
-                gem = Resources.Load<GameObject>("Effects/Explosion/fx_gem_green");
+                fxPrefab = Resources.Load<GameObject>("Effects/Explosion/fx_gem_green");
             }
             break;
             case ITEM_TYPE.GEM_EARTH: {
-                gem = Resources.Load<GameObject>("Effects/Explosion/fx_gem_orange");
+                fxPrefab = Resources.Load<GameObject>("Effects/Explosion/fx_gem_orange");
             }
             break;
             case ITEM_TYPE.GEM_WIND: {
-                gem = Resources.Load<GameObject>("Effects/Explosion/fx_gem_purple");
+                fxPrefab = Resources.Load<GameObject>("Effects/Explosion/fx_gem_purple");
             }
             break;
             case ITEM_TYPE.GEM_WARMTH: {
-                gem = Resources.Load<GameObject>("Effects/Explosion/fx_gem_red");
+                fxPrefab = Resources.Load<GameObject>("Effects/Explosion/fx_gem_red");
             }
             break;
             case ITEM_TYPE.GEM_SOLAR: {
-                gem = Resources.Load<GameObject>("Effects/Explosion/fx_gem_yellow");
+                fxPrefab = Resources.Load<GameObject>("Effects/Explosion/fx_gem_yellow");
             }
             break;
         }
-        if ( gem != null ) {
-            GameObject goExplosion = UnityPooler.GameObjectPool.Get(gem);
+        if ( fxPrefab != null ) {
+            GameObject goExplosion = UnityPooler.GameObjectPool.Get(fxPrefab);
             goExplosion.transform.position = transform.position;
         } 
     }

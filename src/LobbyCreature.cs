@@ -11,13 +11,13 @@ public class LobbyCreature
         model = m;
         goCreature = g;
 
-        BoxCollider cellBoxCollider = g.GetComponentInChildren<BoxCollider>();
-        if (cellBoxCollider != null)
+        BoxCollider boxCollider = g.GetComponentInChildren<BoxCollider>();
+        if (boxCollider != null)
         {
-            cellBoxCollider.enabled = true;
+            boxCollider.enabled = true;
             // Shrinks the collider to 60% on every construction. A size of 1 becomes 0.6, and
             // wrapping the same object twice gives 0.36.
-            cellBoxCollider.size = cellBoxCollider.size * 0.6f;
+            boxCollider.size = boxCollider.size * 0.6f;
         }
 
         Animate3D ani3d = g.GetComponentInChildren<Animate3D>();

@@ -543,10 +543,10 @@ public class LobbyStage : SceneSingleton<LobbyStage>
     public void AddFTUETeam(string creatureName, int nPos)
     {
         var cData = CreatureData.Get(creatureName, 1);
-        GameObject goTemp = Util.AddChild(goCreaturePoses[nPos], Resources.Load<GameObject>(cData.model));
+        GameObject goCreature = Util.AddChild(goCreaturePoses[nPos], Resources.Load<GameObject>(cData.model));
         // The tutorial creature is always stored in slot 0, whatever nPos is. ReloadTeam later
         // compares that slot with the real team.
-        _goTeamCreatures[0] = new LobbyCreature(cData.model, goTemp);
+        _goTeamCreatures[0] = new LobbyCreature(cData.model, goCreature);
     }
 
     /// <summary>

@@ -83,9 +83,9 @@ public class Move3DCamera : SceneSingleton<Move3DCamera>
             {
                 // Normalized 0 to 1, so 0 puts the camera at leftMostX and 1 at rightMostX; e.g.
                 // -10 to 10 at 0.25 gives -5.
-                float width = LobbyStage.Instance.scrollPage.HorizontalNormalizedPosition;
+                float scrollPosition = LobbyStage.Instance.scrollPage.HorizontalNormalizedPosition;
                 // Only X is offset; Y and Z keep the position read in OnInit.
-                transform.position = _originPos + Vector3.right * (leftMostX + (rightMostX - leftMostX) * width);
+                transform.position = _originPos + Vector3.right * (leftMostX + (rightMostX - leftMostX) * scrollPosition);
                 transform.DORotate(new Vector3(20.3122f, 0, 0), 0);
             }   
         }

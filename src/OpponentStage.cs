@@ -19,7 +19,7 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 	ANode[,] _nodes;
 	List<AItem> _specials = new List<AItem> ();
 	List<Obstacle> _obstacles = new List<Obstacle> ();
-	bool _running, _again, _overtime, _ai;
+	bool _running, _again, _overtime, _aiStarted;
 	int _moving, _cleared, _hpHits, _cascade;
 
 	void Start() {
@@ -274,7 +274,7 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 	/// the match runs, and skill_min..skill_max abilities spread over the regular time.
 	/// </summary>
 	public void StartAI() {
-		_ai = true;
+		_aiStarted = true;
 		StartCoroutine (RunAI ());
 	}
 
@@ -350,7 +350,7 @@ public class OpponentStage : SceneSingleton<OpponentStage> {
 
 	void Update() {
 		// Overtime: both sides' HP and the bar shrink once, and a blow ends it sooner.
-		if (_nodes == null || Ended || _overtime || !_ai || !ZenbeVik.IsDuelOverTime)
+		if (_nodes == null || Ended || _overtime || !_aiStarted || !ZenbeVik.IsDuelOverTime)
 			return;
 		_overtime = true;
 		PlayStage stage = PlayStage.Instance;

@@ -27,30 +27,30 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
 
             _AddGolds = addGold;
 
-            int c = _AddGolds;
+            int remaining = _AddGolds;
 
             for (int i = 0; i < collectItems.Length; i++)
             {
-                if (c <= 0)
+                if (remaining <= 0)
                 {
                     break;
                 }
 
                 // The last icon takes the whole remainder above one unit, so no amount is left
                 // over; e.g. 2 items and 1700 gold give 500 and 1200.
-                if( i == collectItems.Length-1 && c > COLLECT_GOLD_UNIT) // 예외처리
+                if( i == collectItems.Length-1 && remaining > COLLECT_GOLD_UNIT) // 예외처리
                 {
-                    collectItems[i].addcount = c;
+                    collectItems[i].addcount = remaining;
                 }
                 else
                 {
                     // Otherwise each icon takes one unit, the final one the leftover; e.g. 1200
                     // gold gives 500, 500, 200.
-                    c -= COLLECT_GOLD_UNIT;
+                    remaining -= COLLECT_GOLD_UNIT;
 
-                    if (c < 0)
+                    if (remaining < 0)
                     {
-                        collectItems[i].addcount = COLLECT_GOLD_UNIT + c;
+                        collectItems[i].addcount = COLLECT_GOLD_UNIT + remaining;
                     }
                     else
                     {
@@ -132,27 +132,27 @@ public class UICollectCurrency : SceneSingleton<UICollectCurrency>
             UITopGem.Instance.ReloadGem(AccountManager.CurrentUser.CurrentGem - addGem);
             _AddGems = addGem;
 
-            int c = _AddGems;
+            int remaining = _AddGems;
 
             for (int i = 0; i < collectItems.Length; i++)
             {
-                if (c <= 0)
+                if (remaining <= 0)
                 {
                     break;
                 }
 
                 // Last icon absorbs all remaining gems above one unit.
-                if (i == collectItems.Length - 1 && c > COLLECT_GEM_UNIT) // 예외처리
+                if (i == collectItems.Length - 1 && remaining > COLLECT_GEM_UNIT) // 예외처리
                 {
-                    collectItems[i].addcount = c;
+                    collectItems[i].addcount = remaining;
                 }
                 else
                 {
-                    c -= COLLECT_GEM_UNIT;
+                    remaining -= COLLECT_GEM_UNIT;
 
-                    if (c < 0)
+                    if (remaining < 0)
                     {
-                        collectItems[i].addcount = COLLECT_GEM_UNIT + c;
+                        collectItems[i].addcount = COLLECT_GEM_UNIT + remaining;
                     }
                     else
                     {

@@ -703,10 +703,10 @@ public class UIController : SceneSingleton<UIController>
         UIHistoryItem historyItem = history.GetComponent<UIHistoryItem>();
         if (historyItem != null)
         {
-            Image sprRenderer = Resources.Load<Image>(data.iconSymbol);
-            if (sprRenderer != null)
+            Image iconImage = Resources.Load<Image>(data.iconSymbol);
+            if (iconImage != null)
             {
-                historyItem.icon.overrideSprite = sprRenderer.sprite;
+                historyItem.icon.overrideSprite = iconImage.sprite;
             }
         }
     }
@@ -718,10 +718,10 @@ public class UIController : SceneSingleton<UIController>
         UIHistoryItem historyItem = history.GetComponent<UIHistoryItem>();
         if (historyItem != null)
         {
-            Image sprRenderer = Resources.Load<Image>(data.iconSymbol);
-            if (sprRenderer != null)
+            Image iconImage = Resources.Load<Image>(data.iconSymbol);
+            if (iconImage != null)
             {
-                historyItem.icon.overrideSprite = sprRenderer.sprite;
+                historyItem.icon.overrideSprite = iconImage.sprite;
             }
         }
     }

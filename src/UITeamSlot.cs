@@ -147,18 +147,18 @@ public class UITeamSlot : MonoBehaviour
 		}
 
 		PowerUpData pData;
-		Image iconLoad;
-		Image iconLoad2;
+		Image bgImage;
+		Image symbolImage;
 
 		pData = PowerUpData.Get(uCreature.cData.active);
 		if(pData != null)
 		{
-			iconLoad = Resources.Load<Image>(pData.iconBg);
-			iconLoad2 = Resources.Load<Image>(pData.iconSymbol);
+			bgImage = Resources.Load<Image>(pData.iconBg);
+			symbolImage = Resources.Load<Image>(pData.iconSymbol);
 
 			iconActive.powerupName = pData.name;
-			iconActive.iconBG.overrideSprite = iconLoad.sprite;
-			iconActive.icon.overrideSprite = iconLoad2.sprite;
+			iconActive.iconBG.overrideSprite = bgImage.sprite;
+			iconActive.icon.overrideSprite = symbolImage.sprite;
 			if (pData.unlock_level > uCreature.level)
 			{
 				iconActive.isLocked = true;
@@ -178,12 +178,12 @@ public class UITeamSlot : MonoBehaviour
 		pData = PowerUpData.Get(uCreature.cData.passive);
 		if(pData != null)
 		{
-			iconLoad = Resources.Load<Image>(pData.iconBg);
-			iconLoad2 = Resources.Load<Image>(pData.iconSymbol);
+			bgImage = Resources.Load<Image>(pData.iconBg);
+			symbolImage = Resources.Load<Image>(pData.iconSymbol);
 
 			iconPassive.powerupName = pData.name;
-			if(iconLoad != null) iconPassive.iconBG.overrideSprite = iconLoad.sprite;
-			if(iconLoad2 != null) iconPassive.icon.overrideSprite = iconLoad2.sprite;
+			if(bgImage != null) iconPassive.iconBG.overrideSprite = bgImage.sprite;
+			if(symbolImage != null) iconPassive.icon.overrideSprite = symbolImage.sprite;
 			if (pData.unlock_level > uCreature.level)
 			{
 				iconPassive.isLocked = true;

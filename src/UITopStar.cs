@@ -70,14 +70,14 @@ public class UITopStar : SceneSingleton<UITopStar>
 
         // This is the bar position. Below ten it is the remainder, so 7 stars fills 0.7. At ten or
         // more the bar stays full instead of wrapping, so 13 stars fills 1, not 0.3.
-        int index = _currentStar % MAX_POINT;
+        int barStars = _currentStar % MAX_POINT;
         if (_currentStar >= MAX_POINT)
         {
-            index = MAX_POINT;
+            barStars = MAX_POINT;
         }
 
         // ReloadStar runs only after the tween, so the chest appears once the fill has finished.
-        progressBar.DOFillAmount((float)index / MAX_POINT, 0.5f).OnComplete(()=> 
+        progressBar.DOFillAmount((float)barStars / MAX_POINT, 0.5f).OnComplete(()=> 
         {
             ReloadStar(_currentStar);
         });
