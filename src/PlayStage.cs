@@ -181,9 +181,12 @@ public class PlayStage : SceneSingleton<PlayStage> {
 		else
 			ui.StartTimerUpdate ();
 		ZenbeVik.MatchStartSec = Time.realtimeSinceStartup;
-		_started = true;
 		lockSwap = false;
 		FTUEPopup.Open (FTUEStepGroup.Game, success => { });
+		// Part 1's tutorial shows the objectives at its last step: no move ends the stage before they are all in.
+		while (ui.collections.Count < PvEData.Current.objectives.Count)
+			yield return null;
+		_started = true;
 	}
 
 	/// <summary>

@@ -42,19 +42,24 @@ public class FTUETests
         Assert.Equal(2, Tap(boot));
         Assert.Equal(3, Tap(boot));
         Assert.True(stage.goFTUEMask.activeSelf);
+        UnityEngine.Random.InitState(1);               // the refill's colours: the swap settles after step 5, before the row is in
         Assert.Equal(4, Tap(boot));                    // closing step 3 swaps (1,5) right: the stage's three greens
-        Assert.True(boot.RunUntil(() => stage.score > 0));
-        Assert.Equal(3, stage.colorScores[2]);
         Assert.False(stage.goFTUEMask.activeSelf);
         Assert.False(PlayStage.UserSwapable);
-        Assert.Equal(5, Tap(boot));
-        Assert.Equal(0, Tap(boot));                    // step 5 shows the match UI: one objective row, the stage's own
+        boot.Run(0.2f);                                // steps 4 and 5 tapped quickly, 0.4 s after step 3
+        Step.OnContinued();
+        boot.Run(0.05f);
+        Assert.Equal(5, Step.stepNo);
+        Step.OnContinued();                            // step 5 shows the match UI: one objective row, the stage's own
         Assert.True(boot.RunUntil(() => PlayStage.UserSwapable));
         var ui = UIController.Instance;
         Assert.True(boot.RunUntil(() => ui.collections.Count == 1, 5f));
         boot.Run(2f);
+        Assert.Equal(3, stage.colorScores[2]);
         Assert.Single(ui.collections);
         Assert.Equal(1, ui.goCollection.transform.childCount);
+        Assert.Equal("10", ui.GetObjective(0).count.text);
+        Assert.False(stage.IsLevelCompleted());
         Assert.True(ui.movesText.gameObject.activeInHierarchy);
     }
 
